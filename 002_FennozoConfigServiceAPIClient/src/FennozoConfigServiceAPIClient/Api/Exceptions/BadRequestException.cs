@@ -1,0 +1,17 @@
+using System;
+
+namespace com.fennozo.CallaLin.Api.Exceptions
+{
+    public class BadRequestException : ServiceException
+    {
+        public BadRequestException(string message) : base(message)
+        {
+            HttpStatusCode = 400;
+        }
+
+        public BadRequestException(string message, Exception innerException) : base(message, innerException)
+        {
+            HttpStatusCode = 400;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Linq;
+using System.Text;
+
+namespace com.fennozo.CallaLin.Api
+{
+    static class QueryStringExtensions
+    {
+        public static string AddQueryParam(this StringBuilder original, string name, object value)
+        {
+            original.Append(original.ToString().Contains("?") ? "&" : "?");
+            original.Append($"{name}={value}");
+            return original.ToString();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace com.fennozo.CallaLin.Api
+{
+    class RequestOptions
+    {
+        public object CustomData
+        {
+            get;
+            set;
+        }
+
+        public RequestOptions()
+        {
+
+        }
+
+        public RequestOptions(object customData)
+        {
+            this.CustomData = customData;
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+
+namespace com.fennozo.MineLix.Http
+{
+    public class BasicUserAuthentication : IUserAuthentication
+    {
+        public string UserName { get; set; }
+        public string Password { get; set; }
+
+        public BasicUserAuthentication(string userName, string password)
+        {
+            if (string.IsNullOrWhiteSpace(userName))
+                throw new ArgumentNullException("userName");
+
+            if (string.IsNullOrWhiteSpace(password))
+                throw new ArgumentNullException("password");
+
+            UserName = userName;
+            Password = password;
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Net;
+
+namespace com.fennozo.MineLix.Api.Exceptions
+{
+    public class ServiceException : Exception
+    {
+        public int? HttpStatusCode { get; internal set; }
+        public string RequestUrl { get; internal set; }
+        public string ResponseContent { get; internal set; }
+
+        public ServiceException()
+        {
+        }
+
+        public ServiceException(string message)
+            : base(message)
+        {
+        }
+
+        public ServiceException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+
+        internal static ServiceException Create<T>(string message, string requestUrl, string responseContent, string detailedInformation = null, int? httpStatusCode = null) where T : ServiceException
+        {
+            Exception detailedInformationException = null;
+            if (!string.IsNullOrWhiteSpace(detailedInformation))
+            {
+                detailedInformationException = new Exception(detailedInformation);
+            }
+
+            var exception = (T)Activator.CreateInstance(typeof(T), message, detailedInformationException);
+            exception.HttpStatusCode = httpStatusCode;
+            exception.RequestUrl = requestUrl;
+            exception.ResponseContent = responseContent;
+
+            return exception;
+        }
+    }
+}

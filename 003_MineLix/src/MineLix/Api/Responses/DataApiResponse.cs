@@ -1,0 +1,7 @@
+namespace com.fennozo.MineLix.Api.Responses
+{
+    class DataApiResponse
+    {
+        public object Data { get; set; }
+    }
+}

@@ -1,0 +1,109 @@
+using CRS.Fennozo.Resources.Windows;
+using com.fennozo.CRSGlobals.Constants;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace com.fennozo.CRS.Windows.Models
+{
+    public class DatabaseRegion
+    {
+        private Enums.DBRegion _databaseRegion;
+        private string _databaseRegionName;
+        private List<DatabaseRegion> _databaseRegionList;
+
+        public Enums.DBRegion Region
+        {
+            get { return _databaseRegion; }
+            set { _databaseRegion = value; }
+        }
+
+        public string DatabaseRegionName
+        {
+            get { return _databaseRegionName; }
+            set { _databaseRegionName = value; }
+        }
+
+        public List<DatabaseRegion> DatabaseRegionList
+        {
+            get
+            {
+                if (_databaseRegionList is null)
+                {
+                    createDatabaseRegionList();
+                }
+                return _databaseRegionList;
+            }
+            set { _databaseRegionList = value;  }
+        }
+
+        public DatabaseRegion()
+        {
+            createDatabaseRegionList();
+        }
+
+        public DatabaseRegion(Enums.DBRegion dbRegion, string databaseRegionName)
+        {
+            _databaseRegion = dbRegion;
+            _databaseRegionName = databaseRegionName;
+        }
+
+        private void createDatabaseRegionList()
+        {
+            _databaseRegionList = new List<DatabaseRegion>();
+
+            _databaseRegionList.Add(new DatabaseRegion(Enums.DBRegion.USA, Resource.DBREGION_USA));
+            _databaseRegionList.Add(new DatabaseRegion(Enums.DBRegion.EU, Resource.DBREGION_EU));
+            _databaseRegionList.Add(new DatabaseRegion(Enums.DBRegion.PAC, Resource.DBREGION_PAC));
+            _databaseRegionList.Add(new DatabaseRegion(Enums.DBRegion.UK, Resource.DBREGION_UK));
+        }
+
+        public static string localisedDBRegion(Enums.DBRegion databaseRegion)
+        {
+            string _databaseRegionName = string.Empty;
+            // Get DBRegion Name by enum value
+            switch (databaseRegion)
+            {
+                case Enums.DBRegion.USA:
+                    _databaseRegionName = Resource.DBREGION_USA;
+                    break;
+                case Enums.DBRegion.EU:
+                    _databaseRegionName = Resource.DBREGION_EU;
+                    break;
+                case Enums.DBRegion.PAC:
+                    _databaseRegionName = Resource.DBREGION_PAC;
+                    break;
+                case Enums.DBRegion.UK:
+                    _databaseRegionName = Resource.DBREGION_UK;
+                    break;
+            }
+            return _databaseRegionName;
+        }
+
+        public static string abbreviatedDBRegion(Enums.DBRegion databaseRegion)
+        {
+            string _databaseRegionName = string.Empty;
+            // Get DBRegion Name by enum value
+            switch (databaseRegion)
+            {
+                case Enums.DBRegion.USA:
+                    _databaseRegionName = "USA";
+                    break;
+                case Enums.DBRegion.EU:
+                    _databaseRegionName = "EU";
+                    break;
+                case Enums.DBRegion.PAC:
+                    _databaseRegionName = "PAC";
+                    break;
+                case Enums.DBRegion.UK:
+                    _databaseRegionName = "UK";
+                    break;
+            }
+            return _databaseRegionName;
+        }
+
+        public override string ToString()
+        {
+            return _databaseRegionName;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace com.fennozo.CRS.Windows.Services.UpdateManagement.Models
+{
+    public interface IDatabaseVersionHistoryResult
+    {
+        System.Collections.Generic.IEnumerable<string> DatabaseVersions { get; }
+        bool HasListOfDatabaseVersions { get; }
+    }
+}

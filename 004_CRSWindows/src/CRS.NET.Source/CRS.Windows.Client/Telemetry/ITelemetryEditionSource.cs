@@ -1,0 +1,9 @@
+using com.fennozo.CRSGlobals.Constants.Enums;
+
+namespace com.fennozo.CRS.Windows.Telemetry
+{
+    public interface ITelemetryEditionSource
+    {
+        CRSProduct? GetProduct();
+    }
+}

@@ -1,0 +1,9 @@
+namespace com.fennozo.CRS.Windows.Telemetry
+{
+    public enum VehicleLookupOutcome
+    {
+        Found,
+        NotFound,
+        Error
+    }
+}

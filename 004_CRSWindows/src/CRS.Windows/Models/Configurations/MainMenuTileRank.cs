@@ -1,0 +1,8 @@
+namespace com.fennozo.CRS.Windows.Models.Configurations
+{
+    public enum MainMenuTileRank
+    {
+        Primary,
+        Secondary
+    }
+}

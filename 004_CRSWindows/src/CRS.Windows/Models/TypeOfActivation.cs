@@ -1,0 +1,8 @@
+namespace com.fennozo.CRS.Windows.Models
+{
+    public enum TypeOfActivation
+    {
+        ACTIVATION = 0,
+        RENEWAL = 1
+    }
+}

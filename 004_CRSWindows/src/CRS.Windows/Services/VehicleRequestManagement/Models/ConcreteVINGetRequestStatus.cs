@@ -1,0 +1,21 @@
+using com.fennozo.CRS.Windows.Models.Exceptions;
+using com.fennozo.CRS.Windows.Services.VehicleRequestManagement.Models;
+using com.fennozo.BriviDex.Models.VRSReply;
+using System;
+
+namespace com.fennozo.CRS.Windows.Services.VehicleRequestManagement.Models
+{
+    public class ConcreteVINGetRequestStatus : AbstractGetRequestStatus
+    {
+        public override RequestStatus? GetRequestStatus(IVehicleReply? vehicleReply)
+        {
+            if (vehicleReply is null)
+                throw CRSException.Create(48452, new ArgumentNullException(nameof(vehicleReply)));
+
+            if (vehicleReply is not IVINReply vinReply)
+                return default;
+
+            return vinReply.VINInfo?.RequestStatus;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using com.fennozo.CRSGlobals.Constants.Enums;
+using System.Collections.Generic;
+
+namespace com.fennozo.CRS.Windows.ViewModels
+{
+    public sealed record VisSupportedCountry(string CountryName, CRSCountry CountryId, List<VisAction> VisActions, string ValidPlateRegexPattern, string CountryPlateCode)
+    {
+        public VisSupportedCountry() : this(string.Empty, default, new List<VisAction>(), "", "")
+        {
+        }
+    }
+}

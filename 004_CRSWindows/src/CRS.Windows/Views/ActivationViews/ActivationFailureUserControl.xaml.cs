@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace com.fennozo.CRS.Windows.Views.ActivationViews;
+
+public partial class ActivationFailureUserControl : UserControl
+{
+    public ActivationFailureUserControl()
+    {
+        InitializeComponent();
+    }
+}

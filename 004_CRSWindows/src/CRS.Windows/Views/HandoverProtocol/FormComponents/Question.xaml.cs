@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+using com.fennozo.CRS.Core.ViewModels.HandoverProtocol.FormComponents;
+
+namespace com.fennozo.CRS.Windows.Views.HandoverProtocol.FormComponents;
+
+/// <summary>
+/// Interaction logic for Question.xaml
+/// </summary>
+public partial class Question : UserControl
+{
+    public Question()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,16 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Windows.Controls;
+
+namespace com.fennozo.CRS.Windows.Views.ActivationViews;
+
+/// <summary>
+/// Interaction logic for RenewalFailureUserControl.
+/// </summary>
+[SuppressMessage("Reliability", "CA2007: Consider calling ConfigureAwait on the awaited task")]
+public partial class RenewalFailureUserControl : UserControl
+{
+    public RenewalFailureUserControl()
+    {
+        InitializeComponent();
+    }
+}

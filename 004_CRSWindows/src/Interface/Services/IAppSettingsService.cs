@@ -1,0 +1,3 @@
+namespace com.fennozo.CRS.Windows.Interfaces
+{
+}

@@ -1,0 +1,8 @@
+namespace com.fennozo.CRS.Windows.Models
+{
+    public enum DatabaseSource
+    {
+        Local,
+        Online
+    }
+}

@@ -1,0 +1,19 @@
+namespace com.fennozo.CRS.Windows.Models
+{
+    public enum DataUpdateMode
+    {
+        Manually,
+
+        Scheduled,
+
+        Startup
+    }
+
+    public enum DataUpdateType
+    {
+        NoUpdate,
+        FullRelease,
+        Update
+    }
+
+}

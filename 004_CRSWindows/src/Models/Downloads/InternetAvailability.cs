@@ -1,0 +1,9 @@
+namespace com.fennozo.CRS.Windows.Models
+{
+    public enum InternetAvailability
+    {
+        UNKNOWN,
+        AVAILABLE,
+        UNAVAILABLE
+    }
+}

@@ -1,0 +1,8 @@
+namespace com.fennozo.CRS.Windows.Models.HandoverProtocol
+{
+    public enum RecipientAttachmentPreference
+    {
+        Linked,
+        Attached
+    }
+}

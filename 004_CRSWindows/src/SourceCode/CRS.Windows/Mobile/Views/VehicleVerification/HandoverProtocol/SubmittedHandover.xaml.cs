@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+using com.fennozo.CRS.Windows.ViewModels;
+using com.fennozo.CRS.Windows.ViewModels.HandoverProtocol;
+using com.fennozo.Interop.BusinessEntities;
+
+namespace com.fennozo.CRS.Windows.Views.HandoverProtocol;
+
+/// <summary>
+/// Interaction logic for SubmittedHandover.xaml
+/// </summary>
+public partial class SubmittedHandover : UserControl
+{
+    public SubmittedHandover()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,10 @@
+namespace com.fennozo.CRS.Windows.ViewModels.HandoverProtocol
+{
+    public enum HandoverFormPage
+    {
+        Form,
+        AttachMedia,
+        Notes,
+        Recipients
+    }
+}

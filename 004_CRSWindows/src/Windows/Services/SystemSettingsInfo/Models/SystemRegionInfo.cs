@@ -1,0 +1,7 @@
+namespace com.fennozo.CRS.Windows.Services.SystemSettingsInfo.Models
+{
+  public class SystemRegionInfo : SystemInfo
+  {
+    public string Region { get; set; }
+  }
+}

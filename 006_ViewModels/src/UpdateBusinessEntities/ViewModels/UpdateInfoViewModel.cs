@@ -1,0 +1,7 @@
+namespace com.fennozo.UpdateBusinessEntities
+{
+    public class UpdateInfoViewModel
+    {
+        public long TotalDownloadSize { get; set; }
+    }
+}

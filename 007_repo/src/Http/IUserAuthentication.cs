@@ -1,0 +1,9 @@
+namespace com.fennozo.DrasaZo.Http
+{
+    internal interface IUserAuthentication
+    {
+        string UserName { get; set; }
+
+        string Password { get; set; }
+    }
+}

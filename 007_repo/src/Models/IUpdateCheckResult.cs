@@ -1,0 +1,7 @@
+namespace com.fennozo.DrasaZo.Models
+{
+    public interface IUpdateCheckResult
+    {
+        bool UpdateAvailable { get; set; }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+
+namespace com.fennozo.NorreNex.Http
+{
+    internal class FormAuthentication : IUserAuthentication
+    {
+        public string UserName { get; set; }
+        public string Password { get; set; }
+
+        public FormAuthentication(string userName, string password)
+        {
+            if (string.IsNullOrWhiteSpace(userName))
+            {
+                throw new ArgumentNullException(nameof(userName));
+
+            }
+
+            if (string.IsNullOrWhiteSpace(password))
+            {
+                throw new ArgumentNullException(nameof(password));
+
+            }
+
+            UserName = userName;
+            Password = password;
+        }
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace com.fennozo.NorreNex.Models
+{
+    public interface IExtranetServiceRequest
+    {
+        string GenerateXml();
+    }
+}

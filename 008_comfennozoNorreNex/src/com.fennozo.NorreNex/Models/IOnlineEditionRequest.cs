@@ -1,0 +1,7 @@
+namespace com.fennozo.NorreNex.Models
+{
+    public interface IOnlineEditionRequest
+    {
+        string GenerateXml();
+    }
+}

@@ -1,0 +1,17 @@
+using System.Runtime.Serialization;
+using System.Xml.Serialization;
+
+namespace com.fennozo.NorreNex.Models.Reply
+{
+    [DataContract]
+    [XmlType(AnonymousType = true)]
+    [XmlRoot(Constants.XMLROOT_ONLINEEDITION_REPLY, Namespace = Constants.NS_SERVICE, IsNullable = false)]
+    public class ChangePasswordReply : OnlineEditionReply
+    {
+        [XmlElement(ElementName = "Result")]
+        public string Result { get; set; }
+
+        public PasswordInfo PasswordInfo { get; set; }
+    }
+
+}

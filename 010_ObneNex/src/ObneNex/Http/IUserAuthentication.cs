@@ -1,0 +1,8 @@
+namespace com.fennozo.ObneNex.Http
+{
+	public interface IUserAuthentication
+	{
+        string UserName { get; set; }
+        string Password { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace com.fennozo.ObneNex.Api.Responses
+{
+    internal class DataApiResponse
+    {
+        public object Data { get; set; }
+    }
+}

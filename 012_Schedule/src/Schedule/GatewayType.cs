@@ -1,0 +1,7 @@
+namespace com.fennozo.Gateway
+{
+    public enum GatewayType
+    {
+        BASIC
+    }
+}

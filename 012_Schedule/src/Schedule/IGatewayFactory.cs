@@ -1,0 +1,7 @@
+namespace com.fennozo.Gateway
+{
+    public interface IGatewayFactory
+    {
+        public abstract ProxyGateway Build();
+    }
+}

@@ -1,0 +1,11 @@
+using System.Net.Http;
+using com.fennozo.Gateway;
+using com.fennozo.CRSGlobals;
+
+namespace com.fennozo.CRSSubscription
+{
+    interface IActivationFactory
+    {
+        Activation Build(ActivationInformationStoreType informationStoreType, IHttpClientFactory httpClientFactory);
+    }
+}

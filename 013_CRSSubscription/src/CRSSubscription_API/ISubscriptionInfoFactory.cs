@@ -1,0 +1,7 @@
+namespace com.fennozo.CRSSubscription
+{
+    interface ISubscriptionInfoFactory
+    {
+        SubscriptionInfo Build(ISubscriptionInfoSettings settings);
+    }
+}

@@ -1,0 +1,9 @@
+namespace com.fennozo.CRSOCRSBusinessEntities
+{
+    public class NumberplateOCRMatchViewModel
+    {
+        public string RegistrationMatch { get; set; }
+
+        public float? Confidence { get; set; }
+    }
+}

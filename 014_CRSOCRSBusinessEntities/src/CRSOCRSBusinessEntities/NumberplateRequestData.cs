@@ -1,0 +1,13 @@
+namespace com.fennozo.CRSOCRSBusinessEntities
+{
+    public class NumberplateRequestData
+    {
+        public string IDCode { get; set; }
+
+        public int Locale { get; set; }
+
+        public int Country { get; set; }
+
+        public string CountryState { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace com.fennozo.CRSOCRSBusinessEntities
+{
+    public class NumberplateRequestEncodedData : NumberplateRequestData
+    {
+        public string ImageBytes { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace com.fennozo.CRSOCRSBusinessEntities
+{
+    public class OCRNumberplateBytesFileData : OCRNumberplateFileData
+    {
+        public string ImageBytes { get; set; }
+
+    }
+}

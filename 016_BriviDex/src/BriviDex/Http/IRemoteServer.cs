@@ -1,0 +1,8 @@
+namespace com.fennozo.BriviDex.Http
+{
+    internal interface IRemoteServer
+    {
+        string Address { get; }
+        IUserAuthentication Authentication { get; }
+    }
+}
