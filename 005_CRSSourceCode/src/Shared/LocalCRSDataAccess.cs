@@ -7,13 +7,15 @@ using System.Threading.Tasks;
 using com.fennozo.CRSData.Local.Models;
 using com.fennozo.CRSGlobals;
 using com.fennozo.CRSGlobals.Constants.Enums;
-using com.fennozo.CRSGlobals.Datastructures;
 using com.fennozo.CRSGlobals.Models;
 using NLog;
-using Extensions = com.fennozo.CRSGlobals.Extensions;
 using Make = com.fennozo.CRSData.Local.Models.Make;
 using Model = com.fennozo.CRSData.Local.Models.Model;
 using ModelInfo = com.fennozo.CRSData.Local.Models.ModelInfo;
+using ExtraModelInfo = com.fennozo.CRSData.Local.Models.ExtraModelInfo;
+using BodyStyleInfo = com.fennozo.CRSData.Local.Models.BodyStyleInfo;
+using RooftopType = com.fennozo.CRSData.Local.Models.RooftopType;
+using Vehicle = com.fennozo.CRSData.Local.Models.Vehicle;
 using SQLite;
 
 namespace com.fennozo.CRSData.Local
@@ -585,7 +587,7 @@ ORDER BY
 
         async public Task<List<com.fennozo.CRSData.Local.Models.BodyStyle>> GetBodyStyles(CRSGlobals.Models.Make make, CRSGlobals.Models.Model model, ModelInfo modelInfo, ExtraModelInfo extraModelInfo, VehicleType vehicleType, DBRegion region, CancellationToken cancellationToken)
         {
-            var asyncDB = new SQLiteAsyncConnection(_dbPath, flags: SQLiteOpenFlags.ReadOnly, storeDateTimeAsTicks: true);
+            var asyncDB = new SQLiteAsyncConnection(_dbPath, openFlags: SQLiteOpenFlags.ReadOnly, storeDateTimeAsTicks: true);
 
             var bodyStyles = await asyncDB.QueryAsync<com.fennozo.CRSData.Local.Models.BodyStyle>(@$"SELECT DISTINCT
   bodyStyles.style_{_lngAbbr} AS Name
@@ -1035,25 +1037,25 @@ WHERE
         {
             return locale switch
             {
-                CRSLocale.Dutch => "nld",
-                CRSLocale.German => "ger",
-                CRSLocale.French => "fra",
-                CRSLocale.Spanish => "esp",
-                CRSLocale.Portugese => "por",
-                CRSLocale.Italian => "ita",
-                CRSLocale.Polish => "pol",
-                CRSLocale.Czech => "cze",
-                CRSLocale.Swedish => "swe",
-                CRSLocale.Danish => "dan",
-                CRSLocale.Norwegian => "nor",
-                CRSLocale.Finnish => "fin",
-                CRSLocale.Hungarian => "hun",
-                CRSLocale.Croatian => "hrv",
-                CRSLocale.Hebrew => "heb",
-                CRSLocale.Slovenean => "slv",
-                CRSLocale.Russian => "rus",
-                CRSLocale.Arabic => "ara",
-                CRSLocale.Ukrainian => "ukr",
+                CRSLocale.LOCALE_NLD => "nld",
+                CRSLocale.LOCALE_GER => "ger",
+                CRSLocale.LOCALE_FRA => "fra",
+                CRSLocale.LOCALE_ESP => "esp",
+                CRSLocale.LOCALE_POR => "por",
+                CRSLocale.LOCALE_ITA => "ita",
+                CRSLocale.LOCALE_POL => "pol",
+                CRSLocale.LOCALE_CZE => "cze",
+                CRSLocale.LOCALE_SWE => "swe",
+                CRSLocale.LOCALE_DAN => "dan",
+                CRSLocale.LOCALE_NOR => "nor",
+                CRSLocale.LOCALE_FIN => "fin",
+                CRSLocale.LOCALE_HUN => "hun",
+                CRSLocale.LOCALE_HRV => "hrv",
+                CRSLocale.LOCALE_HEB => "heb",
+                CRSLocale.LOCALE_SLV => "slv",
+                CRSLocale.LOCALE_RUS => "rus",
+                CRSLocale.LOCALE_ARA => "ara",
+                CRSLocale.LOCALE_UKR => "ukr",
                 _ => "enu",
             };
         }

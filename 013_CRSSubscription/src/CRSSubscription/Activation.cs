@@ -12,6 +12,7 @@ using System.Xml.Serialization;
 using com.fennozo.CRSAppConfiguration;
 using com.fennozo.CRSGlobals;
 using com.fennozo.CRSGlobals.Constants;
+using Enums = com.fennozo.CRSGlobals.Constants.Enums;
 using com.fennozo.Gateway;
 using com.fennozo.CRSSubscription.Extensions;
 using System.Threading.Tasks;
@@ -202,13 +203,13 @@ namespace com.fennozo.CRSSubscription
                     }
                     else
                     {
-                        error = (int)Error.SUBSCRIPTION_SERVICE_NOT_AVAILABLE;
+                        error = (int)CRSSubscriptionErrors.AS_SSR_NOT_SUCCESS_RESPONSE;
                         error = 22000 + (int)response.StatusCode;
                     }
                 }
                 catch (Exception)
                 {
-                    error = (int)Error.SUBSCRIPTION_SERVICE_REACH_FAILED;
+                    error = (int)CRSSubscriptionErrors.AS_SSR_GENERAL_FAILURE;
                 }
             }
             return error;
@@ -377,7 +378,7 @@ namespace com.fennozo.CRSSubscription
                     }
                     break;
                 default:
-                    error = (int)Error.ACTIVATION_ACTIVATEASYNC_INVALID_SOURCE;
+                    error = (int)CRSSubscriptionErrors.AS_ACT_INVALID_SOURCE;
                     break;
             }
             return error;
@@ -680,12 +681,12 @@ namespace com.fennozo.CRSSubscription
                     }
                     else
                     {
-                        error = (int)Error.UPDATE_CLIENT_INFO_INVALID_HTTP_RESPONSE_STATUS;
+                        error = (int)CRSSubscriptionErrors.ACT_UCI_NOT_SUCCESS_RESPONSE;
                     }
                 }
                 catch (Exception)
                 {
-                    error = (int)Error.UPDATE_CLIENT_INFO_REACH_FAILED;
+                    error = (int)CRSSubscriptionErrors.ACT_UCI_GENERAL_FAILURE;
                 }
             }
 
@@ -933,11 +934,11 @@ namespace com.fennozo.CRSSubscription
                     case 3:
                         if (string.IsNullOrWhiteSpace(calculatedActivationCode))
                         {
-                            error = (int)Error.CALCULATEACTIVATIONCODE_EMPTY_CALCULATEDACTIVATIONCODE;
+                            error = (int)CRSSubscriptionErrors.ACT_CCAC_EMPTY_ACTIVATION_CODE;
                         }
                         else if (string.IsNullOrWhiteSpace(securityKey))
                         {
-                            error = (int)Error.CALCULATEACTIVATIONCODE_EMPTY_SECURITYKEY;
+                            error = (int)CRSSubscriptionErrors.ACT_CCAC_EMPTY_SECURITY_KEY;
                         }
                         break;
                     case 4:
@@ -1128,7 +1129,7 @@ namespace com.fennozo.CRSSubscription
             SubscriptionInfo subscriptionInfo = null;
             string activationCode = string.Empty;
             BoolResult infoBR = null;
-            Enums.ErrorActions errorAction = Enums.ErrorActions.ERROR_ACTION_NONE;
+            Enums.ErrorActions errorAction = Enums.ErrorActions.NO_ACTION;
             int step = 1;
             int error = 0;
             int numOfSteps = 8;
@@ -1153,12 +1154,12 @@ namespace com.fennozo.CRSSubscription
                             }
                             else
                             {
-                                error = (int)Error.SHOULDACTIVATE_NO_SUBSCRIPTION_INFO_OBJECT;
+                                error = (int)CRSSubscriptionErrors.ACT_SA_INVALID_INFO_FILE_OBJECT;
                             }
                         }
                         else
                         {
-                            error = (int)Error.SHOULDACTIVATE_STORE_SETTINGS_NULL;
+                            error = (int)CRSSubscriptionErrors.ACT_SA_EMPTY_SETTINGS_OBJECT;
                         }
 
                         break;
@@ -1168,7 +1169,7 @@ namespace com.fennozo.CRSSubscription
                         {
                             if (subscriptionInfo == null)
                             {
-                                error = (int)Error.SHOULDACTIVATE_SOURCELOADED_NULL;
+                                error = (int)CRSSubscriptionErrors.ACT_SA_SUBSCRIPTIONINFO_NULL;
                             }
                             else
                             {
@@ -1188,7 +1189,7 @@ namespace com.fennozo.CRSSubscription
                         error = infoBR.Error;
                         if (error == 0 && infoBR.Result)
                         {
-                            error = (int) Error.SUBSCRIPTIONINFO_INFOISCOMPROMISED;
+                            error = (int) CRSSubscriptionErrors.ACT_SA_SUBSCRIPTION_INFO_COMPROMISED;
                         }
 
                         break;
@@ -1197,13 +1198,13 @@ namespace com.fennozo.CRSSubscription
                         switch (subscriptionInfo.LicenseType)
                         {
                             case LicenseType.UNKNOWN:
-                                error = (int) Error.SHOULDACTIVATE_LICENSETYPEUNKNOWN;
+                                error = (int) CRSSubscriptionErrors.ACT_SA_UNKNOWN_LICENSE_TYPE;
                                 break;
                             case LicenseType.SINGLESEAT:
                             case LicenseType.SITE:
                                 break;
                             default:
-                                error = (int) Error.SHOULDACTIVATE_LICENSETYPEMISSMATCH;
+                                error = (int) CRSSubscriptionErrors.ACT_SA_DEFAULT_LICENSE_TYPE;
                                 break;
                         }
 
@@ -1226,33 +1227,33 @@ namespace com.fennozo.CRSSubscription
                         {
                             if (string.IsNullOrWhiteSpace(subscriptionInfo.LicenseCode))
                             {
-                                error = (int) Error.SHOULDACTIVATE_LICENSECODEINCOMPLETE;
+                                error = (int) CRSSubscriptionErrors.ACT_SA_SITE_EMPTY_LICENSE_CODE;
                             }
                             else if (string.IsNullOrWhiteSpace(subscriptionInfo.ActivationCode))
                             {
-                                error = (int) Error.SHOULDACTIVATE_ACTIVATIONCODEINCOMPLETE;
+                                error = (int) CRSSubscriptionErrors.ACT_SA_SITE_EMPTY_ACTIVATION_CODE;
                             }
                             else if (subscriptionInfo.EndDate == DateTime.MinValue)
                             {
-                                error = (int) Error.SHOULDACTIVATE_ENDDATEINCOMPLETE;
+                                error = (int) CRSSubscriptionErrors.ACT_SA_SITE_EMPTY_END_DATE;
                             }
                             else if (string.IsNullOrWhiteSpace(subscriptionInfo.DeviceID))
                             {
-                                error = (int) Error.SHOULDACTIVATE_DEVICEIDINCOMPLETE;
+                                error = (int) CRSSubscriptionErrors.ACT_SA_SITE_EMPTY_DEVICEID;
                             }
                         }
                         else
                         {
                             if (!identificationCode.Equals(subscriptionInfo.DeviceID))
                             {
-                                error = (int) Error.SHOULDACTIVATE_DEVICEIDMISSMATCH;
+                                error = (int) CRSSubscriptionErrors.ACT_SA_ID_CODE_NOT_EQUAL;
                             }
                             else
                             {
                                 error = CalculateCompleteActivationCode(out activationCode);
                                 if (error == 0 && !subscriptionInfo.ActivationCode.Equals(activationCode))
                                 {
-                                    error = (int) Error.SHOULDACTIVATE_ACTIVATIONCODEMISSMATCH;
+                                    error = (int) CRSSubscriptionErrors.ACT_SA_SITE_ACTIVATION_CODE_NOT_EQUAL;
                                 }
                             }
                         }
@@ -1264,10 +1265,10 @@ namespace com.fennozo.CRSSubscription
                             case LicenseValidity.GRACE:
                                 break;
                             case LicenseValidity.EXPIRED:
-                                error = (int) Error.SHOULDACTIVATE_LICENSEEXPIRED;
+                                error = (int) CRSSubscriptionErrors.ACT_SA_ENDDATE_IS_EXPIRED;
                                 break;
                             case LicenseValidity.UNKNOWN:
-                                error = (int) Error.SHOULDACTIVATE_LICENSEVALIDITYUNKNOWN;
+                                error = (int) CRSSubscriptionErrors.ACT_SA_UNKNOWN_LICENSE_STATUS;
                                 break;
                         }
 
@@ -1275,7 +1276,7 @@ namespace com.fennozo.CRSSubscription
                     case 7:
                         if (!subscriptionInfo.HasValidActivationDate())
                         {
-                            error = (int) Error.SHOULDACTIVATE_INVALIDACTIVATIONDATE;
+                            error = (int) CRSSubscriptionErrors.ACT_SA_INVALID_ACTIVATION_DATE;
                         }
 
                         break;
@@ -1289,7 +1290,7 @@ namespace com.fennozo.CRSSubscription
             {
                 shouldActivate = true;
                 await removeInfo();
-                errorAction = Enums.ErrorActions.ERROR_ACTION_REMITEMSTODELETE;
+                errorAction = Enums.ErrorActions.ACTIVATION_DELETED;
             }
             else if (sourceExist && error == 0)
             {
@@ -1886,7 +1887,7 @@ namespace com.fennozo.CRSSubscription
                             productHexBuilder.Append(part2[3]);
 
                             productIdentifier = (Enums.CRSProduct) Int32.Parse(productHexBuilder.ToString());
-                            if (productID != Enums.CRSProduct.CRSProductUnknown && productID != productIdentifier)
+                            if (productID != Enums.CRSProduct.CRS_PRODUCTID_UKNOWN && productID != productIdentifier)
                             {
                                 step = numOfSteps;
                             }
@@ -1917,7 +1918,7 @@ namespace com.fennozo.CRSSubscription
                         {
                             if (_source == Source.OFFLINE)
                             {
-                                if (_activationInfo.ParentProduct != Enums.CRSProduct.CRSProductUnknown)
+                                if (_activationInfo.ParentProduct != Enums.CRSProduct.CRS_PRODUCTID_UKNOWN)
                                 {
                                     parentProductIdentifier = _activationInfo.ParentProduct;
                                 }
@@ -2053,7 +2054,7 @@ namespace com.fennozo.CRSSubscription
 
                                     subscriptionInfo.CompanyName = companyName;
 
-                                    if (parentProductIdentifier != Enums.CRSProduct.CRSProductUnknown)
+                                    if (parentProductIdentifier != Enums.CRSProduct.CRS_PRODUCTID_UKNOWN)
                                     {
                                         subscriptionInfo.ParentProduct = parentProductIdentifier;
                                     }
@@ -2286,7 +2287,7 @@ namespace com.fennozo.CRSSubscription
             return value;
         }
 
-        private void setActivationInfo(ActivationInformation activationInfo, string requestAction)
+        private protected void setActivationInfo(ActivationInformation activationInfo, string requestAction)
         {
             _activationInfo = activationInfo;
             _activationInfo.SetRequestAction(requestAction);

@@ -10,7 +10,7 @@ internal class ActivationMainFactory : IActivationFactory
         // Gateway type is set to Online for all products as default. 
         Activation activation = new(httpClientFactory)
         {
-            CRSActivationGateway = GatewayFactory.Build(GatewayType.Online),
+            CRSActivationGateway = GatewayFactory.Build(GatewayType.BASIC),
             StoreSettings = new SubscriptionInfoXMLSettings()
         };
 

@@ -14,7 +14,7 @@ public class ActivationInformation
         }
     }
     public string LicenseCode { get; set; } = string.Empty;
-    public CRSProduct Product { get; set; } = CRSProduct.NONE;
+    public CRSProduct Product { get; set; } = CRSProduct.CRS_PRODUCTID_UKNOWN;
     public string? IDCode { get; set; }
     public int RenewalCount { get; set; } = 0;
     public string MachineCode { get; set; } = string.Empty;
@@ -27,13 +27,13 @@ public class ActivationInformation
     public string Organisation { get; set; } = string.Empty;
     public string CompleteActivationCode { get; set; } = string.Empty;
     public string ParentLicenseCode { get; set; } = string.Empty;
-    public PlatformOS Platform { get; set; } = PlatformOS.Windows;
+    public PlatformOS Platform { get; set; } = PlatformOS.WINDOWS;
     public string? WindowsID { get; set; }
     public string IPAddress { get; set; } = string.Empty;
     public string MacAddress { get; set; } = string.Empty;
     public DeviceType DeviceType { get; set; }
     public string ModelName { get; set; } = string.Empty;
-    public CRSProduct ParentProduct { get; set; } = CRSProduct.NONE;
+    public CRSProduct ParentProduct { get; set; } = CRSProduct.CRS_PRODUCTID_UKNOWN;
     public LicenseType? InternalLicenseType { get; set; }
 
     public void SetRequestAction(string action)
@@ -89,7 +89,7 @@ public class ActivationInformation
     private XElement generateProductIDElement(XNamespace nameSpace)
     {
         XElement element = null;
-        if (Product == CRSProduct.NONE)
+        if (Product == CRSProduct.CRS_PRODUCTID_UKNOWN)
         {
             element = new XElement("ProductID", new XAttribute(nameSpace + "nil", "true"));
         }
@@ -103,7 +103,7 @@ public class ActivationInformation
     private string generateProdutElement()
     {
         string prodElement = string.Empty;
-        if (Product == CRSProduct.NONE)
+        if (Product == CRSProduct.CRS_PRODUCTID_UKNOWN)
         {
             prodElement = string.Format(CRSSubscriptionConstants.XML_ELEMENT_EMPTY, CRSSubscriptionConstants.XML_PRODUCTID_ELEMENT);
         }

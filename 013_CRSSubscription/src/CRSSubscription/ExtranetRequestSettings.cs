@@ -6,7 +6,7 @@ public class ExtranetRequestSettings
     public string? RequestAction { get; set; }
     public string? IDCode { get; set; }
     public string? LicenseCode { get; set; }
-    public CRSProduct Product { get; set; } = CRSProduct.NONE;
+    public CRSProduct Product { get; set; } = CRSProduct.CRS_PRODUCTID_UKNOWN;
     public CRSBuildType BuildType { get; set; }
     public string? Edition { get; set; }
     public string? SoftwareVersion { get; set; }

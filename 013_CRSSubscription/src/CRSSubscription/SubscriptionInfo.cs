@@ -11,7 +11,7 @@ public abstract class SubscriptionInfo
     public LicenseValidity LicenseValidity { get; set; }
     public CRSBuildType BuildType { get; set; }
     public string LicenseCode { get; set; } = string.Empty;
-    public CRSProduct Product { get; set; } = CRSProduct.NONE;
+    public CRSProduct Product { get; set; } = CRSProduct.CRS_PRODUCTID_UKNOWN;
     public string ActivationCode { get; set; } = string.Empty;
     public bool HasPreConfig { get; set; }
     public DateTime EndDate { get; set; }
@@ -39,7 +39,7 @@ public abstract class SubscriptionInfo
     public string ParentLicenseCode { get; set; } = string.Empty;
     public DateTime ParentEndDate { get; set; }
     public int ParentRenewalCount { get; set; }
-    public CRSProduct ParentProduct { get; set; } = CRSProduct.NONE;
+    public CRSProduct ParentProduct { get; set; } = CRSProduct.CRS_PRODUCTID_UKNOWN;
     public LicenseType? InternalLicenseType { get; set; }
 
     public SubscriptionInfo(ISubscriptionInfoReader infoReader, ISubscriptionInfoWriter infoWriter)
@@ -148,10 +148,10 @@ public abstract class SubscriptionInfo
     {
         switch (Product)
         {
-            case CRSProduct.CRS_LITE:
-            case CRSProduct.IPC_LITE:
-            case CRSProduct.PCC_LITE:
-            case CRSProduct.CRS_CNC_LITE:
+            case CRSProduct.CRS_PRODUCTID_STD_LITE:
+            case CRSProduct.CRS_PRODUCTID_RDW_LITE:
+            case CRSProduct.CRS_PRODUCTID_VIN_LITE:
+            case CRSProduct.CRS_PRODUCTID_RDW_PLUS_LITE:
                 return true;
             default:
                 return false;

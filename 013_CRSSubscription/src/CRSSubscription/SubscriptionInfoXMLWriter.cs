@@ -74,7 +74,7 @@ namespace com.fennozo.CRSSubscription
                             }
 
                             // PARENT LICENSE INFO
-                            if (info.Product == CRSGlobals.Constants.Enums.CRSProduct.CRS_MOBILITY_BACKUP_AND_RESTORE)
+                            if (info.Product == CRSGlobals.Constants.Enums.CRSProduct.CRSLimsReportAnalyzer)
                             {
                                 if (!string.IsNullOrWhiteSpace(info.ParentLicenseCode))
                                 {
@@ -94,7 +94,7 @@ namespace com.fennozo.CRSSubscription
                                         new XElement("ParentRenewalCount", info.ParentRenewalCount));
                                 }
 
-                                if (info.ParentProduct != CRSGlobals.Constants.Enums.CRSProduct.CRS_UNKNOWN)
+                                if (info.ParentProduct != CRSGlobals.Constants.Enums.CRSProduct.CRS_PRODUCTID_UKNOWN)
                                 {
                                     subscriptionInfoElement.Add(
                                         new XElement("ParentProduct", info.ParentProduct));

@@ -34,7 +34,7 @@ namespace com.fennozo.CRSSubscription
         {
             if (HasValueInternalLicenseType())
             {
-                if ((uint)SubscriptionInfo.InternalLicenseType == (uint)LicenseType.LICENSE_TYPE_SINGLE)
+                if ((uint)SubscriptionInfo.InternalLicenseType == (uint)LicenseType.SINGLESEAT)
                 {
                     return true;
                 }
@@ -46,7 +46,7 @@ namespace com.fennozo.CRSSubscription
         {
             if (HasValueInternalLicenseType())
             {
-                if ((uint)SubscriptionInfo.InternalLicenseType == (uint)LicenseType.LICENSE_TYPE_SITE)
+                if ((uint)SubscriptionInfo.InternalLicenseType == (uint)LicenseType.SITE)
                 {
                     return true;
                 }

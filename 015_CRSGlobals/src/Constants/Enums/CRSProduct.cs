@@ -17,4 +17,5 @@ public enum CRSProduct
     CRS_PRODUCTID_RDW_PLUS    = 33,
     CRS_PRODUCTID_RDW_PLUS_LITE = 34,
     CRS_PRODUCTID_CRSVIEWER   = 35,
+    CRSLimsReportAnalyzer     = 36,
 }

@@ -1,0 +1,6 @@
+namespace com.fennozo.DrasaZo.Models
+{
+    public class DatabaseInfoFile : UpdateFile
+    {
+    }
+}

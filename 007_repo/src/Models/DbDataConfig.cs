@@ -1,0 +1,8 @@
+using com.fennozo.UpdateBusinessEntities;
+
+namespace com.fennozo.DrasaZo.Models
+{
+    public class DbDataConfig : DataConfigViewModel, IDataConfig
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace com.fennozo.DrasaZo.Models
+{
+    public class InitialDataFile : UpdateFile
+    {
+    }
+}
