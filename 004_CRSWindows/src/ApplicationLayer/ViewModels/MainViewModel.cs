@@ -888,37 +888,37 @@ namespace com.fennozo.CRS.Windows.ViewModels
 				case PageViewModelID.MANUAL_SELECTION_VIEWMODEL:
 					switch (Models.CRSVehicle.Instance.VehicleType)
 					{
-						case VehicleType.CAR:
+						case VehicleType.VEHICLE_TYPE_CAR:
 							this.CurrentHeader = Resource.MENU_ITEM_CARS_VANS;
 							break;
-						case VehicleType.TRUCK:
+						case VehicleType.VEHICLE_TYPE_TRUCK:
 							this.CurrentHeader = Resource.MENU_ITEM_TRUCKS;
 							break;
-						case VehicleType.BUS:
+						case VehicleType.VEHICLE_TYPE_BUS:
 							this.CurrentHeader = Resource.MENU_ITEM_BUSES;
 							break;
-						case VehicleType.CAMPER:
+						case VehicleType.VEHICLE_TYPE_CAMPER:
 							this.CurrentHeader = Resource.MENU_ITEM_CAMPERS;
 							break;
-						case VehicleType.SPECIAL_VEHICLE:
+						case VehicleType.VEHICLE_TYPE_SPECIAL:
 							this.CurrentHeader = Resource.MENU_ITEM_SPECIAL_VEHICLES;
 							break;
-						case VehicleType.MOTOR:
+						case VehicleType.VEHICLE_TYPE_MOTOR:
 							this.CurrentHeader = Resource.MENU_ITEM_MOTORS;
 							break;
-						case VehicleType.ENERGY_STORAGE_SYSTEMS:
+						case VehicleType.VEHICLE_TYPE_ENERGY_STORAGE_SYSTEMS:
 							this.CurrentHeader = Resource.MENU_ITEM_ENERGY_STORAGE_SYSTEMS;
 							break;
-						case VehicleType.AGRICULTURAL_VEHICLE:
+						case VehicleType.VEHICLE_TYPE_AGRICULTURAL_VEHICLE:
 							this.CurrentHeader = Resource.MENU_ITEM_AGRICULTURAL_VEHICLES;
 							break;
-						case VehicleType.CONSTRUCTION_VEHICLE:
+						case VehicleType.VEHICLE_TYPE_CONSTRUCTION_VEHICLE:
 							this.CurrentHeader = Resource.MENU_ITEM_CONSTRUCTION_VEHICLES;
 							break;
-						case VehicleType.VESSELS:
+						case VehicleType.VEHICLE_TYPE_VESSEL:
 							this.CurrentHeader = Resource.MENU_ITEM_VESSELS;
 							break;
-						case VehicleType.TRAILER:
+						case VehicleType.VEHICLE_TYPE_TRAILER:
 							this.CurrentHeader = Resource.MENU_ITEM_TRAILERS;
 							break;
 						default:
@@ -1222,63 +1222,63 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
 		private void OnGoManualCarSelection(object obj)
 		{
-			Models.CRSVehicle.Instance.VehicleType = VehicleType.CAR;
+			Models.CRSVehicle.Instance.VehicleType = VehicleType.VEHICLE_TYPE_CAR;
 			changeView(PageViewModelID.MANUAL_SELECTION_VIEWMODEL);
 		}
 
 		private void OnGoManualTruckSelection(object obj)
 		{
-			Models.CRSVehicle.Instance.VehicleType = VehicleType.TRUCK;
+			Models.CRSVehicle.Instance.VehicleType = VehicleType.VEHICLE_TYPE_TRUCK;
 			changeView(PageViewModelID.MANUAL_SELECTION_VIEWMODEL);
 		}
 
 		private void OnGoManualBusSelection(object obj)
 		{
-			Models.CRSVehicle.Instance.VehicleType = VehicleType.BUS;
+			Models.CRSVehicle.Instance.VehicleType = VehicleType.VEHICLE_TYPE_BUS;
 			changeView(PageViewModelID.MANUAL_SELECTION_VIEWMODEL);
 		}
 
 		private void OnGoManualSpecialVehicleSelection(object obj)
 		{
-			Models.CRSVehicle.Instance.VehicleType = VehicleType.SPECIAL_VEHICLE;
+			Models.CRSVehicle.Instance.VehicleType = VehicleType.VEHICLE_TYPE_SPECIAL;
 			changeView(PageViewModelID.MANUAL_SELECTION_VIEWMODEL);
 		}
 
 		private void OnGoManualMotorSelection(object obj)
 		{
-			Models.CRSVehicle.Instance.VehicleType = VehicleType.MOTOR;
+			Models.CRSVehicle.Instance.VehicleType = VehicleType.VEHICLE_TYPE_MOTOR;
 			changeView(PageViewModelID.MANUAL_SELECTION_VIEWMODEL);
 		}
 
 		private void OnGoManualEnergyStorageSystemsSelection(object obj)
 		{
-			Models.CRSVehicle.Instance.VehicleType = VehicleType.ENERGY_STORAGE_SYSTEMS;
+			Models.CRSVehicle.Instance.VehicleType = VehicleType.VEHICLE_TYPE_ENERGY_STORAGE_SYSTEMS;
 			changeView(PageViewModelID.MANUAL_SELECTION_VIEWMODEL);
 		}
 
 		private void OnGoManualCamperSelection(object obj)
 		{
-			Models.CRSVehicle.Instance.VehicleType = VehicleType.CAMPER;
+			Models.CRSVehicle.Instance.VehicleType = VehicleType.VEHICLE_TYPE_CAMPER;
 			changeView(PageViewModelID.MANUAL_SELECTION_VIEWMODEL);
 		}
 		private void OnGoManualAgriculturalVehiclesSelection(object obj)
 		{
-			Models.CRSVehicle.Instance.VehicleType = VehicleType.AGRICULTURAL_VEHICLE;
+			Models.CRSVehicle.Instance.VehicleType = VehicleType.VEHICLE_TYPE_AGRICULTURAL_VEHICLE;
 			changeView(PageViewModelID.MANUAL_SELECTION_VIEWMODEL);
 		}
 		private void OnGoManualConstructionVehiclesSelection(object obj)
 		{
-			Models.CRSVehicle.Instance.VehicleType = VehicleType.CONSTRUCTION_VEHICLE;
+			Models.CRSVehicle.Instance.VehicleType = VehicleType.VEHICLE_TYPE_CONSTRUCTION_VEHICLE;
 			changeView(PageViewModelID.MANUAL_SELECTION_VIEWMODEL);
 		}
 		private void OnGoManualVesselsSelection(object obj)
 		{
-			Models.CRSVehicle.Instance.VehicleType = VehicleType.VESSELS;
+			Models.CRSVehicle.Instance.VehicleType = VehicleType.VEHICLE_TYPE_VESSEL;
 			changeView(PageViewModelID.MANUAL_SELECTION_VIEWMODEL);
 		}
 		private void OnGoManualTrailersSelection(object obj)
 		{
-			Models.CRSVehicle.Instance.VehicleType = VehicleType.TRAILER;
+			Models.CRSVehicle.Instance.VehicleType = VehicleType.VEHICLE_TYPE_TRAILER;
 			changeView(PageViewModelID.MANUAL_SELECTION_VIEWMODEL);
 		}
 
@@ -1393,7 +1393,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 		{
 			if (obj == null)
 			{
-				obj = FailedResultMessage.NullFailedResultMessage.Instance;
+				obj = Models.FailedResultMessage.NullFailedResultMessage.Instance;
 			}
 
 			this.changeView(PageViewModelID.ACTIVATION_FAILURE_VIEWMODEL, obj);
@@ -1442,7 +1442,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 		{
 			if (obj == null)
 			{
-				obj = FailedResultMessage.NullFailedResultMessage.Instance;
+				obj = Models.FailedResultMessage.NullFailedResultMessage.Instance;
 			}
 
 			this.changeView(PageViewModelID.RENEWAL_FAILURE_VIEWMODEL, obj);
@@ -1472,7 +1472,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 		{
 			if (obj == null)
 			{
-				obj = ResetResultMessage.NullResetResultMessage.Instance;
+				obj = Models.Messages.ResetResultMessage.NullResetResultMessage.Instance;
 			}
 
 			this.changeView(PageViewModelID.UNSUBSCRIBE_VIEWMODEL, obj);
@@ -1482,7 +1482,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 		{
 			if (obj == null)
 			{
-				obj = ResetResultMessage.NullResetResultMessage.Instance;
+				obj = Models.Messages.ResetResultMessage.NullResetResultMessage.Instance;
 			}
 
 			this.changeView(PageViewModelID.UNSUBSCRIBE_FAILURE_VIEWMODEL, obj);

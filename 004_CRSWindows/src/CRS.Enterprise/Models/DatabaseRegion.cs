@@ -1,5 +1,5 @@
 using CRS.Fennozo.Resources.Windows;
-using com.fennozo.CRSGlobals.Constants;
+using Enums = com.fennozo.CRSGlobals.Constants.Enums;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -51,10 +51,10 @@ namespace com.fennozo.CRS.Windows.Models
         {
             _databaseRegionList = new List<DatabaseRegion>();
 
-            _databaseRegionList.Add(new DatabaseRegion(Enums.DBRegion.USA, Resource.DBREGION_USA));
-            _databaseRegionList.Add(new DatabaseRegion(Enums.DBRegion.EU, Resource.DBREGION_EU));
-            _databaseRegionList.Add(new DatabaseRegion(Enums.DBRegion.PAC, Resource.DBREGION_PAC));
-            _databaseRegionList.Add(new DatabaseRegion(Enums.DBRegion.UK, Resource.DBREGION_UK));
+            _databaseRegionList.Add(new DatabaseRegion(Enums.DBRegion.DB_REGION_USA, Resource.DBREGION_USA));
+            _databaseRegionList.Add(new DatabaseRegion(Enums.DBRegion.DB_REGION_EU, Resource.DBREGION_EU));
+            _databaseRegionList.Add(new DatabaseRegion(Enums.DBRegion.DB_REGION_PACIFIC, Resource.DBREGION_PAC));
+            _databaseRegionList.Add(new DatabaseRegion(Enums.DBRegion.DB_REGION_UK, Resource.DBREGION_UK));
         }
 
         public static string localisedDBRegion(Enums.DBRegion databaseRegion)
@@ -63,16 +63,16 @@ namespace com.fennozo.CRS.Windows.Models
             // Get DBRegion Name by enum value
             switch (databaseRegion)
             {
-                case Enums.DBRegion.USA:
+                case Enums.DBRegion.DB_REGION_USA:
                     _databaseRegionName = Resource.DBREGION_USA;
                     break;
-                case Enums.DBRegion.EU:
+                case Enums.DBRegion.DB_REGION_EU:
                     _databaseRegionName = Resource.DBREGION_EU;
                     break;
-                case Enums.DBRegion.PAC:
+                case Enums.DBRegion.DB_REGION_PACIFIC:
                     _databaseRegionName = Resource.DBREGION_PAC;
                     break;
-                case Enums.DBRegion.UK:
+                case Enums.DBRegion.DB_REGION_UK:
                     _databaseRegionName = Resource.DBREGION_UK;
                     break;
             }
@@ -85,16 +85,16 @@ namespace com.fennozo.CRS.Windows.Models
             // Get DBRegion Name by enum value
             switch (databaseRegion)
             {
-                case Enums.DBRegion.USA:
+                case Enums.DBRegion.DB_REGION_USA:
                     _databaseRegionName = "USA";
                     break;
-                case Enums.DBRegion.EU:
+                case Enums.DBRegion.DB_REGION_EU:
                     _databaseRegionName = "EU";
                     break;
-                case Enums.DBRegion.PAC:
+                case Enums.DBRegion.DB_REGION_PACIFIC:
                     _databaseRegionName = "PAC";
                     break;
-                case Enums.DBRegion.UK:
+                case Enums.DBRegion.DB_REGION_UK:
                     _databaseRegionName = "UK";
                     break;
             }

@@ -1,4 +1,4 @@
-using com.fennozo.CRSGlobals.Constants;
+using Enums = com.fennozo.CRSGlobals.Constants.Enums;
 using System;
 using System.Text;
 
@@ -7,8 +7,8 @@ namespace com.fennozo.CRS.Windows.Models
     public class CRSVehicle
     {
         private static CRSVehicle _instance = null;
-        Enums.DBRegion _vehicleRegion = Enums.DBRegion.EU;
-        Enums.VehicleType _vehicleType = Enums.VehicleType.CarVan;
+        Enums.DBRegion _vehicleRegion = Enums.DBRegion.DB_REGION_EU;
+        Enums.VehicleType _vehicleType = Enums.VehicleType.VEHICLE_TYPE_CAR;
         string _vehicleLanguageCode = "";
         private com.fennozo.CRSGlobals.Models.Make _vehicleMake = null;
         private com.fennozo.CRSGlobals.Models.Model _vehicleModel = null;
@@ -151,13 +151,13 @@ namespace com.fennozo.CRS.Windows.Models
                         {
                             switch (_vehicleType)
                             {
-                                case Enums.VehicleType.CarVan:
+                                case Enums.VehicleType.VEHICLE_TYPE_CAR:
                                     choosenVehicleType = global::CRS.Fennozo.Resources.Windows.Resource.MENU_ITEM_CARS_VANS;
                                     break;
-                                case Enums.VehicleType.Truck:
+                                case Enums.VehicleType.VEHICLE_TYPE_TRUCK:
                                     choosenVehicleType = global::CRS.Fennozo.Resources.Windows.Resource.MENU_ITEM_TRUCKS;
                                     break;
-                                case Enums.VehicleType.Bus:
+                                case Enums.VehicleType.VEHICLE_TYPE_BUS:
                                     choosenVehicleType = global::CRS.Fennozo.Resources.Windows.Resource.MENU_ITEM_BUSES;
                                     break;
                             }
@@ -165,19 +165,19 @@ namespace com.fennozo.CRS.Windows.Models
                             // Get DBRegion Name by enum value
                             switch (_vehicleRegion)
                             {
-                                case Enums.DBRegion.EU:
+                                case Enums.DBRegion.DB_REGION_EU:
                                     choosenDBRegion = global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_EU;
                                     break;
-                                case Enums.DBRegion.PAC:
+                                case Enums.DBRegion.DB_REGION_PACIFIC:
                                     choosenDBRegion = global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_PAC;
                                     break;
-                                case Enums.DBRegion.RSA:
+                                case Enums.DBRegion.DB_REGION_RSA:
                                     choosenDBRegion = global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_RSA;
                                     break;
-                                case Enums.DBRegion.UK:
+                                case Enums.DBRegion.DB_REGION_UK:
                                     choosenDBRegion = global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_UK;
                                     break;
-                                case Enums.DBRegion.USA:
+                                case Enums.DBRegion.DB_REGION_USA:
                                     choosenDBRegion = global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_USA;
                                     break;
                             }
@@ -273,7 +273,7 @@ namespace com.fennozo.CRS.Windows.Models
         {
             switch (selectionLevel)
             {
-                case Enums.SelectionLevel.VehicleType: // -1 
+                case Enums.SelectionLevel.SELECTIONLEVEL_DEFAULT: // -1 
                     VehicleMake = null;
                     VehicleModel = null;
                     VehicleModelInfo = null;
@@ -285,7 +285,7 @@ namespace com.fennozo.CRS.Windows.Models
                     ModelRecId = null;
                     IsAuthorizedForRescueSheet = true;
                     break;
-                case Enums.SelectionLevel.VehicleMake: // 0
+                case Enums.SelectionLevel.SELECTIONLEVEL_MAKE: // 0
                     VehicleModel = null;
                     VehicleModelInfo = null;
                     VehicleExtraModelInfo = null;
@@ -296,7 +296,7 @@ namespace com.fennozo.CRS.Windows.Models
                     ModelRecId = null;
                     IsAuthorizedForRescueSheet = true;
                     break;
-                case Enums.SelectionLevel.VehicleModel: // 1
+                case Enums.SelectionLevel.SELECTIONLEVEL_MODEL: // 1
                     VehicleModelInfo = null;
                     VehicleExtraModelInfo = null;
                     VehicleBodyStyle = null;
@@ -306,7 +306,7 @@ namespace com.fennozo.CRS.Windows.Models
                     ModelRecId = null;
                     IsAuthorizedForRescueSheet = true;
                     break;
-                case Enums.SelectionLevel.VehicleModelInfo: // 2
+                case Enums.SelectionLevel.SELECTIONLEVEL_MODEL_INFO: // 2
                     VehicleExtraModelInfo = null;
                     VehicleBodyStyle = null;
                     VehicleBodyStyleInfo = null;
@@ -316,7 +316,7 @@ namespace com.fennozo.CRS.Windows.Models
                     IsAuthorizedForRescueSheet = true;
                     break;
 
-                case Enums.SelectionLevel.BodyStyle: // 3
+                case Enums.SelectionLevel.SELECTIONLEVEL_EXTRA_MODEL_INFO: // 3
                     VehicleBodyStyle = null;
                     VehicleBodyStyleInfo = null;
                     VehicleRooftopType = null;
@@ -324,20 +324,20 @@ namespace com.fennozo.CRS.Windows.Models
                     ModelRecId = null;
                     IsAuthorizedForRescueSheet = true;
                     break;
-                case Enums.SelectionLevel.BodyStyleInfo:
+                case Enums.SelectionLevel.SELECTIONLEVEL_BODY_STYLE:
                     VehicleBodyStyleInfo = null;
                     VehicleRooftopType = null;
                     VehicleModelYear = null;
                     ModelRecId = null;
                     IsAuthorizedForRescueSheet = true;
                     break;
-                case Enums.SelectionLevel.RooftopType:
+                case Enums.SelectionLevel.SELECTIONLEVEL_BODY_STYLE_INFO:
                     VehicleRooftopType = null;
                     VehicleModelYear = null;
                     ModelRecId = null;
                     IsAuthorizedForRescueSheet = true;
                     break;
-                case Enums.SelectionLevel.ModelYear:
+                case Enums.SelectionLevel.SELECTIONLEVEL_ROOFTOP_TYPE:
                     VehicleModelYear = null;
                     ModelRecId = null;
                     IsAuthorizedForRescueSheet = true;

@@ -377,7 +377,7 @@ namespace com.fennozo.CRS.Windows.Services
                 UIVisibilityHelperFunctions.BringApplicationToForeGround();
 
                 // Use StartupUri functions to decide process of URI
-                if (StartupUri.ValidateStartupUri(message, ref errorMessage, _activationHelperFunctions.Activation.SubscriptionInfo.Product))
+                if (StartupUri.ValidateStartupUri(message, out errorMessage, _activationHelperFunctions.Activation.SubscriptionInfo.Product))
                 {
                     await _startupUriService.ProcessStartUpUriAsync(new Uri(message));
                 }

@@ -183,15 +183,15 @@ namespace com.fennozo.CRS.Windows.Telemetry
     {
       switch(region)
       {
-        case DBRegion.USA:
+        case DBRegion.DB_REGION_USA:
           return Solmevel.OtelSemConv.Metrics.DataReleaseRegion.Usa;
-        case DBRegion.EU:
+        case DBRegion.DB_REGION_EU:
           return Solmevel.OtelSemConv.Metrics.DataReleaseRegion.Eu;
-        case DBRegion.PACIFIC:
+        case DBRegion.DB_REGION_PACIFIC:
           return Solmevel.OtelSemConv.Metrics.DataReleaseRegion.Pacific;
-        case DBRegion.RSA:
+        case DBRegion.DB_REGION_RSA:
           return Solmevel.OtelSemConv.Metrics.DataReleaseRegion.Rsa;
-        case DBRegion.UK:
+        case DBRegion.DB_REGION_UK:
           return Solmevel.OtelSemConv.Metrics.DataReleaseRegion.Uk;
       }
       return null;

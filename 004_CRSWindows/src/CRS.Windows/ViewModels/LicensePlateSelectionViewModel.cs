@@ -1147,19 +1147,19 @@ namespace com.fennozo.CRS.Windows.ViewModels
             {
                switch (vehicleRegion)
                {
-                  case DBRegion.EU:
+                  case DBRegion.DB_REGION_EU:
                      result.Description += $" ({Resource.DBREGION}: {Resource.DBREGION_EU})";
                      break;
-                  case DBRegion.USA:
+                  case DBRegion.DB_REGION_USA:
                      result.Description += $" ({Resource.DBREGION}: {Resource.DBREGION_USA})";
                      break;
-                  case DBRegion.UK:
+                  case DBRegion.DB_REGION_UK:
                      result.Description += $" ({Resource.DBREGION}: {Resource.DBREGION_UK})";
                      break;
-                  case DBRegion.PAC:
+                  case DBRegion.DB_REGION_PACIFIC:
                      result.Description += $" ({Resource.DBREGION}: {Resource.DBREGION_PAC})";
                      break;
-                  case DBRegion.SA:
+                  case DBRegion.DB_REGION_RSA:
                      result.Description += $" ({Resource.DBREGION}: {Resource.DBREGION_RSA})";
                      break;
                }

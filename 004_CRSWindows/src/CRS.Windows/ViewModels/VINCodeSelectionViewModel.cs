@@ -756,19 +756,19 @@ namespace com.fennozo.CRS.Windows.ViewModels
 					{
 						switch (dbRegion)
 						{
-							case DBRegion.Europe:
+							case DBRegion.DB_REGION_EU:
 								result.Description += $" ({global::CRS.Fennozo.Resources.Windows.Resource.DBREGION}: {global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_EU})";
 								break;
-							case DBRegion.NorthAmerica:
+							case DBRegion.DB_REGION_USA:
 								result.Description += $" ({global::CRS.Fennozo.Resources.Windows.Resource.DBREGION}: {global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_USA})";
 								break;
-							case DBRegion.UnitedKingdom:
+							case DBRegion.DB_REGION_UK:
 								result.Description += $" ({global::CRS.Fennozo.Resources.Windows.Resource.DBREGION}: {global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_UK})";
 								break;
-							case DBRegion.PacificAsia:
+							case DBRegion.DB_REGION_PACIFIC:
 								result.Description += $" ({global::CRS.Fennozo.Resources.Windows.Resource.DBREGION}: {global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_PAC})";
 								break;
-							case DBRegion.RestOfTheWorld:
+							case DBRegion.DB_REGION_RSA:
 								result.Description += $" ({global::CRS.Fennozo.Resources.Windows.Resource.DBREGION}: {global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_RSA})";
 								break;
 						}

@@ -1,6 +1,5 @@
 using com.fennozo.CRS.Windows.Controls;
 using com.fennozo.CRS.Windows.Models;
-using com.fennozo.CRS.Windows.Utils;
 using com.fennozo.CRS.Windows.ViewModels;
 using System;
 using System.Windows;

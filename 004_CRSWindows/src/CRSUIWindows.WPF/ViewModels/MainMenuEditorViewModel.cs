@@ -9,7 +9,6 @@ using com.fennozo.CRS.Windows.Models.Exceptions;
 using com.fennozo.CRS.Windows.Models.Preferences;
 using com.fennozo.CRS.Windows.Services.BackgroundManagement.BusinessServices;
 using com.fennozo.CRS.Windows.Services.Dialog.NotificationDialog.Interface;
-using com.fennozo.CRS.Windows.Utils.Configuration;
 using com.fennozo.CRSGlobals.Constants.Enums;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;

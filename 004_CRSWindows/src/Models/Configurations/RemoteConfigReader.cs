@@ -2,7 +2,7 @@ using com.fennozo.ConfigBusinessEntities;
 using com.fennozo.CallaLin;
 using com.fennozo.CallaLin.Api.Exceptions;
 using com.fennozo.CallaLin.Http;
-using CRSAppConfiguration;
+using com.fennozo.CRSAppConfiguration;
 using Newtonsoft.Json;
 using System;
 using System.Net.Http;

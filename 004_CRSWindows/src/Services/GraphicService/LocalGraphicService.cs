@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using com.fennozo.CRS.Windows.Models;
 using com.fennozo.CRS.Windows.Models.Exceptions;
 using com.fennozo.CRS.Windows.Extension;
-using com.fennozo.CRS.Windows.Services.DeviceInfo;
+using com.fennozo.CRS.Windows.Services;
 using com.fennozo.CRS.Windows.Services.FileSystem;
 using com.fennozo.CRS.Windows.HelperFunctions;
 using com.fennozo.CRS.Windows.Services.DataAccessServices.DataAccess;

@@ -1,6 +1,6 @@
 using com.fennozo.CRS.Windows.Models.HandoverProtocol;
 using com.fennozo.CRS.Windows.Models.HandoverProtocol.FormDefinition;
-using CRSAppConfiguration;
+using com.fennozo.CRSAppConfiguration;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -298,7 +298,7 @@ public class UpdateManagementViewModel : MvvmLight.ViewModelBase
         // Check if license-information is available. If not redirect to licence management 
         await _activationHelperFunctions.LoadActivationAsync(preferences);
         var licenseValidity = await _activationHelperFunctions.GetLicenseValidity();
-        if (licenseValidity == LicenseValidity.noLicense)
+        if (licenseValidity == LicenseValidity.UNKNOWN)
         {
             _crsMediatorService.Notify("GoToLicenceManagement");
             return;

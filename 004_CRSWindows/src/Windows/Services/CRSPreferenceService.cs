@@ -739,61 +739,61 @@ namespace com.fennozo.CRS.Windows.Services
 
       switch (locale)
       {
-        case CRSLocale.Dutch:
+        case CRSLocale.LOCALE_NLD:
           regionalLocale = "nl-NL";
           break;
-        case CRSLocale.German:
+        case CRSLocale.LOCALE_GER:
           regionalLocale = "de-DE";
           break;
-        case CRSLocale.French:
+        case CRSLocale.LOCALE_FRA:
           regionalLocale = "fr-FR";
           break;
-        case CRSLocale.Spanish:
+        case CRSLocale.LOCALE_ESP:
           regionalLocale = "es-ES";
           break;
-        case CRSLocale.Portuguese:
+        case CRSLocale.LOCALE_POR:
           regionalLocale = "pt-PT";
           break;
-        case CRSLocale.Italian:
+        case CRSLocale.LOCALE_ITA:
           regionalLocale = "it-IT";
           break;
-        case CRSLocale.Polish:
+        case CRSLocale.LOCALE_POL:
           regionalLocale = "pl-PL";
           break;
-        case CRSLocale.Czech:
+        case CRSLocale.LOCALE_CZE:
           regionalLocale = "cs-CZ";
           break;
-        case CRSLocale.Swedish:
+        case CRSLocale.LOCALE_SWE:
           regionalLocale = "sv-SE";
           break;
-        case CRSLocale.Danish:
+        case CRSLocale.LOCALE_DAN:
           regionalLocale = "da-DK";
           break;
-        case CRSLocale.Norwegian:
+        case CRSLocale.LOCALE_NOR:
           regionalLocale = "NO";
           break;
-        case CRSLocale.Finnish:
+        case CRSLocale.LOCALE_FIN:
           regionalLocale = "fi-FI";
           break;
-        case CRSLocale.Hungarian:
+        case CRSLocale.LOCALE_HUN:
           regionalLocale = "hu-HU";
           break;
-        case CRSLocale.Croatian:
+        case CRSLocale.LOCALE_HRV:
           regionalLocale = "hr-HR";
           break;
-        case CRSLocale.Hebrew:
+        case CRSLocale.LOCALE_HEB:
           regionalLocale = "he-IL";
           break;
-        case CRSLocale.Slovene:
+        case CRSLocale.LOCALE_SLV:
           regionalLocale = "sl-SI";
           break;
-        case CRSLocale.Russian:
+        case CRSLocale.LOCALE_RUS:
           regionalLocale = "ru-RU";
           break;
-        case CRSLocale.Arabic:
+        case CRSLocale.LOCALE_ARA:
           regionalLocale = "ar-SA";
           break;
-        case CRSLocale.Ukrainian:
+        case CRSLocale.LOCALE_UKR:
           regionalLocale = "uk-UA";
           break;
         default:
@@ -809,11 +809,11 @@ namespace com.fennozo.CRS.Windows.Services
       // Determine if the NumberplateOption should be enabled for the CRSProduct
       switch (edition)
       {
-        case CRSProduct.lp_Rental:
-        case CRSProduct.crsStolenLP:
-        case CRSProduct.crsLightLowFraud:
-        case CRSProduct.crsLightMediumFraud:
-        case CRSProduct.crsLightHighFraud:
+        case CRSProduct.CRS_PRODUCTID_RDW:
+        case CRSProduct.CRS_PRODUCTID_RDW_LITE:
+        case CRSProduct.CRS_PRODUCTID_RDW_RSA:
+        case CRSProduct.CRS_PRODUCTID_RDW_PLUS:
+        case CRSProduct.CRS_PRODUCTID_RDW_PLUS_LITE:
           return true;
       }
 
@@ -825,10 +825,10 @@ namespace com.fennozo.CRS.Windows.Services
       // Determine if the VINOption should be enabled for the CRSProduct
       switch (edition)
       {
-        case CRSProduct.vin_Rental:
-        case CRSProduct.crsStolenVIN:
-        case CRSProduct.crsLightMediumFraud:
-        case CRSProduct.crsLightHighFraud:
+        case CRSProduct.CRS_PRODUCTID_VIN:
+        case CRSProduct.CRS_PRODUCTID_VIN_LITE:
+        case CRSProduct.CRS_PRODUCTID_RDW_PLUS:
+        case CRSProduct.CRS_PRODUCTID_RDW_PLUS_LITE:
           return true;
       }
 
@@ -840,10 +840,10 @@ namespace com.fennozo.CRS.Windows.Services
       // Determine if the WorstCase option should be enabled for the CRSProduct
       switch (edition)
       {
-        case CRSProduct.crsStolen:
-        case CRSProduct.crsStolenLP:
-        case CRSProduct.crsStolenVIN:
-        case CRSProduct.crsLightHighFraud:
+        case CRSProduct.CRS_PRODUCTID_STD_LITE:
+        case CRSProduct.CRS_PRODUCTID_RDW_LITE:
+        case CRSProduct.CRS_PRODUCTID_VIN_LITE:
+        case CRSProduct.CRS_PRODUCTID_RDW_PLUS_LITE:
           return true;
       }
 

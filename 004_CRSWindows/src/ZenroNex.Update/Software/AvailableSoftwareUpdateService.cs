@@ -65,7 +65,7 @@ public class AvailableSoftwareUpdateService : IAvailableSoftwareUpdateService
 
         // Create the BasicUserAuthentication object to connect to the Update Service API
         var client = new UpdateServiceClient(_httpClientFactory, preference.UpdateServiceAPIAddress + "/UpdateService/api/", "v1", new BasicUserAuthentication("configapi", "PASSWORD_PLACEHOLDER"));
-        com.fennozo.UpdateBusinessEntities.SoftwareUpdateFilter filter = new com.fennozo.UpdateBusinessEntities.SoftwareUpdateFilter(buildShortName: "win", operatingSystem: deviceProperties.SystemVersion, buildTypeName: buildTypeName, currentSoftwareVersion: deviceProperties.SoftwareVersion);
+        com.fennozo.UpdateBusinessEntities.SoftwareUpdateFilter filter = new com.fennozo.UpdateBusinessEntities.SoftwareUpdateFilter(oS: "win", oSVersionNumber: deviceProperties.SystemVersion, buildType: buildTypeName, softwareVersion: deviceProperties.SoftwareVersion);
         _logger.LogInformation("{functionName}:: Created SoftwareUpdateFilter with parameters: {parameters}", nameof(GetAvailableSoftwareUpdate), filter.ToString());
         var result = await client.CrsUpdate.GetAvailableSoftwareUpdateAsync(filter, cancellationTokenSource.Token) ?? throw CRSException.Create((int)Errors.AVAILABLE_SOFTWARE_UPDATE_MODEL_IS_NULL,
                     new NullReferenceException(string.Format(ExceptionStrings.NULL_REFERENCE_DEFAULT,

@@ -92,9 +92,9 @@ namespace com.fennozo.CRS.Windows.Services.UpdateManagement.Handlers
                                                                    region: dbRegion,
                                                                    includedInLicense: IsIncludedInLicense(vehicleTypeInfo),
                                                                    vehicleTypeInfo: vehicleTypeInfo,
-                                                                   bodyInfo: bodyTypeInfo,
-                                                                   extraInfo: extraModelInfo,
-                                                                   rooftypeInfo: rooftypeInfo));
+                                                                   bodystyleInfo: bodyTypeInfo,
+                                                                   extraModelInfo: extraModelInfo,
+                                                                   rooftopTypeInfo: rooftypeInfo));
                         }
                     }
                     updateList.Add(new UpdateModelInfo()

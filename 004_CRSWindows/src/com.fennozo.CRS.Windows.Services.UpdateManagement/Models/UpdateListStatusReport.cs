@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using com.fennozo.CRS.Windows.Models;
+using com.fennozo.CRS.Windows.Models.Exceptions;
 
 namespace com.fennozo.CRS.Windows.Services.UpdateManagement.Models
 {

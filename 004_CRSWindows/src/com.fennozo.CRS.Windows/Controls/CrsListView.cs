@@ -6,7 +6,6 @@ namespace com.fennozo.CRS.Windows.Controls
     {
         public CrsListView() : base()
         {
-            this.InitializeComponent();
 
             this.PreviewMouseRightButtonUp += (s, e) =>
             {

@@ -58,7 +58,7 @@ namespace com.fennozo.CRS.Windows.Converters
                             break;
 
                         case "manual":
-                            if (dataUpdateModel.DataUpdateMode == DataUpdateMode.Manual)
+                            if (dataUpdateModel.DataUpdateMode == DataUpdateMode.Manually)
                                 ret = true;
                             break;
 
@@ -73,7 +73,7 @@ namespace com.fennozo.CRS.Windows.Converters
                             break;
 
                         case "notmanual":
-                            if (dataUpdateModel.DataUpdateMode != DataUpdateMode.Manual)
+                            if (dataUpdateModel.DataUpdateMode != DataUpdateMode.Manually)
                                 ret = true;
                             break;
 

@@ -225,16 +225,16 @@ namespace com.fennozo.CRS.Windows.ViewModels
             if (!vehiclelist.HasFavourites)
                 tiles.RemoveAll(ById(MainMenuItemID.MAINMENU_ITEM_ID_VEHICLE_FAVOURITES));
 
-            if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_PASSENGERCAR))
+            if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_CAR))
                 tiles.RemoveAll(ById(MainMenuItemID.MAINMENU_ITEM_ID_CARS_VANS));
 
-            if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_COMMERCIALVEHICLE))
+            if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_TRUCK))
                 tiles.RemoveAll(ById(MainMenuItemID.MAINMENU_ITEM_ID_TRUCKS));
 
             if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_BUS))
                 tiles.RemoveAll(ById(MainMenuItemID.MAINMENU_ITEM_ID_BUSES));
 
-            if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_SPECIALVEHICLE))
+            if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_SPECIAL))
                 tiles.RemoveAll(ById(MainMenuItemID.MAINMENU_ITEM_ID_SPECIAL_VEHICLES));
 
             if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_MOTOR))
@@ -243,10 +243,10 @@ namespace com.fennozo.CRS.Windows.ViewModels
             if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_CAMPER))
                 tiles.RemoveAll(ById(MainMenuItemID.MAINMENU_ITEM_ID_CAMPERS));
 
-            if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_AGRICULTURAL))
+            if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_AGRICULTURAL_VEHICLE))
                 tiles.RemoveAll(ById(MainMenuItemID.MAINMENU_ITEM_ID_AGRICULTURAL_VEHICLES));
 
-            if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_CONSTRUCTION))
+            if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_CONSTRUCTION_VEHICLE))
                 tiles.RemoveAll(ById(MainMenuItemID.MAINMENU_ITEM_ID_CONSTRUCTION_VEHICLES));
 
             if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_VESSEL))
@@ -255,7 +255,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
             if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_TRAILER))
                 tiles.RemoveAll(ById(MainMenuItemID.MAINMENU_ITEM_ID_TRAILERS));
 
-            if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_ENERGY_STORAGE_SYSTEM))
+            if (!availableVehicleTypes.Contains(VehicleType.VEHICLE_TYPE_ENERGY_STORAGE_SYSTEMS))
                 tiles.RemoveAll(ById(MainMenuItemID.MAINMENU_ITEM_ID_ENERGY_STORAGE_SYSTEMS));
 
             if (!workspace.QRCodeEnabled)

@@ -173,7 +173,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
             _completeVehicleList = new ObservableCollection<ManualSelectionItem>();
             _filteredVehicleList = _completeVehicleList;
-            _selectionLevel = SelectionLevel.Undefined;
+            _selectionLevel = SelectionLevel.SELECTIONLEVEL_DEFAULT;
             GoToMainMenu = new RelayCommand(() => navigateToMainMenu());
         }
 
@@ -191,7 +191,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
             {
                 // Clear all vehicle informations
                 _completeVehicleList.Clear();
-                _selectionLevel = SelectionLevel.Undefined;
+                _selectionLevel = SelectionLevel.SELECTIONLEVEL_DEFAULT;
 
                 if (CRSVehicle.Instance.VehicleRegion != Preferences.CRS_Region || CRSVehicle.Instance.VehicleLanguageCode != GetCompatibleLanguageAbbreviation())
                 {
@@ -210,7 +210,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
             if (CRSVehicle.Instance.IsSearchRequest == true)
             {
-                _selectionLevel = SelectionLevel.Model;
+                _selectionLevel = SelectionLevel.SELECTIONLEVEL_MODEL;
                 CRSVehicle.Instance.IsSearchRequest = false;
             }
 
@@ -258,35 +258,35 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
                 try
                 {
-                    if (manualSelectionItem.ItemObject is Make make && _selectionLevel == SelectionLevel.Make)
+                    if (manualSelectionItem.ItemObject is Make make && _selectionLevel == SelectionLevel.SELECTIONLEVEL_MAKE)
                     {
                         CRSVehicle.Instance.VehicleMake = make;
                     }
-                    else if (manualSelectionItem.ItemObject is Model model && _selectionLevel == SelectionLevel.Model)
+                    else if (manualSelectionItem.ItemObject is Model model && _selectionLevel == SelectionLevel.SELECTIONLEVEL_MODEL)
                     {
                         CRSVehicle.Instance.VehicleModel = model;
                     }
-                    else if (manualSelectionItem.ItemObject is ModelInfo modelInfo && _selectionLevel == SelectionLevel.ModelInfo)
+                    else if (manualSelectionItem.ItemObject is ModelInfo modelInfo && _selectionLevel == SelectionLevel.SELECTIONLEVEL_MODEL_INFO)
                     {
                         CRSVehicle.Instance.VehicleModelInfo = modelInfo;
                     }
-                    else if (manualSelectionItem.ItemObject is ExtraModelInfo extraModelInfo && _selectionLevel == SelectionLevel.ExtraModelInfo)
+                    else if (manualSelectionItem.ItemObject is ExtraModelInfo extraModelInfo && _selectionLevel == SelectionLevel.SELECTIONLEVEL_EXTRA_MODEL_INFO)
                     {
                         CRSVehicle.Instance.VehicleExtraModelInfo = extraModelInfo;
                     }
-                    else if (manualSelectionItem.ItemObject is BodyStyle bodyStyle && _selectionLevel == SelectionLevel.BodyStyle)
+                    else if (manualSelectionItem.ItemObject is BodyStyle bodyStyle && _selectionLevel == SelectionLevel.SELECTIONLEVEL_BODY_STYLE)
                     {
                         CRSVehicle.Instance.VehicleBodyStyle = bodyStyle;
                     }
-                    else if (manualSelectionItem.ItemObject is BodyStyleInfo bodyStyleInfo && _selectionLevel == SelectionLevel.BodyStyleInfo)
+                    else if (manualSelectionItem.ItemObject is BodyStyleInfo bodyStyleInfo && _selectionLevel == SelectionLevel.SELECTIONLEVEL_BODY_STYLE_INFO)
                     {
                         CRSVehicle.Instance.VehicleBodyStyleInfo = bodyStyleInfo;
                     }
-                    else if (manualSelectionItem.ItemObject is RooftopType rooftopType && _selectionLevel == SelectionLevel.RooftopType)
+                    else if (manualSelectionItem.ItemObject is RooftopType rooftopType && _selectionLevel == SelectionLevel.SELECTIONLEVEL_ROOFTOP_TYPE)
                     {
                         CRSVehicle.Instance.VehicleRooftopType = rooftopType;
                     }
-                    else if (manualSelectionItem.ItemObject is ModelYear modelYear && _selectionLevel == SelectionLevel.ModelYear)
+                    else if (manualSelectionItem.ItemObject is ModelYear modelYear && _selectionLevel == SelectionLevel.SELECTIONLEVEL_MODEL_YEAR)
                     {
                         CRSVehicle.Instance.VehicleModelYear = modelYear;
                     }
@@ -317,7 +317,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                     }
                     else
                     {
-                        _selectionLevel = SelectionLevel.Undefined;
+                        _selectionLevel = SelectionLevel.SELECTIONLEVEL_DEFAULT;
                     }
 
                     await updateSelection();
@@ -344,11 +344,11 @@ namespace com.fennozo.CRS.Windows.ViewModels
                 CRSVehicle.Instance.ReInitCRSVehicle(_selectionLevel);
                 _selectionLevel += 1;
 
-                if (_selectionLevel <= SelectionLevel.VehicleFound)
+                if (_selectionLevel <= SelectionLevel.SELECTIONLEVEL_GRAPHIC)
                 {
                     switch (_selectionLevel)
                     {
-                        case SelectionLevel.Make:
+                        case SelectionLevel.SELECTIONLEVEL_MAKE:
                             var makes = await _dataAccessSerivce.GetMakes(CRSVehicle.Instance.VehicleType, CRSVehicle.Instance.VehicleRegion);
                             _completeVehicleList.Clear();
 
@@ -361,7 +361,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                             updateBreadCrumbs();
                             break;
 
-                        case SelectionLevel.Model:
+                        case SelectionLevel.SELECTIONLEVEL_MODEL:
                             var models = await _dataAccessSerivce.GetModels(CRSVehicle.Instance.VehicleMake, Preferences.WorstCase, CRSVehicle.Instance.VehicleType, CRSVehicle.Instance.VehicleRegion);
                             _completeVehicleList.Clear();
 
@@ -374,7 +374,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                             updateBreadCrumbs();
                             break;
 
-                        case SelectionLevel.ModelInfo:
+                        case SelectionLevel.SELECTIONLEVEL_MODEL_INFO:
                             var modelInfos = await _dataAccessSerivce.GetModelInfos(Preferences.WorstCase, CRSVehicle.Instance.VehicleMake, CRSVehicle.Instance.VehicleModel, CRSVehicle.Instance.VehicleType, CRSVehicle.Instance.VehicleRegion);
 
                             if (modelInfos.Count == 1 && Preferences.QuickSelect == true)
@@ -419,7 +419,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                             updateBreadCrumbs();
                             break;
 
-                        case SelectionLevel.ExtraModelInfo:
+                        case SelectionLevel.SELECTIONLEVEL_EXTRA_MODEL_INFO:
                             var extraModelInfos = await _dataAccessSerivce.GetExtraModelInfos(CRSVehicle.Instance.VehicleMake, CRSVehicle.Instance.VehicleModel, CRSVehicle.Instance.VehicleModelInfo, CRSVehicle.Instance.VehicleType, CRSVehicle.Instance.VehicleRegion);
 
                             if((extraModelInfos != null) && (extraModelInfos.Count == 1) && (extraModelInfos[0] != null) && (extraModelInfos[0].ExtraModelInfoName != null) &&
@@ -452,7 +452,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                             updateBreadCrumbs();
                             break;
 
-                        case SelectionLevel.BodyStyle:
+                        case SelectionLevel.SELECTIONLEVEL_BODY_STYLE:
                             var bodyStyles = await _dataAccessSerivce.GetBodyStyles(CRSVehicle.Instance.VehicleMake, CRSVehicle.Instance.VehicleModel, CRSVehicle.Instance.VehicleModelInfo, CRSVehicle.Instance.VehicleExtraModelInfo, CRSVehicle.Instance.VehicleType, CRSVehicle.Instance.VehicleRegion);
 
                             if (bodyStyles.Count == 1 && Preferences.QuickSelect == true)
@@ -474,7 +474,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                             updateBreadCrumbs();
                             break;
 
-                        case SelectionLevel.BodyStyleInfo:
+                        case SelectionLevel.SELECTIONLEVEL_BODY_STYLE_INFO:
                             var bodyStyleInfos = await _dataAccessSerivce.GetBodyStyleInfos(CRSVehicle.Instance.VehicleMake, CRSVehicle.Instance.VehicleModel, CRSVehicle.Instance.VehicleModelInfo, CRSVehicle.Instance.VehicleExtraModelInfo, CRSVehicle.Instance.VehicleBodyStyle, CRSVehicle.Instance.VehicleType, CRSVehicle.Instance.VehicleRegion);
                             if ((bodyStyleInfos != null) && (bodyStyleInfos.Count == 1) && (bodyStyleInfos[0] != null) && (bodyStyleInfos[0].BodyStyleInfoName != null) && (string.IsNullOrWhiteSpace(bodyStyleInfos[0].BodyStyleInfoName) || bodyStyleInfos[0].BodyStyleInfoName.Equals(Resource.EMPTY_STYLE_INFO_CAPTION)))
                             {
@@ -504,7 +504,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                             updateBreadCrumbs();
                             break;
 
-                        case SelectionLevel.RooftopType:
+                        case SelectionLevel.SELECTIONLEVEL_ROOFTOP_TYPE:
                             var rooftopTypes = await _dataAccessSerivce.GetRooftopTypes(CRSVehicle.Instance.VehicleMake, CRSVehicle.Instance.VehicleModel, CRSVehicle.Instance.VehicleModelInfo, CRSVehicle.Instance.VehicleExtraModelInfo, CRSVehicle.Instance.VehicleBodyStyle, CRSVehicle.Instance.VehicleBodyStyleInfo, CRSVehicle.Instance.VehicleType, CRSVehicle.Instance.VehicleRegion);
                             if ((rooftopTypes != null) && (rooftopTypes.Count == 1) && (rooftopTypes[0] != null) && (rooftopTypes[0].RooftopName != null) && (string.IsNullOrWhiteSpace(rooftopTypes[0].RooftopName) || rooftopTypes[0].RooftopName.Equals(Resource.EMPTY_STYLE_INFO_CAPTION)))
                             {
@@ -539,7 +539,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                             updateBreadCrumbs();
                             break;
 
-                        case SelectionLevel.ModelYear:
+                        case SelectionLevel.SELECTIONLEVEL_MODEL_YEAR:
                             var showUKMY = Preferences.ShowUKMYIdentifyer == true && Preferences.IsShowUKMYIdentifyerVisible == true;
                             var modelYears = await _dataAccessSerivce.GetModelYears(showUKMY, CRSVehicle.Instance.VehicleMake, CRSVehicle.Instance.VehicleModel, CRSVehicle.Instance.VehicleModelInfo, CRSVehicle.Instance.VehicleExtraModelInfo, CRSVehicle.Instance.VehicleBodyStyle, CRSVehicle.Instance.VehicleBodyStyleInfo, CRSVehicle.Instance.VehicleRooftopType, CRSVehicle.Instance.VehicleType, CRSVehicle.Instance.VehicleRegion);
 
@@ -560,7 +560,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                             updateBreadCrumbs();
                             break;
 
-                        case SelectionLevel.VehicleFound:
+                        case SelectionLevel.SELECTIONLEVEL_GRAPHIC:
                             var vehicle = await _lookups.TrackVehicleAsync(
                                 VehicleLookupMethod.MakeModel,
                                 () => _dataAccessSerivce.GetVehicle(
@@ -594,7 +594,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                         _crsMediatorService.Notify("GoToVehicleGraphics", null);
                     }
 
-                    _selectionLevel = SelectionLevel.ModelYear;
+                    _selectionLevel = SelectionLevel.SELECTIONLEVEL_MODEL_YEAR;
                     reRun = false;
                 }
             }

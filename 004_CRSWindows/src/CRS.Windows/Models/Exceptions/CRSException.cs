@@ -36,6 +36,8 @@ namespace com.fennozo.CRS.Windows.Models.Exceptions
 
 		public static CRSException Create(int exceptionCode) => new CRSException(exceptionCode, (string)null);
 
+		public static CRSException Create(int exceptionCode, string description) => new CRSException(exceptionCode, description);
+
 		public static CRSException Create(int exceptionCode, Exception innerException) => new CRSException(exceptionCode, innerException);
 
 		public static CRSException ForHttpRequestException(HttpStatusCode httpStatusCode, int exceptionCode, Exception innerException)

@@ -1,6 +1,7 @@
+using System.Net.Http;
 using com.fennozo.CRS.Windows.HelperFunctions;
 using com.fennozo.CRS.Windows.Models.Exceptions;
-using com.fennozo.CRS.Windows.Services.Reachability.ErrorHandling.Resources;
+using com.fennozo.CRS.Windows.Services.ExceptionManagement.Resources;
 using Microsoft.Extensions.Logging;
 
 namespace com.fennozo.CRS.Windows.Services.Reachability;

@@ -179,7 +179,7 @@ namespace com.fennozo.CRS.Windows.Services.Schedulers
                         .RetryDelayedExponentional(
                             Observable
                                 .FromAsync(this.RunBackgroundDataSchedulerTaskAsync, this._scheduler),
-                            exponent: 10)
+                            retryCount: 10)
                         .TakeUntil(GetEndUpdateTime().Do(ticks =>
                         {
                             this.ALogger.LogInformation("RunBackgroundDataSchedulerTaskAsync is out of time. Terminating the job.");
@@ -361,8 +361,7 @@ namespace com.fennozo.CRS.Windows.Services.Schedulers
 
             this.ALogger.LogError(exception, logMessage);
 
-            var error = CRSException.Create((int)Errors.SETSCHEDULER_GENERAL_EXCEPTION, exception);
-            error.Description = errorMessage;
+            var error = CRSException.Create((int)Errors.SETSCHEDULER_GENERAL_EXCEPTION, errorMessage);
 
             if (allowOneSimutaniousErrorDialog && !this.isErrorDialogOpen)
             {
@@ -371,7 +370,7 @@ namespace com.fennozo.CRS.Windows.Services.Schedulers
                 // Ensure only one simultaneous error dialog
                 this.applicationDispatcher.Dispatcher.Invoke(() =>
                 {
-                    this._notificationDialogService.ShowDialog(Resource.AN_ERROR_OCCURRED, error.Description, errorDialog: true, singleUpdate: false, largeDialog: true, showAsWarning: false);
+                    this._notificationDialogService.ShowDialog(Resource.AN_ERROR_OCCURRED, error.Description, okButton: true, denyButton: false, showAsWarning: false);
                     this.isErrorDialogOpen = false;
                 });
             }

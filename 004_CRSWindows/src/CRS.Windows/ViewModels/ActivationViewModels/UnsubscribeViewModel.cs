@@ -149,12 +149,12 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
 
     private void Initialize()
     {
-      if(_resultMessage.LicenseType == LicenseType.Site)
+      if(_resultMessage.LicenseType == LicenseType.SITE)
       {
         SetSiteProperties();
         return;
       }
-      if(_resultMessage.LicenseType == LicenseType.SingleSeat)
+      if(_resultMessage.LicenseType == LicenseType.SINGLESEAT)
       {
         SetSingleSeatProperties();
       }

@@ -82,7 +82,7 @@ public class UpdatedVehiclePickerDialog
         var selectedVehicleType =
             notificationDialogService.ShowDialogSelectList(records,
                 global::CRS.Fennozo.Resources.Windows.Resource.SHOW_PREVIEW_FROM_REGION,
-                VehicleTypeDescription, allowEmptyResult: true);
+                VehicleTypeDescription, denyBtn: true);
         if (selectedVehicleType is not null) {
             return records.Where(x => x.VehicleTypeInfo.Key == selectedVehicleType.VehicleTypeInfo.Key);
         }
@@ -100,7 +100,7 @@ public class UpdatedVehiclePickerDialog
         var firstRecordsPerModelSpecification = recordsGroupedByModelSpecification.Select(Enumerable.First);
         var selectedModelSpecification = notificationDialogService.ShowDialogSelectList(firstRecordsPerModelSpecification,
             global::CRS.Fennozo.Resources.Windows.Resource.TABLE_SECTION_MODEL_SPECIFIC_OPTION,
-            ModelSpecificationDescription, allowEmptyResult: true);
+            ModelSpecificationDescription, denyBtn: true);
         if (selectedModelSpecification != null) {
             var matchingRecords = recordsGroupedByModelSpecification.Single(x => x.Key.bodyId == selectedModelSpecification.BodystyleInfo.Key 
                                                                                  && x.Key.modelId == selectedModelSpecification.ExtraModelInfo.Key);
@@ -113,7 +113,7 @@ public class UpdatedVehiclePickerDialog
     {
         return notificationDialogService.ShowDialogSelectList(records,
             global::CRS.Fennozo.Resources.Windows.Resource.SHOW_PREVIEW_FROM_REGION,
-            RooftopTypeDescription, allowEmptyResult: true);
+            RooftopTypeDescription, denyBtn: true);
     }
     
     private bool ContainsExactlyOneVehicleType(IEnumerable<RecIdForRegion> records)

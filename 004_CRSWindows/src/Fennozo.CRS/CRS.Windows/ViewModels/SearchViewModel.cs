@@ -198,44 +198,44 @@ namespace com.fennozo.CRS.Windows.ViewModels
         {
             switch (CRSVehicle.Instance.VehicleType)
             {
-                case VehicleType.Cars:
+                case VehicleType.VEHICLE_TYPE_CAR:
                     _crsMediatorService.Notify("GoToManualCarSelection", null);
                     break;
 
-                case VehicleType.Trucks:
+                case VehicleType.VEHICLE_TYPE_TRUCK:
                     _crsMediatorService.Notify("GoToManualTruckSelection", null);
                     break;
 
-                case VehicleType.Busses:
+                case VehicleType.VEHICLE_TYPE_BUS:
                     _crsMediatorService.Notify("GoToManualBusSelection", null);
                     break;
 
-                case VehicleType.SpecialVehicles:
+                case VehicleType.VEHICLE_TYPE_SPECIAL:
                     _crsMediatorService.Notify("GoToManualSpecialVehicleSelection", null);
                     break;
 
-                case VehicleType.Campers:
+                case VehicleType.VEHICLE_TYPE_CAMPER:
                     _crsMediatorService.Notify("GoToManualCamperSelection", null);
                     break;
 
-                case VehicleType.Motors:
+                case VehicleType.VEHICLE_TYPE_MOTOR:
                     _crsMediatorService.Notify("GoToManualMotorSelection", null);
                     break;
 
-                case VehicleType.EnergyStorage:
+                case VehicleType.VEHICLE_TYPE_ENERGY_STORAGE_SYSTEMS:
                     _crsMediatorService.Notify("GoToManualEnergyStorageSystemsSelection", null);
                     break;
-                case VehicleType.Agricultural:
+                case VehicleType.VEHICLE_TYPE_AGRICULTURAL_VEHICLE:
                     _crsMediatorService.Notify("GoToManualAgriculturalVehiclesSelection", null);
                     break;
 
-                case VehicleType.Construction:
+                case VehicleType.VEHICLE_TYPE_CONSTRUCTION_VEHICLE:
                     _crsMediatorService.Notify("GoToManualConstructionVehiclesSelection", null);
                     break;
-                case VehicleType.Vessels:
+                case VehicleType.VEHICLE_TYPE_VESSEL:
                     _crsMediatorService.Notify("GoToManualVesselsSelection", null);
                     break;
-                case VehicleType.Trailers:
+                case VehicleType.VEHICLE_TYPE_TRAILER:
                     _crsMediatorService.Notify("GoToManualTrailersSelection", null);
                     break;
             }

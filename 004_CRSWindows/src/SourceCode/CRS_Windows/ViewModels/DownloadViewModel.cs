@@ -377,7 +377,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
             if(_checkSoftwareUpdateResult.SoftwareUpdateAvailable)
             {
-                if (preferences.DataUpdateMode == DataUpdateMode.AUTOMATIC
+                if (preferences.DataUpdateMode != DataUpdateMode.Manually
                     || preferences.DatabaseSource == Models.DatabaseSource.Online)
                 {
                     _logger.LogInformation("ProcessOnlineUpdateAsync :: There is a new Software Update available. Ask user to install it");
@@ -493,6 +493,47 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
                     base.MessengerInstance.Send(new GenericMessage<PopToPreviousView>(new PopToPreviousView(this)));
                 }
+            }
+        }
+
+        private async Task HandleOnlineDataUpdateAsync(bool mobileDataEnabled, DBRegion region)
+        {
+            _logger.LogInformation($"HandleOnlineDataUpdateAsync :: Start online data update process");
+
+            if (_networkStatusHelperFunctions.BandWidth == ConnectivityLevel.HIGH_BANDWIDTH || mobileDataEnabled == true)
+            {
+                _logger.LogInformation($"HandleOnlineDataUpdateAsync :: Start downloading data update {_checkDataResult.DatabaseRelease}");
+
+                DownloadList = new ObservableCollection<UpdateFile>(_checkDataResult.UpdateFiles);
+
+                _telemetry.DataReleaseDownloadStarted(region);
+                try
+                {
+                    await _processDownloadDataBusinessService
+                        .ExecuteAsync(DownloadList.AsEnumerable(), _checkDataResult.DatabaseRelease, _cancellationTokenSource, _statusReportProgress);
+                }
+                finally
+                {
+                    _telemetry.DataReleaseDownloadStopped(StoppedDownloadOutcome());
+                }
+
+                DownloadList.Clear();
+
+                if (StoppedDownloadOutcome() == DataReleaseDownloadOutcome.Success)
+                {
+                    _logger.LogInformation($"HandleOnlineDataUpdateAsync :: Data update installed");
+
+                    await UpdateExtranet();
+                    NavigateOnSucces();
+                }
+            }
+            else
+            {
+                _logger.LogInformation($"HandleOnlineDataUpdateAsync :: Unable to start the data update process");
+
+                _notificationDialogService.ShowDialog(Resources.Windows.Resource.AVAILABLE_UPDATES, $"{Resources.Windows.Resource.DOWNLOAD_NOT_ALLOWED_MOBILE_CONNECTION:G}{Environment.NewLine}{Resources.Windows.Resource.CHECK_CRS_PREFERENCES}", true, false, false, false);
+
+                base.MessengerInstance.Send(new GenericMessage<PopToPreviousView>(new PopToPreviousView(this)));
             }
         }
 

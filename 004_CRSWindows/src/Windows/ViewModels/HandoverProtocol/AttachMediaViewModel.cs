@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using AForge.Video;
-using CRSSubscription.Extension;
+using com.fennozo.CRSSubscription.Extensions;
 using com.fennozo.CRS.Windows.Extension;
 using com.fennozo.CRS.Windows.Models.Preferences;
 using com.fennozo.CRS.Windows.Services;

@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using com.fennozo.CRS.Windows.AppSettingsOptions;
 using com.fennozo.CRS.Windows.Models.Exceptions;
 using com.fennozo.CRS.Windows.Models.Preferences;
-using com.fennozo.CRS.Windows.Services.Base;
 using com.fennozo.CRS.Windows.Services.DataManagement.Contracts;
 using com.fennozo.CRS.Windows.Services.DataManagement.Online.Models;
 using com.fennozo.CRS.Windows.Services.FileSystem;
@@ -106,7 +105,7 @@ public class DrasaZoApiClient : IDownloadApiClient
 
     try
     {
-      string awsUrl = "https://storage.example/";
+      string awsUrl = _configuration["AppSettings:FileStorageAddress"] ?? "https://storage.example/";
       string bucketName = "crs-windows-production";
       string keyName = updateFile.Url.TrimStart('/');
 

@@ -1,5 +1,5 @@
 using System.Windows.Controls;
-using com.fennozo.CRS.Core.ViewModels.HandoverProtocol.FormComponents;
+using com.fennozo.CRS.Windows.Models.HandoverProtocol.FormDefinition.StructureNodes;
 
 namespace com.fennozo.CRS.Windows.Views.HandoverProtocol.FormComponents;
 

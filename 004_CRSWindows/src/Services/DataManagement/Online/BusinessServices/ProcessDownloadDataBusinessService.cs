@@ -82,8 +82,8 @@ namespace com.fennozo.CRS.Windows.Services.DataManagement.Online.BusinessService
             }
 
             ALogger.LogInformation("ExecuteAsync :: Internet connection is available");
-            _ = this._getDownloadDataHandler.SetSuccessor(this._installDownloadDataHandler);
-            _ = this._installDownloadDataHandler.SetSuccessor(this._cleanupDownloadDataHandler);
+            this._getDownloadDataHandler.SetSuccessor(this._installDownloadDataHandler);
+            this._installDownloadDataHandler.SetSuccessor(this._cleanupDownloadDataHandler);
 
             ALogger.LogInformation("ExecuteAsync :: Start downloading the files");
             await this._getDownloadDataHandler.HandleAsync(updates, databaseRelease, cancellationTokenSource, statusReport);

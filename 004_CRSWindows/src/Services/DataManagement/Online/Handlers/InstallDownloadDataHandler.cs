@@ -1,3 +1,4 @@
+using System.IO;
 using com.fennozo.CRS.Windows.HelperFunctions;
 using com.fennozo.CRS.Windows.Models;
 using com.fennozo.CRS.Windows.Models.Exceptions;

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using Solmevel.Mopular.Crs.Windows.Library.Extension.Module;
 using com.fennozo.CRS.Windows.Extension;
 using com.fennozo.CRS.Windows.HelperFunctions;
 using com.fennozo.CRS.Windows.Models;
@@ -45,8 +44,8 @@ namespace com.fennozo.CRS.Windows.Services.DataAccessServices.VehicleSelectionSe
 
             _preferences = _preferenceService.Load();
             IActivation currentActivation = _activationHelperFunctions.InitialiseActivationObject(
-                ActivationInformationStoreType.DataStore,
-                Source.CRSHostWindows,
+                ActivationInformationStoreType.XML,
+                Source.OFFLINE,
                 _preferences
             );
 
@@ -263,7 +262,7 @@ namespace com.fennozo.CRS.Windows.Services.DataAccessServices.VehicleSelectionSe
                 VehicleRegion = vehicle.Region,
                 VehicleType = vehicle.VehicleType,
                 ModelRecId = Convert.ToUInt32(vehicle.CrsId),
-                IsAuthorizedForRescueSheet = !(this.subscriptionInfo?.InLiteEdition() ?? false) || vehicle.VehicleType == VehicleType.Car
+                IsAuthorizedForRescueSheet = !(this.subscriptionInfo?.InLiteEdition() ?? false) || vehicle.VehicleType == VehicleType.VEHICLE_TYPE_CAR
             };
         }
 
@@ -282,7 +281,7 @@ namespace com.fennozo.CRS.Windows.Services.DataAccessServices.VehicleSelectionSe
                 VehicleRegion = vehicle.Region,
                 VehicleType = vehicle.VehicleType,
                 ModelRecId = Convert.ToUInt32(vehicle.CrsId),
-                IsAuthorizedForRescueSheet = !(this.subscriptionInfo?.InLiteEdition() ?? false) || vehicle.VehicleType == VehicleType.Car,
+                IsAuthorizedForRescueSheet = !(this.subscriptionInfo?.InLiteEdition() ?? false) || vehicle.VehicleType == VehicleType.VEHICLE_TYPE_CAR,
                 VehicleGraphic = new VehicleGraphic
                 {
                     VehicleGraphicVehicleFileNr = vehicle.VehicleGraphicFileNumber,
@@ -328,7 +327,7 @@ namespace com.fennozo.CRS.Windows.Services.DataAccessServices.VehicleSelectionSe
 
             if (subscriptionInfo?.InLiteEdition() ?? false)
             {
-                vehicleTypes.RemoveAll(vehicleType => vehicleType != VehicleType.Car);
+                vehicleTypes.RemoveAll(vehicleType => vehicleType != VehicleType.VEHICLE_TYPE_CAR);
             }
 
             return vehicleTypes.AsReadOnly();

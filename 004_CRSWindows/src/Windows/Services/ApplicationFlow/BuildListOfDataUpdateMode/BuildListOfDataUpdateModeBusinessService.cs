@@ -3,7 +3,7 @@ namespace com.fennozo.CRS.Windows.Services
     #region using Directives
 
     using System.Collections.Generic;
-    using CRS.Fennozo.Resources.Windows;
+    using global::CRS.Fennozo.Resources.Windows;
     using Microsoft.Extensions.Logging;
     using com.fennozo.CRS.Windows.Models;
 

@@ -2,13 +2,12 @@ namespace com.fennozo.CRS.Windows.Services {
     #region using Directives
 
     using System.Collections.Generic;
-    using CRS.Fennozo.Resources.Windows;
+    using global::CRS.Fennozo.Resources.Windows;
     using CRSAppConfiguration;
     using com.fennozo.CRS.Windows.AppSettingsOptions;
     using com.fennozo.CRS.Windows.HelperFunctions;
-    using com.fennozo.CRS.Windows.HelperFunctions.Implementation;
     using com.fennozo.CRS.Windows.Services.ExceptionManagement.Resources;
-    using com.fennozo.CRS.Windows.Services.Reachability.Interfaces;
+    using com.fennozo.CRS.Windows.Services.Reachability;
     using com.fennozo.CRS.Windows.Services.Reachability.Models;
     using Microsoft.Extensions.Logging;
     using Microsoft.Extensions.Options;

@@ -504,11 +504,11 @@ public class OnlineDataAccessService(
 		};
 
 		veh.VehicleModelYear = new ModelYear(
-			start_year: vehicle.ModelYears.Start.Year.As<uint>(),
-			end_year: vehicle.ModelYears.End.Year.As<uint>(),
-			start_month: vehicle.ModelYears.Start.Month.As<uint>(),
-			end_month: vehicle.ModelYears.End.Month?.As<uint>(),
-			uk_identifier: vehicle.ModelYears.UkIdentifier
+			ModelYearStart: vehicle.ModelYears.Start.Year.As<uint>(),
+			ModelYearEnd: vehicle.ModelYears.End.Year.As<uint>(),
+			ModelMonthStart: vehicle.ModelYears.Start.Month.As<uint>(),
+			ModelMonthEnd: vehicle.ModelYears.End.Month?.As<uint>(),
+			UkIdentifier: vehicle.ModelYears.UkIdentifier
 		);
 
 		veh.VehicleRegion = vehicle.Region.As<DBRegion>();

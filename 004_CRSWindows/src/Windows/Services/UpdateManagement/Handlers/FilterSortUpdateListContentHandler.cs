@@ -48,7 +48,7 @@ namespace com.fennozo.CRS.Windows.Services.UpdateManagement.Handlers
       IUpdateListResult result = Models.NullUpdateResult.Instance;
 
       IEnumerable<vehicle_info> filteredUpdateList = null;
-      Models.Preferences.CRSPreferences settings = null;
+      com.fennozo.CRS.Windows.Models.Preferences.CRSPreferences settings = null;
       int subscriptionInfoLoadResult = 0;
       var productType = string.Empty;
       var inLiteEdition = false;
@@ -66,10 +66,10 @@ namespace com.fennozo.CRS.Windows.Services.UpdateManagement.Handlers
         settings = PreferenceService.Load();
         if (settings == null)
         {
-          throw CRSException.Create((int)Errors.HANDLEASYNC_PREFERENCE_NULL, new NullReferenceException(string.Format(ExceptionStrings.NULL_REFERENCE_DEFAULT, nameof(Models.Preferences.CRSPreferences))));
+          throw CRSException.Create((int)Errors.HANDLEASYNC_PREFERENCE_NULL, new NullReferenceException(string.Format(ExceptionStrings.NULL_REFERENCE_DEFAULT, nameof(com.fennozo.CRS.Windows.Models.Preferences.CRSPreferences))));
         }
 
-        currentActivation = ActivationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XMLFile, Source.Seibold, settings);
+        currentActivation = ActivationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, Source.OFFLINE, settings);
         if (currentActivation == null)
         {
           throw CRSException.Create((int)Errors.HANDLEASYNC_ACTIVATIONINFO_NULL, new NullReferenceException(string.Format(ExceptionStrings.NULL_REFERENCE_DEFAULT, "Activation")));
@@ -89,10 +89,10 @@ namespace com.fennozo.CRS.Windows.Services.UpdateManagement.Handlers
 
         switch (currentActivation.SubscriptionInfo.Product)
         {
-          case CRSProduct.RoadassistSolo:
+          case CRSProduct.CRS_PRODUCTID_STD_RSA:
             productType = "roadassist";
             break;
-          case CRSProduct.RoadassistTeam:
+          case CRSProduct.CRS_PRODUCTID_RDW_RSA:
             productType = "roadassist";
             break;
           default:

@@ -7,7 +7,7 @@ namespace com.fennozo.CRS.Windows.Services.UpdateManagement.Handlers
         com.fennozo.CRS.Windows.Services.FileSystem.IFileSystemService FileSystemService { get; set; }
         com.fennozo.CRS.Windows.HelperFunctions.IDeviceHelperFunctions DeviceHelperFunctions { get; }
         System.Collections.Generic.IEnumerable<com.fennozo.CRS.Windows.Models.Updates.vehicle_info> FilteredUpdateList { get; set; }
-        com.fennozo.CRS.Windows.Services.CRSPreferences.PreferenceService.ICRSPreferenceService PreferenceService { get; }
+        com.fennozo.CRS.Windows.Services.ICRSPreferenceService PreferenceService { get; }
         string RawContent { get; set; }
         System.Threading.Tasks.Task<com.fennozo.CRS.Windows.Services.UpdateManagement.Models.IUpdateListResult> HandleAsync(string databaseVersion);
         void SetSuccessor(com.fennozo.CRS.Windows.Services.UpdateManagement.Handlers.IUpdateListHandler updateListHandler);

@@ -6,7 +6,6 @@ using com.fennozo.CRS.Windows.HelperFunctions;
 using com.fennozo.CRS.Windows.Models.Exceptions;
 using com.fennozo.CRS.Windows.Models.Preferences;
 using com.fennozo.CRS.Windows.Services.DataManagement.Online.Models;
-using com.fennozo.CRS.Windows.Services.DataManagement.Resources;
 using com.fennozo.CRS.Windows.Services.DataAccessServices.DataAccess;
 using com.fennozo.CRS.Windows.Services.ExceptionManagement.Resources;
 using com.fennozo.CRS.Windows.Services.FileSystem;
@@ -14,7 +13,6 @@ using com.fennozo.CRSSubscription;
 using com.fennozo.UpdateBusinessEntities;
 using CRS.Fennozo.Resources.Windows;
 using Microsoft.Extensions.Logging;
-using CRSSubscription;
 using com.fennozo.CRS.Windows.Models;
 using com.fennozo.CRS.Windows.Services;
 
@@ -77,7 +75,7 @@ public abstract class CheckAvailableUpdateHandler : ICheckAvailableUpdateHandler
 
         int res = 0;
         CRSPreferences? preferences = CRSPreferenceService.Load();
-        IActivation? currentActivation = ActivationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.ACTIVATION_STORE_PREFERENCE, Source.SOURCE_REGISTRY, preferences);
+        IActivation? currentActivation = ActivationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, Source.OFFLINE, preferences);
         ALogger.LogInformation("InFullModeAsync :: Start LoadSubscriptionInfo");
         
         res = await currentActivation.LoadSubscriptionInfo();
@@ -107,7 +105,7 @@ public abstract class CheckAvailableUpdateHandler : ICheckAvailableUpdateHandler
         int res = 0;
         CRSPreferences? preferences = CRSPreferenceService.Load();
         SubscriptionInfo? subscriptionInfo = null;
-        IActivation? currentActivation = ActivationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.ACTIVATION_STORE_PREFERENCE, Source.SOURCE_REGISTRY, preferences);
+        IActivation? currentActivation = ActivationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, Source.OFFLINE, preferences);
         
         res = await currentActivation.LoadSubscriptionInfo();
         if (res != 0)

@@ -11,7 +11,7 @@ using com.fennozo.CRS.Windows.Services.FileSystem;
 using com.fennozo.DrasaZo.Models;
 using CRS.Fennozo.Resources.Windows;
 using Microsoft.Extensions.Logging;
-using CRSSubscription;
+using com.fennozo.CRSSubscription;
 
 namespace com.fennozo.CRS.Windows.Services.DataManagement.Online.Handlers;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using com.fennozo.DownloadAPI.Models;
 using com.fennozo.DrasaZo.Models;
 
 namespace com.fennozo.CRS.Windows.Services.DataManagement.Online.Models;

@@ -1,4 +1,5 @@
 using com.fennozo.CRS.Windows.Models;
+using com.fennozo.CRS.Windows.Models.Exceptions;
 
 namespace com.fennozo.CRS.Windows.Services.DataManagement.Online.Models;
 

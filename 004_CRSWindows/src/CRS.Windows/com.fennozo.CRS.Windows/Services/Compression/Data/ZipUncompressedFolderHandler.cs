@@ -1,5 +1,6 @@
 namespace com.fennozo.CRS.Windows.Services.Compression.Data;
 
+using System.IO;
 using com.fennozo.CRS.Windows.Services.ExceptionManagement.Resources;
 using com.fennozo.CRS.Windows.HelperFunctions;
 using com.fennozo.CRS.Windows.Models.Exceptions;

@@ -1,3 +1,4 @@
+using System.IO;
 using System.IO.Compression;
 using System.Threading.Tasks;
 using com.fennozo.CRS.Windows.Models.Exceptions;

@@ -1,5 +1,5 @@
 using System.Net.NetworkInformation;
-using com.fennozo.CRS.Windows.Utilities.Extensions;
+using com.fennozo.CRS.Windows.Extension;
 using com.fennozo.CRS.Windows.ViewModels.HandoverProtocol;
 
 namespace com.fennozo.CRS.Windows.Views.HandoverProtocol.Pages;

@@ -164,13 +164,13 @@ namespace com.fennozo.CRS.Windows.Services.DataManagement.Online.Handlers
                     };
 
                     UpdateServiceClient? client = new UpdateServiceClient(httpClientFactory: HttpClientFactory,
-                        endpoint: preference.UpdateServiceAPIAddress + "/UpdateService/api/",
-                        version: "v1",
-                        userAuthentication: new BasicUserAuthentication(username: "configapi", password: "<password>"));
+                        baseAddress: preference.UpdateServiceAPIAddress + "/UpdateService/api/",
+                        apiVersion: "v1",
+                        userAuthentication: new BasicUserAuthentication(userName: "configapi", password: "<password>"));
 
                     AvailableUpdateViewModel? availableUpdate = await client.CrsUpdate.GetAvailableUpdatesAsync(
-                            filter: filter,
-                            cancellationToken: cancellationTokenSource.Token);
+                            vehicleFilter: filter,
+                            ct: cancellationTokenSource.Token);
 
                     if (availableUpdate == null)
                     {
@@ -306,9 +306,9 @@ namespace com.fennozo.CRS.Windows.Services.DataManagement.Online.Handlers
 
             ALogger.LogInformation("HandleAsync :: Check service for available update(s)");
             UpdateServiceClient? client = new UpdateServiceClient(httpClientFactory: HttpClientFactory,
-                endpoint: preference.UpdateServiceAPIAddress + "/UpdateService/api/",
-                version: "v1",
-                userAuthentication: new BasicUserAuthentication(username: "configapi", password: "<password>"));
+                baseAddress: preference.UpdateServiceAPIAddress + "/UpdateService/api/",
+                apiVersion: "v1",
+                userAuthentication: new BasicUserAuthentication(userName: "configapi", password: "<password>"));
 
             ConfigFilter = new ConfigFilter
             {
@@ -321,7 +321,7 @@ namespace com.fennozo.CRS.Windows.Services.DataManagement.Online.Handlers
 
             ConfigResultViewModel? configResult = await client.CrsUpdate.GetLatestAvailableCRSUpdateConfigAsync(
                 configFilter: ConfigFilter,
-                cancellationToken: cancellationTokenSource.Token);
+                ct: cancellationTokenSource.Token);
 
             return configResult;
 
@@ -349,12 +349,12 @@ namespace com.fennozo.CRS.Windows.Services.DataManagement.Online.Handlers
                     string? dataConfigPath = $"{"win"}/{deviceInfo?.SoftwareVersion}";
 
                     IDatabaseUpdateCheckResult? updateCheckResult = await ObservableRetryDelayed.RetryDelayedExponentional(
-                        requestFunc: Observable.FromAsync(async (token) =>
+                        source: Observable.FromAsync(async (token) =>
                         {
                             return await downloadClient.Database.CheckAvailableDatabaseUpdates(
-                                currentDbVersion: "",
-                                dataconfigPath: dataConfigPath,
-                                cancelToken: token);
+                                currentDatabaseVersion: "",
+                                dataConfigPath: dataConfigPath,
+                                cancellationToken: token);
                         }),
                         retryCount: 5,
                         scheduler: RxApp.TaskpoolScheduler)

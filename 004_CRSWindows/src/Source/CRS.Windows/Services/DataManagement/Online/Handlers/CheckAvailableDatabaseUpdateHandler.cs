@@ -14,7 +14,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using com.fennozo.CRS.Windows.Utilities.Extensions;
 using com.fennozo.UpdateBusinessEntities;
 
 namespace com.fennozo.CRS.Windows.Services.DataManagement.Online.Handlers;

@@ -1,7 +1,7 @@
 using System.Windows.Controls;
 using com.fennozo.CRS.Windows.ViewModels;
 using com.fennozo.CRS.Windows.ViewModels.HandoverProtocol;
-using com.fennozo.Interop.BusinessEntities;
+using com.fennozo.CRS.Windows.Models.HandoverProtocol;
 
 namespace com.fennozo.CRS.Windows.Views.HandoverProtocol;
 

@@ -1,7 +1,7 @@
 using System.Windows.Controls;
 using Microsoft.Win32;
 using com.fennozo.CRS.Windows.ViewModels.HandoverProtocol;
-using com.fennozo.mPower.HandoverProtocol;
+using com.fennozo.CRS.Windows.Models.HandoverProtocol;
 
 namespace com.fennozo.CRS.Windows.Views.HandoverProtocol.Pages;
 

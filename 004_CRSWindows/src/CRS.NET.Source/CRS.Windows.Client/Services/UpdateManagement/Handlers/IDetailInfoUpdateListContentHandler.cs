@@ -1,0 +1,6 @@
+namespace com.fennozo.CRS.Windows.Services.UpdateManagement.Handlers
+{
+    public interface IDetailInfoUpdateListContentHandler : com.fennozo.CRS.Windows.Services.UpdateManagement.Handlers.IUpdateListHandler
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace com.fennozo.CRS.Windows.Services.UpdateManagement.Handlers
+{
+    public interface IGetDatabaseVersionHistoryUpdateListHandler : com.fennozo.CRS.Windows.Services.UpdateManagement.Handlers.IDatabaseVersionHistoryHandler
+    {
+    }
+}

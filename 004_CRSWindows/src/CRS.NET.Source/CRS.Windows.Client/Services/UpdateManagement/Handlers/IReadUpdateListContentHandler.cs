@@ -1,0 +1,6 @@
+namespace com.fennozo.CRS.Windows.Services.UpdateManagement.Handlers
+{
+    public interface IReadUpdateListContentHandler : com.fennozo.CRS.Windows.Services.UpdateManagement.Handlers.IUpdateListHandler
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace com.fennozo.CRS.Windows.Services.UpdateManagement
+{
+    public interface IProcessDatabaseVersionHistoryListBusinessService
+    {
+        System.Threading.Tasks.Task<com.fennozo.CRS.Windows.Services.UpdateManagement.Models.IDatabaseVersionHistoryResult> ExecuteAsync();
+    }
+}

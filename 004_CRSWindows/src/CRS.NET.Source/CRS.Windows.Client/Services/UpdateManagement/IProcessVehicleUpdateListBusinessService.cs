@@ -1,0 +1,7 @@
+namespace com.fennozo.CRS.Windows.Services.UpdateManagement
+{
+    public interface IProcessVehicleUpdateListBusinessService
+    {
+        System.Threading.Tasks.Task<com.fennozo.CRS.Windows.Services.UpdateManagement.Models.IUpdateListResult> ExecuteAsync(string databaseVersion);
+    }
+}

@@ -1,0 +1,9 @@
+namespace com.fennozo.CRS.Windows.Services.DataManagement.Contracts;
+
+/// <summary>
+/// Service for Downloads from server.
+/// </summary>
+public interface IDownloadService
+{
+    IDownloadApiClient DownloadApi { get; }
+}

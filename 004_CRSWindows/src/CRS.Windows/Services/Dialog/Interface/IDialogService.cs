@@ -1,0 +1,8 @@
+namespace com.fennozo.CRS.Windows.Services.Dialog.Interface;
+
+/// <summary>
+/// Base of the dialog services
+/// </summary>
+public interface IDialogService
+{
+}

@@ -1,0 +1,5 @@
+namespace com.fennozo.CRS.Windows.Services.Compression.Data;
+
+public interface IZipCompressedDataHandler : ICompressedDataHandler
+{
+}

@@ -1,0 +1,7 @@
+namespace com.fennozo.CRS.Windows.Services.DataManagement.Handlers
+{
+    public interface ICheckConnectionHandler
+    {
+        Task<bool> HandleAsync();
+    }
+}
