@@ -1,9 +1,11 @@
 // Stand-in for CRS.SvgParser's SvgEngineApi (CRS.SvgParser.dll, the CRS rescue-sheet renderer), written for this project:
 // it reads the .mpf file that the program extracted from the vehicle's .mpfz (in the stand-in data an SVG drawing of the
 // vehicle) and writes an SVG holding that drawing with the vehicle, registration and fuel data it was given.
-// Errors are thrown as exceptions; the int results are 0.
+// Errors are thrown as exceptions; the int results are 0. Region, language and mode come as the program's own enums
+// (com.fennozo.CRSGlobals.Constants.Enums), which the program passes.
 using System.Globalization;
 using System.Xml.Linq;
+using Enums = com.fennozo.CRSGlobals.Constants.Enums;
 
 namespace CRS.SvgParser
 {
@@ -46,10 +48,10 @@ namespace CRS.SvgParser
         /// </summary>
         /// <remarks>The six options are passed on by position; the stand-in does not use them.</remarks>
         /// <returns>0.</returns>
-        public int Init_Default_Values(DBRegion dbRegion, CRSLocale crsLocale, CRSMode crsMode, string tempPath, string footerLogo,
+        public int Init_Default_Values(Enums.DBRegion dbRegion, Enums.CRSLocale crsLocale, Enums.CRSMode crsMode, string tempPath, string footerLogo,
                                        bool option1, bool option2, bool option3, bool option4, bool option5, bool option6, bool inlineImages)
         {
-            _locale = crsLocale;
+            _locale = (CRSLocale)(int)crsLocale;
             _footerLogo = footerLogo;
             _inlineImages = inlineImages;
             return 0;

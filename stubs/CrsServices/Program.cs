@@ -10,5 +10,11 @@ var app = builder.Build();
 
 app.MapReachability();
 app.MapAppConfigHost();
+app.MapSubscriptionHost();
+app.MapVehicleDataHost();
+app.MapTokenHost();
+app.MapTelemetryHost();
+app.MapGraphicHost();
+app.MapDocumentHost();
 
 app.Run();

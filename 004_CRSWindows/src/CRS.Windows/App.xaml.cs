@@ -1,7 +1,7 @@
 using CRS.Fennozo.Resources.Windows;
 using com.fennozo.CRS.Windows.Extension;
-using CRSAppConfiguration;
-using CRSGlobals;
+using com.fennozo.CRSAppConfiguration;
+using com.fennozo.CRSGlobals;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
@@ -308,7 +308,7 @@ namespace com.fennozo.CRS.Windows
         private async Task<bool> HasActivatedLicence()
         {
             var activationFunctions = ServiceProvider.GetRequiredService<IActivationHelperFunctions>();
-            activationFunctions.InitialiseActivationObject(com.fennozo.CRSSubscription.ActivationInformationStoreType.SystemInformation, com.fennozo.CRSSubscription.Source.CRS, _preferences);
+            activationFunctions.InitialiseActivationObject(com.fennozo.CRSSubscription.ActivationInformationStoreType.XML, com.fennozo.CRSSubscription.Source.OFFLINE, _preferences);
             await activationFunctions.Activation?.LoadSubscriptionInfo();
             string result = (await activationFunctions.Activation?.GetLicenseCode()).Result;
             return !string.IsNullOrWhiteSpace(result) && activationFunctions.Activation?.SubscriptionInfo?.InFullMode() == true;
@@ -476,23 +476,22 @@ namespace com.fennozo.CRS.Windows
             {
                 case CRSException crsException:
                     notificationDialogService.ShowDialog(ex.Message, crsException.Description ?? ex.GetBaseException().Message,
-                        hideCancel: true, hidePositive: false, hideNegative: true, hideCopy: false);
+                        okButton: true, denyButton: false, cancelButton: false);
                     break;
                 case HttpRequestException { InnerException: SocketException { SocketErrorCode: SocketError.HostNotFound } }:
                     notificationDialogService.ShowDialog(Resource.CRS_CAMELCASE,
                         $"{Resource.NO_INTERNET_CONNECTION}{Environment.NewLine}{Resource.INTERNET_CONNECTION_IS_REQUIRED}{Environment.NewLine}{Resource.ESTABLISH_INTERNET_CONNECTION}",
-                        hideCancel: true,
-                        hidePositive: false,
-                        hideNegative: true,
-                        hideCopy: true);
+                        okButton: true,
+                        denyButton: false,
+                        cancelButton: false);
                     break;
                 case null:
-                    notificationDialogService.ShowDialog(Resource.MSG_TITLE_WARNING, Resource.AN_ERROR_OCCURRED, hideCancel: true, hidePositive: false, hideNegative: true,
-                        hideCopy: false);
+                    notificationDialogService.ShowDialog(Resource.MSG_TITLE_WARNING, Resource.AN_ERROR_OCCURRED, okButton: true, denyButton: false,
+                        cancelButton: false);
                     break;
                 default:
                     notificationDialogService.ShowDialog(ex.Message, ex.GetBaseException().Message,
-                        hideCancel: true, hidePositive: false, hideNegative: true, hideCopy: false);
+                        okButton: true, denyButton: false, cancelButton: false);
                     break;
             }
         }

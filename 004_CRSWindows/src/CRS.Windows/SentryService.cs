@@ -121,8 +121,8 @@ internal sealed class SentryService
         ICRSPreferenceService preferenceService)
     {
         var currentActivation = activationFunctions.InitialiseActivationObject(
-                                    ActivationInformationStoreType.LocalValue,
-                                    Source.CRSApplication,
+                                    ActivationInformationStoreType.XML,
+                                    Source.OFFLINE,
                                     preferenceService.CRSPreferences);
 
         if (await currentActivation.LoadSubscriptionInfo() != ResultStatus.Success

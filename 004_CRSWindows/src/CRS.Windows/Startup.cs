@@ -1,5 +1,6 @@
 using com.fennozo.CRS.Windows.Services;
-using com.fennozo.CRSSubscription.WarrantyAPI;
+using com.fennozo.CRS.Windows.Services.DataAccessServices.VehicleSelectionServices;
+using com.fennozo.CRS.Windows.Services.GraphicService;
 using com.fennozo.BriviDex;
 using Microsoft.Extensions.DependencyInjection;
 using Scrutor;

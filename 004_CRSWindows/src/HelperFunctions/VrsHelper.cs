@@ -45,10 +45,10 @@ namespace com.fennozo.CRS.Windows.HelperFunctions
         {
             switch (country)
             {
-                case CRSCountry.BELGIUM:
+                case CRSCountry.Belgium:
                     SetBelgiumSettings();
                     break;
-                case CRSCountry.GERMANY:
+                case CRSCountry.Germany:
                     SetGermanSettings();
                     break;
                 default:

@@ -26,7 +26,7 @@ namespace com.fennozo.CRS.Windows.Models.VRS
         try
         {
           
-          if (Convert.ToInt32(resultInfoTable[index].ResultInfoCode) == (int)ExtendedStatus.NonStandard)
+          if (Convert.ToInt32(resultInfoTable[index].ResultInfoCode) == (int)ExtendedStatus.CrsResultModelYearOverlap)
           {
             resultInfo = Resource.MESSAGE_VRS_REQUEST_WARNING + " " + Resource.MESSAGE_VRS_REQUEST_WARNING_MY_OVERLAP;
             resultFound = true;
@@ -64,59 +64,59 @@ namespace com.fennozo.CRS.Windows.Models.VRS
 
           switch ((ExtendedStatus)requestStatus.StatusCodeExt)
           {
-            case ExtendedStatus.InvalidSubscription:
+            case ExtendedStatus.InvalidCrsLicense:
               value = Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_INVALID_SUBSCRIPTION ?? "";
               break;
 
-            case ExtendedStatus.InvalidPlateFormat:
+            case ExtendedStatus.InvalidRegistrationFormat:
               value = (requestType != VRSRequestType.VinCodeRequest
                 ? (Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_INVALID_LP_FORMAT ?? "")
                 : (Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_INVALID_VIN_FORMAT ?? ""));
               break;
 
-            case ExtendedStatus.InvalidVersion:
+            case ExtendedStatus.InvalidDatabaseVersion:
               value = Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_INVALID_VERSION ?? "";
               break;
 
-            case ExtendedStatus.EmptyRequest:
+            case ExtendedStatus.EmptyRequestMessage:
               value = Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_REQUEST_EMPTY_REQUEST ?? "";
               break;
 
-            case ExtendedStatus.UnknwonVRSResult:
+            case ExtendedStatus.UnknownDataProviderResult:
               value = requestType != VRSRequestType.VinCodeRequest ?
                         Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_UNKNOWN_VRS_LP_RESULT ?? "" :
                         Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_UNKNOWN_VRS_VIN_RESULT ?? "";
               break;
 
-            case ExtendedStatus.DataServiceUnavailable:
+            case ExtendedStatus.DataProviderUnavailable:
               value = Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_DATA_SERVICE_UNAVAILABLE ?? "";
               break;
 
-            case ExtendedStatus.NoDataFromVRS:
+            case ExtendedStatus.EmptyDataProviderResult:
               value = requestType != VRSRequestType.VinCodeRequest
                 ? (Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_NO_LP_DATA ?? "")
                 : (Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_NO_VIN_DATA ?? "");
               break;
 
-            case ExtendedStatus.UnknwonCRSProblem:
+            case ExtendedStatus.UnknownCrsResult:
               value = Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_UNKNOWN_CRS_RESULT ?? "";
               break;
 
-            case ExtendedStatus.LicensePlateNumberNotReleased:
+            case ExtendedStatus.LicensePlateNotReleased:
               value = requestType != VRSRequestType.VinCodeRequest
                 ? (Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_LP_NOT_RELEASED ?? "")
                 : (Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_VIN_NOT_RELEASED ?? "");
               break;
 
-            case ExtendedStatus.InvalidVRSCountry:
+            case ExtendedStatus.InvalidRegistrationCountry:
               value = Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_INVALID_VRS_COUNTRY ?? "";
               break;
 
-            case ExtendedStatus.InvalidVRSState:
+            case ExtendedStatus.InvalidRegistrationState:
               value = Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_INVALID_VRS_STATE ?? "";
               break;
 
-            case ExtendedStatus.InvalidCredentials:
+            case ExtendedStatus.CrsResultInvalidDataProviderCredentials:
               value = Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_INVALID_DATA_PROVIDER_CREDENTIALS ?? "";
               if (country == CRSCountry.Germany)
               {
@@ -128,15 +128,15 @@ namespace com.fennozo.CRS.Windows.Models.VRS
               }
               break;
 
-            case ExtendedStatus.MdcsAppError:
+            case ExtendedStatus.MDCSServiceError:
               value = Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_MDCS_APP_ERROR ?? "";
               break;
 
-            case ExtendedStatus.SolmevelServerUnavailable:
+            case ExtendedStatus.FennozoServiceUnavailable:
               value = Resource.MESSAGE_VRS_REQUEST_NO_REG_MATCH_SOLMEVEL_SERVER_UNAVAILABLE ?? "";
               break;
 
-            case ExtendedStatus.NoLPData:
+            case ExtendedStatus.LpCountryNotAvailable:
               value = Resource.MESSAGE_VRS_REQUEST_LP_COUNTRY_NOT_AVAILABLE ?? "";
               break;
 
@@ -163,23 +163,22 @@ namespace com.fennozo.CRS.Windows.Models.VRS
 
           switch ((ExtendedStatus)Convert.ToInt32(crsStatus.StatusCodeExt))
           {
-            case ExtendedStatus.EmptyCRSResult:
+            case ExtendedStatus.EmptyCrsResult:
               value = Resource.MESSAGE_VRS_REQUEST_NO_CRS_MATCH_EMPTY_CRS_RESULT;
               break;
 
-            case ExtendedStatus.CRSResultToBig:
+            case ExtendedStatus.CrsResultTooBig:
               value = Resource.MESSAGE_VRS_REQUEST_NO_CRS_MATCH_BIG_CRS_RESULT;
               break;
 
-            case ExtendedStatus.EmptyVehicleResult:
+            case ExtendedStatus.CrsResultNoSafetyFeatures:
               value = Resource.MESSAGE_VRS_REQUEST_NO_CRS_MATCH_NO_SAFETY_FEATURES;
               break;
 
-            case ExtendedStatus.PendingVehicleResult:
+            case ExtendedStatus.CrsResultVehiclePending:
               value = Resource.MESSAGE_VRS_REQUEST_NO_CRS_MATCH_PENDING_VEHICLE_RESULT;
               break;
 
-            case ExtendedStatus.NoExtendedDescriptionFound:
             default:
               value = Resource.MESSAGE_VRS_REQUEST_NO_CRS_MATCH_NO_EXT_STATUS_INFO;
               break;
@@ -205,7 +204,7 @@ namespace com.fennozo.CRS.Windows.Models.VRS
           try
           {
 
-            if (Convert.ToInt32(resultInfoTable[index].ResultInfoCode) == (int)ExtendedStatus.WarningForAdvisedRegistration)
+            if (Convert.ToInt32(resultInfoTable[index].ResultInfoCode) == (int)ExtendedStatus.CrsResultAlternativeFuel)
             {
               switch (resultInfoTable[index].ResultInfoDescription)
               {
@@ -263,8 +262,8 @@ namespace com.fennozo.CRS.Windows.Models.VRS
     {
       var extendedFuelTypeStatuses = new[]
       {
-        ExtendedStatus.MultifuelVehicle,
-        ExtendedStatus.HydrogenInCombinationWithElectric,
+        ExtendedStatus.CrsResultStandardFuel,
+        ExtendedStatus.CrsResultAlternativeFuel,
       };
 
       return (resultInfoTable ?? Enumerable.Empty<ResultInfo>())

@@ -654,7 +654,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 				this.IsSaveDisabledVisible = !propertyDetails.NewValue;
 				this.IsSaveEnabledVisible = propertyDetails.NewValue;
 			}
-			else if (this.CurrentPageViewModel is MainMenuEditorViewModel && propertyDetails.PropertyName == nameof(MainMenuEditorViewModel.CanExecuteChanged))
+			else if (this.CurrentPageViewModel is MainMenuEditorViewModel && propertyDetails.PropertyName == nameof(MainMenuEditorViewModel.SaveCommand.CanExecuteChanged))
 			{
 				this.IsSaveDisabledVisible = !propertyDetails.NewValue;
 				this.IsSaveEnabledVisible = propertyDetails.NewValue;
@@ -711,7 +711,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 			this._preferences = this._preferenceService.Load();
 			this.CloseConnectivityTooltipCommand.Invoke(this, new EventArgs());
 
-			this._currentActivation = this._activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.InExcel, Source.Web, this._preferences);
+			this._currentActivation = this._activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, Source.ONLINE, this._preferences);
 			int result = await this._currentActivation.LoadSubscriptionInfo();
 			if (result != 0)
 			{
@@ -1358,7 +1358,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 		{
 			if (obj == null)
 			{
-				obj = StartArguments.NullDownloadViewModelStartArguments.Instance;
+				obj = Models.StartArguments.NullDownloadViewModelStartArguments.Instance;
 			}
 
 			this.changeView(PageViewModelID.DOWNLOAD_VIEWMODEL, obj);

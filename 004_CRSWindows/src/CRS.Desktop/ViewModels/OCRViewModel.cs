@@ -29,7 +29,7 @@ using com.fennozo.ObneNex.Api.Exceptions;
 using com.fennozo.ObneNex.Http;
 using com.fennozo.CRSOCRSBusinessEntities;
 using CRS.Fennozo.Resources.Windows;
-using CRSAppConfiguration;
+using com.fennozo.CRSAppConfiguration;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;

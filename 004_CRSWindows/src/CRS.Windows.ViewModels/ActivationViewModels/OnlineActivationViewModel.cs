@@ -115,7 +115,7 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
             // Make sure we have a valid Activation
             if (CurrentActivation == null)
             {
-                throw CRSException.Create(Errors.ONLOADINGACTIVATIONASYNC_CURRENTACTIVATION_NULL_REFERENCE, new Exception(nameof(CurrentActivation)));
+                throw CRSException.Create((int)Errors.ONLOADINGACTIVATIONASYNC_CURRENTACTIVATION_NULL_REFERENCE, new Exception(nameof(CurrentActivation)));
             }
 
             var errorCode = await CurrentActivation.LoadSubscriptionInfo();
@@ -124,13 +124,13 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
                 string exceptionDetailMessage = $"LoadSubscriptionInfo failed, " +
                                 $"LoadSubscriptionInfoErrorCode={errorCode}";
 
-                throw CRSException.Create(Errors.ONLOADINGACTIVATIONASYNC_LOADSUBSCRIPTIONINFO_ERROR, new Exception(exceptionDetailMessage));
+                throw CRSException.Create((int)Errors.ONLOADINGACTIVATIONASYNC_LOADSUBSCRIPTIONINFO_ERROR, new Exception(exceptionDetailMessage));
             }
 
             // Make sure we have a valid Activation after loading the subscription info
             if (CurrentActivation.SubscriptionInfo == null)
             {
-                throw CRSException.Create(Errors.ONLOADINGACTIVATIONASYNC_CURRENTACTIVATION_SUBSCRIPTIONINFO_NULL_REFERENCE, new Exception(nameof(CurrentActivation)));
+                throw CRSException.Create((int)Errors.ONLOADINGACTIVATIONASYNC_CURRENTACTIVATION_SUBSCRIPTIONINFO_NULL_REFERENCE, new Exception(nameof(CurrentActivation)));
             }
         }
 
@@ -140,24 +140,24 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
 
             // Disable the activate button while checking the license
             IsActivateButtonEnabled = false;
-            CRSBuildType buildType = CRSBuildType.CRSBuildType_PSS;
+            CRSBuildType buildType = CRSBuildType.Standard;
             // Make sure we have a valid Activation
             if (_currentActivation == null)
             {
                 string exceptionDetailMessage = string.Format(Services.ExceptionManagement.Resources.ExceptionStrings.NULL_REFERENCE_DEFAULT, nameof(_currentActivation));
-                throw CRSException.Create(Errors.ONLINEACTIVATIONASYNC_CURRENTACTIVATION_NULL_REFERENCE, new NullReferenceException(exceptionDetailMessage));
+                throw CRSException.Create((int)Errors.ONLINEACTIVATIONASYNC_CURRENTACTIVATION_NULL_REFERENCE, new NullReferenceException(exceptionDetailMessage));
             }
 
             // Make sure we have a subscription info
             if (_currentActivation.SubscriptionInfo == null)
             {
                 string exceptionDetailMessage = string.Format(Services.ExceptionManagement.Resources.ExceptionStrings.NULL_REFERENCE_DEFAULT, "Source");
-                throw CRSException.Create(Errors.ONLINEACTIVATIONASYNC_CURRENTACTIVATION_SUBSCRIPTIONINFO_NULL_REFERENCE, new NullReferenceException(exceptionDetailMessage));
+                throw CRSException.Create((int)Errors.ONLINEACTIVATIONASYNC_CURRENTACTIVATION_SUBSCRIPTIONINFO_NULL_REFERENCE, new NullReferenceException(exceptionDetailMessage));
             }
 
             var activationInfo = await _activationHelperFunctions.GenerateActivationInformationAsync(
                     LicenseCode,
-                    CRSProduct.CRSProduct_Unknown,
+                    CRSProduct.CRS_PRODUCTID_UKNOWN,
                     DateTime.MinValue,
                     buildType,
                     string.Empty);
@@ -172,7 +172,7 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
                 var licenseType = info.LicenseType;
                 bool configurationModified = false;
                 // only for site license subscription
-                if (licenseType == LicenseType.LICENSE_TYPE_SITE)
+                if (licenseType == LicenseType.SITE)
                 {
                     _configServiceHelperFunctions.RemoveLocalConfig();
                     // check activate and download initial configuration first

@@ -56,7 +56,7 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
             {
                 FailedHeaderContent = _resultMessage.Header;
             }
-            else if (_currentActivation?.SubscriptionInfo?.LicenseType == LicenseType.LICENSE_TYPE_SITE)
+            else if (_currentActivation?.SubscriptionInfo?.LicenseType == LicenseType.SITE)
             {
                 FailedHeaderContent = Resource.ACTIVATION_RESULT_HEADER_UPDATING_FAILED;
             }

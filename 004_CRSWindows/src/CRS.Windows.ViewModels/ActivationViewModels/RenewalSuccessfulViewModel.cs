@@ -95,7 +95,7 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
         {
             get
             {
-                if (_currentActivation?.SubscriptionInfo?.LicenseType == LicenseType.LICENSE_TYPE_SITE)
+                if (_currentActivation?.SubscriptionInfo?.LicenseType == LicenseType.SITE)
                 {
                     return Resource.ACTIVATION_RESULT_HEADER_UPDATING_SUCCESS;
                 }
@@ -123,13 +123,13 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
             CrsSubscriptionDatabase = info.SubscriptionDatabase;
             CrsSubscriptionSoftware = info.SubscriptionSoftware;
             CrsSubscriptionEndDate = info.SubscriptionEndDate;
-            ShowSiteLicenseElement = info.LicenseType == LicenseType.LICENSE_TYPE_SITE;
+            ShowSiteLicenseElement = info.LicenseType == LicenseType.SITE;
 
             _currentActivation =_activationHelperFunctions.Activation;
             // Make sure we have a valid Activation
             if (_currentActivation == null)
             {
-                throw CRSException.Create(Errors.INITIALIZE_CURRENTACTIVATION_NULL_REFERENCE, new Exception(nameof(_currentActivation)));
+                throw CRSException.Create((int)Errors.INITIALIZE_CURRENTACTIVATION_NULL_REFERENCE, new Exception(nameof(_currentActivation)));
             }
 
             var errorCode = await _currentActivation.LoadSubscriptionInfo();
@@ -137,13 +137,13 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
             {
                 string exceptionDetailMessage = $"LoadSubscriptionInfo failed, {nameof(Initialize)}, " +
                                 $"LoadSubscriptionInfoErrorCode={errorCode}";
-                throw CRSException.Create(Errors.INITIALIZE_LOADSUBSCRIPTIONINFO_ERROR, new Exception(exceptionDetailMessage));
+                throw CRSException.Create((int)Errors.INITIALIZE_LOADSUBSCRIPTIONINFO_ERROR, new Exception(exceptionDetailMessage));
             }
 
             // Make sure we have a valid Activation after loading the subscription info
             if (_currentActivation.SubscriptionInfo == null)
             {
-                throw CRSException.Create(Errors.INITIALIZE_CURRENTACTIVATION_SUBSCRIPTIONINFO_NULL_REFERENCE, new Exception(nameof(_currentActivation)));
+                throw CRSException.Create((int)Errors.INITIALIZE_CURRENTACTIVATION_SUBSCRIPTIONINFO_NULL_REFERENCE, new Exception(nameof(_currentActivation)));
             }
 
             // Load the valid data files

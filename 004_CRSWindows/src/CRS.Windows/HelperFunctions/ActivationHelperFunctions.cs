@@ -82,7 +82,7 @@ public class ActivationHelperFunctions : GlobalHelperFunctions, IActivationHelpe
         _dataAccessService = dataAccessService ?? throw new ArgumentNullException(nameof(dataAccessService));
 
         CRSPreferences preferences = _preferenceService.Load();
-        InitialiseActivationObject(ActivationInformationStoreType.JSON_FILE, Source.EXTRANET, preferences);
+        InitialiseActivationObject(ActivationInformationStoreType.XML, Source.ONLINE, preferences);
     }
 
     private enum Errors
@@ -212,7 +212,7 @@ public class ActivationHelperFunctions : GlobalHelperFunctions, IActivationHelpe
         }
 
         int error = 0;
-        Activation = InitialiseActivationObject(ActivationInformationStoreType.JSON_FILE, Source.EXTRANET, preferences);
+        Activation = InitialiseActivationObject(ActivationInformationStoreType.XML, Source.ONLINE, preferences);
 
         error = await Activation.LoadSubscriptionInfo();
 
@@ -260,7 +260,7 @@ public class ActivationHelperFunctions : GlobalHelperFunctions, IActivationHelpe
     {
         ALogger.LogTrace("Executing ActivationHelperFunctions::LoadActiveSubscriptionInfoAsync");
         CRSPreferences preferences = _preferenceService.Load();
-        IActivation? currentActivation = InitialiseActivationObject(ActivationInformationStoreType.JSON_FILE, Source.EXTRANET, preferences);
+        IActivation? currentActivation = InitialiseActivationObject(ActivationInformationStoreType.XML, Source.ONLINE, preferences);
         ActiveSubscriptionInfoModel activeSubscriptionInfoModel = new ActiveSubscriptionInfoModel();
 
         if (currentActivation == null)
@@ -417,7 +417,7 @@ public class ActivationHelperFunctions : GlobalHelperFunctions, IActivationHelpe
         }
 
         int error = 0;
-        activation.Source = Source.EXTRANET;
+        activation.Source = Source.ONLINE;
         string errorResponseMessage = string.Empty;
 
         if (_extranetInfoService.Load() == null)
@@ -647,7 +647,7 @@ public class ActivationHelperFunctions : GlobalHelperFunctions, IActivationHelpe
         {
             ALogger.LogInformation($"{nameof(ActivateOfflineLicenceOnlineAsync)}:: Current licensestatus is offline");
 
-            ai.Product = CRSProduct.None;
+            ai.Product = CRSProduct.CRS_PRODUCTID_UKNOWN;
             ai.EndDate = DateTime.MinValue;
             int error = await Activation.Activate(ai);
 
@@ -702,7 +702,7 @@ public class ActivationHelperFunctions : GlobalHelperFunctions, IActivationHelpe
             throw CRSException.Create((int)Errors.RENEWONLINEASYNC_ACTVATIONINFORMATION_NULL_REFERENCE, new NullReferenceException(exceptionMessage));
         }
 
-        Activation.Source = Source.EXTRANET;
+        Activation.Source = Source.ONLINE;
 
         int trackedError = await ActivationTelemetry.TrackActivationAsync(
             _telemetry,
@@ -715,7 +715,7 @@ public class ActivationHelperFunctions : GlobalHelperFunctions, IActivationHelpe
                     {
                         ALogger.LogInformation($"{nameof(RenewOnlineAsync)}:: Offline activated site license found, try activation");
 
-                        ai.Product = CRSProduct.None;
+                        ai.Product = CRSProduct.CRS_PRODUCTID_UKNOWN;
                         ai.EndDate = DateTime.MinValue;
                         activationError = await Activation.Activate(ai);
 
@@ -785,7 +785,7 @@ public class ActivationHelperFunctions : GlobalHelperFunctions, IActivationHelpe
                             case 1711:
                                 ALogger.LogInformation($"{nameof(RenewOnlineAsync)}:: Error indicated renewal error SITELICENSECLIENT_NOT_REGISTERED_RENEWAL, try activation");
                                 // Try to recover online offline activated site license
-                                ai.Product = CRSProduct.None;
+                                ai.Product = CRSProduct.CRS_PRODUCTID_UKNOWN;
                                 ai.EndDate = DateTime.MinValue;
                                 activationError = await Activation.Activate(ai);
 
@@ -873,8 +873,8 @@ public class ActivationHelperFunctions : GlobalHelperFunctions, IActivationHelpe
     private async Task<bool> ShouldTryAutoOnlineRenewal(SubscriptionInfo info)
     {
         await info.Load();
-        var retValue = info.LicenseValidity == LicenseValidity.VALID_PROLONGED ||
-                info.LicenseValidity == LicenseValidity.INVALID_BUT_ONLINE ||
+        var retValue = info.LicenseValidity == LicenseValidity.GRACE ||
+                info.LicenseValidity == LicenseValidity.EXPIRED ||
                 info.DaysLeft < 40;
 
         if (retValue)
@@ -974,10 +974,10 @@ public class ActivationHelperFunctions : GlobalHelperFunctions, IActivationHelpe
         }
 
         bool isUnknownDeviceError = false;
-        if (source.Equals(Source.EXTRANET))
+        if (source.Equals(Source.ONLINE))
         {
             ALogger.LogInformation($"{nameof(ResetLicenseAsync)}:: Trying online license reset");
-            Activation.Source = Source.EXTRANET;
+            Activation.Source = Source.ONLINE;
             error = await Activation.Reset(ai);
             if (error != 0) 
             {
@@ -1009,10 +1009,10 @@ public class ActivationHelperFunctions : GlobalHelperFunctions, IActivationHelpe
             }
         }
 
-        if (error != 0 && tryOfflineResetOnOnlineFailure || source.Equals(Source.INFORMATION_FILE))
+        if (error != 0 && tryOfflineResetOnOnlineFailure || source.Equals(Source.OFFLINE))
         {
             ALogger.LogInformation($"{nameof(ResetLicenseAsync)}:: Trying offline reset");
-            Activation.Source = Source.INFORMATION_FILE;
+            Activation.Source = Source.OFFLINE;
             licenseStatus = LicenseStatus.LICENSE_RESET_OFFLINE;
             error = await Activation.Reset(ai);
             if (Activation.SubscriptionInfo != null)
@@ -1116,30 +1116,30 @@ public class ActivationHelperFunctions : GlobalHelperFunctions, IActivationHelpe
 
         switch (error!.Value)
         {
-            case (int)SubscriptionServiceErrors.LICENSECLIENT_FIRST_ACTVATION_ON_LINE_PROHIBITED:
+            case (int)SubscriptionServiceErrors.RENEWAL_PROHIBITED:
                 return string.Format(Resource.MESSAGE_SUBSCRIPTION_SERVICE_ONLINE_PROHIBITED, error, Environment.NewLine, ContactInfoModel.SupportContactInfo);
-            case (int)SubscriptionServiceErrors.LICENSECLIENT_ALREADY_CLIENT_ID_FOR_LICENSE:
-            case (int)SubscriptionServiceErrors.LICENSECLIENT_FINGERPRINT_ALREADY_ACTIVE:
-            case (int)SubscriptionServiceErrors.LICENSECLIENT_MAX_ALLOWED_RENEWALS_REACHED:
+            case (int)SubscriptionServiceErrors.LICENSECODE_IN_USE:
+            case (int)SubscriptionServiceErrors.LICENSECODE_IN_USE2:
+            case (int)SubscriptionServiceErrors.LICENSECODE_IN_USE3:
                 return string.Format(Resource.MESSAGE_SUBSCRIPTION_SERVICE_LICENSECODE_ALREADY_IN_USE, error, Environment.NewLine, ContactInfoModel.SupportContactInfo);
-            case (int)SubscriptionServiceErrors.LICENSECLIENT_LICENSE_EXPIRED:
+            case (int)SubscriptionServiceErrors.LICENSECODE_EXPIRED:
                 return string.Format(Resource.MESSAGE_SUBSCRIPTION_SERVICE_LICENSECODE_EXPIRED, error, Environment.NewLine, ContactInfoModel.SupportContactInfo);
-            case (int)SubscriptionServiceErrors.LICENSECLIENT_UNKNOWN_LICENSECODE:
+            case (int)SubscriptionServiceErrors.UNKNOWN_LICENSECODE:
                 return string.Format(Resource.MESSAGE_SUBSCRIPTION_SERVICE_LICENSECODE_UNKNOWN, error, Environment.NewLine, ContactInfoModel.SupportContactInfo);
-            case (int)SubscriptionServiceErrors.SITELICENSECLIENT_ALREADY_REGISTERED:
+            case (int)SubscriptionServiceErrors.SITELICENSECLIENT_ALREADY_REGISTERED_NO_MAX_LIMIT:
                 return string.Format(Resource.MESSAGE_SUBSCRIPTION_SERVICE_SITECLIENT_ALREADY_REGISTERED, error, Environment.NewLine, ContactInfoModel.SupportContactInfo);
-            case (int)SubscriptionServiceErrors.SITELICENSECLIENT_MAX_SITECLIENTS_REACHED:
-            case (int)SubscriptionServiceErrors.SITELICENSECLIENT_MAX_DEVICES_ON_NETWORK_ADDRESS_REACHED:
+            case (int)SubscriptionServiceErrors.SITELICENSECLIENT_NOT_REGISTERED_MAX_LIMIT_REACHED:
+            case (int)SubscriptionServiceErrors.SITELICENSECLIENT_ALREADY_REGISTERED_MAX_LIMIT_REACHED:
                 return string.Format(Resource.MESSAGE_SUBSCRIPTION_SERVICE_MAX_SITECLIENTS_REACHED, error, Environment.NewLine, ContactInfoModel.SupportContactInfo);
-            case (int)SubscriptionServiceErrors.SITELICENSECLIENT_UNKNOWN_DEVICE:
+            case (int)SubscriptionServiceErrors.SITELICENSECLIENT_NOT_REGISTERED_RESET:
             {
                 return string.Empty;
             }
             case (int)SubscriptionServiceErrors.SITELICENSECLIENT_NOT_REGISTERED_RENEWAL:
-            case (int)SubscriptionServiceErrors.SITELICENSECLIENT_NOT_REGISTERED_RENEWAL_STATIC:
+            case (int)SubscriptionServiceErrors.SITELICENSECLIENT_NOT_REGISTERED_UPDATE:
                 return string.Format(Resource.MESSSAGE_SUBSCRIPTION_SERVICE_SITECLIENT_NOT_REGISTERED, error, Environment.NewLine, ContactInfoModel.SupportContactInfo);
-            case (int)SubscriptionServiceErrors.LICENSECLIENT_CRS_VERSION_TOO_OLD:
-            case (int)SubscriptionServiceErrors.SITELICENSECLIENT_CRS_VERSION_TOO_OLD:
+            case (int)SubscriptionServiceErrors.NEWSUBSCRIPTION_INVALID_SOFTWARE_VERSION:
+            case (int)SubscriptionServiceErrors.RENEWSUBSCRIPTION_INVALID_SOFTWARE_VERSION:
             {
                 return string.Format(Resource.MESSAGE_SUBSCRIPTION_SERVICE_CRS_VERSION_TOO_OLD, error, Environment.NewLine, ContactInfoModel.SupportContactInfo);
             }

@@ -9,14 +9,14 @@ namespace com.fennozo.CRS.Windows.Models
         public static readonly IReadOnlyList<VinCountry> LicensePlateCountryDefaultsList = new[]
 {
     new VinCountry(CRSCountry.USA, Resource.COUNTRY_USA),
-    new VinCountry(CRSCountry.GBR, Resource.COUNTRY_UK),
-    new VinCountry(CRSCountry.SWE, Resource.COUNTRY_SE),
-    new VinCountry(CRSCountry.NOR, Resource.COUNTRY_NOR),
-    new VinCountry(CRSCountry.NL, Resource.COUNTRY_NLD),
-    new VinCountry(CRSCountry.GER, Resource.COUNTRY_GER),
-    new VinCountry(CRSCountry.FIN, Resource.COUNTRY_FIN),
-    new VinCountry(CRSCountry.DEN, Resource.COUNTRY_DEN),
-    new VinCountry(CRSCountry.CAN, Resource.COUNTRY_CAN)
+    new VinCountry(CRSCountry.UnitedKingdom, Resource.COUNTRY_UK),
+    new VinCountry(CRSCountry.Sweden, Resource.COUNTRY_SE),
+    new VinCountry(CRSCountry.Norway, Resource.COUNTRY_NOR),
+    new VinCountry(CRSCountry.Netherlands, Resource.COUNTRY_NLD),
+    new VinCountry(CRSCountry.Germany, Resource.COUNTRY_GER),
+    new VinCountry(CRSCountry.Finland, Resource.COUNTRY_FIN),
+    new VinCountry(CRSCountry.Denmark, Resource.COUNTRY_DEN),
+    new VinCountry(CRSCountry.Canada, Resource.COUNTRY_CAN)
 };
 
         private CRSCountry _vinCountry;

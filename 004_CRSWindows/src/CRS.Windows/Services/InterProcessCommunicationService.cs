@@ -198,7 +198,7 @@ namespace com.fennozo.CRS.Windows.Services
         private async Task LoadActivationAsync()
         {
             var preferences = _preferenceService.Load();
-            _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.File, Source.Windows, preferences);
+            _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, Source.OFFLINE, preferences);
             await _activationHelperFunctions.Activation.LoadSubscriptionInfo();
         }
 

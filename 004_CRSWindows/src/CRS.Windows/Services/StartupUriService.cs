@@ -68,7 +68,7 @@ namespace com.fennozo.CRS.Windows.Services
             if (queryDictionary.Count > 0)
             {
                 navigationPage = queryDictionary["page"]?.ToLower();
-                IActivation CurrentActivation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.CRS_HARDDISK_BASED, Source.CRS, Preferences);
+                IActivation CurrentActivation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, Source.OFFLINE, Preferences);
                 err = await CurrentActivation.LoadSubscriptionInfo();
                 if (err != (int)CRSException.Errors.DEFAULT_ERROR) { throw CRSException.Create(err); }
 

@@ -40,7 +40,7 @@ namespace com.fennozo.CRS.Windows.Telemetry
       IHttpClientFactory httpClientFactory)
     {
       Activation activation = ActivationFactory.Make(
-        ActivationInformationStoreType.File,
+        ActivationInformationStoreType.XML,
         httpClientFactory);
       activation.StoreSettings.SetInfoSettings(deviceHelperFunctions.RootPath);
       return (await activation.LoadSubscriptionInfo().ConfigureAwait(false)) == 0

@@ -1,7 +1,7 @@
 using com.fennozo.CRSGlobals.Constants.Enums;
 using System.Collections.Generic;
 
-namespace com.fennozo.CRS.Windows.ViewModels
+namespace com.fennozo.CRS.Windows.Services.VehicleRequestManagement.Models
 {
     public sealed record VisSupportedCountry(string CountryName, CRSCountry CountryId, List<VisAction> VisActions, string ValidPlateRegexPattern, string CountryPlateCode)
     {

@@ -1,4 +1,3 @@
-using com.fennozo.CRS.Windows.Services.BusinessServices;
 using com.fennozo.CRS.Windows.ViewModels;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;

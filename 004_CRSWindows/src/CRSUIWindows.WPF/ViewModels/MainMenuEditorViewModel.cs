@@ -32,10 +32,6 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
         private MainMenuTileConfigViewModel _selectedMenuItem;
 
-        private static readonly CRSProduct[] licensePlateCrsEditions = { CRSProduct.CRSLite, CRSProduct.CRSStandard, CRSProduct.CRSPro, CRSProduct.CRSAI };
-        private static readonly CRSProduct[] vinCodeCrsEditions = { CRSProduct.CRSPro, CRSProduct.CRSAI, CRSProduct.CRSPACS };
-        private static readonly CRSProduct[] dispatchCenterCrsEditions = { CRSProduct.CRSPACS };
-        private static readonly CRSProduct[] allVehicleCategoryCrsEditions = { CRSProduct.CRSSTATS };
 
         private ObservableCollection<MainMenuTileConfigViewModel> _mainMenuTileConfigs = new();
 
@@ -84,10 +80,10 @@ namespace com.fennozo.CRS.Windows.ViewModels
                 _notificationDialogService.ShowDialog(
                     Resource.MSG_TITLE_WARNING,
                     Resource.NOT_ALLOWED_TO_HIDE_ALL_BUTTONS,
-                    yesButtonVisible: true,
-                    noButtonVisible: false,
-                    okButtonVisible: true,
-                    cancelButtonVisible: false
+                    okButton: true,
+                    denyButton: false,
+                    showAsWarning: true,
+                    cancelButton: false
                 );
                 return;
             }
@@ -136,8 +132,8 @@ namespace com.fennozo.CRS.Windows.ViewModels
                 var crsPreferences = _preferenceService.Load();
 
                 var activation = _activationHelperFunctions.InitialiseActivationObject(
-                    activationInformationType: CRSSubscription.ActivationInformationStoreType.File,
-                    source: CRSSubscription.Source.CRSPlugin,
+                    storeType: CRSSubscription.ActivationInformationStoreType.XML,
+                    sourceType: CRSSubscription.Source.OFFLINE,
                     preferences: crsPreferences);
 
                 if (activation == null) {
@@ -166,10 +162,10 @@ namespace com.fennozo.CRS.Windows.ViewModels
             if (AreSettingsModified()) {
                 var messageBoxResult = _notificationDialogService.ShowDialog(title: Resource.SAVE, 
                     message: $"{Resource.SAVE_CHANGES_LABEL}?", 
-                    yesButtonVisible: true,
-                    noButtonVisible: true,
-                    okButtonVisible: false,
-                    cancelButtonVisible: true);
+                    okButton: true,
+                    denyButton: true,
+                    showAsWarning: false,
+                    cancelButton: true);
                 
                 if (messageBoxResult is 
                     System.Windows.MessageBoxResult.Yes or 

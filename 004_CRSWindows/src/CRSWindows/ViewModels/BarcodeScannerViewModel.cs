@@ -23,7 +23,7 @@ namespace com.fennozo.CRS.Windows.ViewModels;
 
 public class BarCodeScannerViewModel : ViewModelBase, IDisposable
 {
-    private readonly BarcodeReader _barcodeReader = new();
+    private readonly BarcodeReaderGeneric _barcodeReader = new();
     private readonly ILogger _logger;
     private readonly ICRSPreferenceService _preferenceService;
     private readonly IVideoCaptureService _videoCaptureService;
@@ -222,7 +222,7 @@ public struct CameraFrame(Bitmap bitmap)
 
     private static byte[] ToByteArray(Bitmap bitmap)
     {
-        using var ms = new MemoryStream();
+        using var ms = new System.IO.MemoryStream();
         bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
         return ms.ToArray();
     }

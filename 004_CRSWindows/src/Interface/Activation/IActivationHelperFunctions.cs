@@ -27,6 +27,6 @@ namespace com.fennozo.CRS.Windows.HelperFunctions
         Task<BoolResult> CheckActivationAsync(IActivation activation);
         Task UpdateClientInfoExtranet();
         Task<bool> UpdatedHasPreConfigAsync();
-        Task<LicenseValidity?> GetLicenseValidity();
+        Task<LicenseValidity> GetLicenseValidity();
     }
 }

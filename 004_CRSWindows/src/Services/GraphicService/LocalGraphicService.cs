@@ -69,6 +69,15 @@ namespace com.fennozo.CRS.Windows.Services.GraphicService
 
         #endregion Constructor
 
+        #region Properties
+
+        /// <summary>
+        /// The address of an empty SVG document, shown where there is no graphic.
+        /// </summary>
+        public Uri? GetEmptySvgUrl => new Uri("data:image/svg+xml,%3Csvg%20xmlns%3D%22http%3A%2F%2Fwww.w3.org%2F2000%2Fsvg%22%2F%3E");
+
+        #endregion Properties
+
         #region Public Methods
 
         /// <summary>
@@ -99,8 +108,8 @@ namespace com.fennozo.CRS.Windows.Services.GraphicService
             _logger.LogTrace("Executing LocalGraphicService::GenerateSVGAsync");
 
             var currentActivation = _activationHelperFunctions.InitialiseActivationObject(
-                CRSSubscription.ActivationInformationStoreType.Both,
-                CRSSubscription.Source.UI,
+                CRSSubscription.ActivationInformationStoreType.XML,
+                CRSSubscription.Source.OFFLINE,
                 _preferenceService.CRSPreferences);
             var errorResult = await currentActivation.LoadSubscriptionInfo();
             if (errorResult != 0 /* no errors */)

@@ -2,14 +2,12 @@ using CRS.Fennozo.Resources.Windows;
 using com.fennozo.CRS.Windows.HelperFunctions;
 using System;
 using System.Text.RegularExpressions;
-using com.fennozo.CRS.Windows.ViewModels.NavigationViewModels;
 using System.Collections.Generic;
 using com.fennozo.CRS.Windows.Models;
 using com.fennozo.CRSSubscription;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight;
 using Microsoft.Extensions.Logging;
-using com.fennozo.CRS.Windows.Models.NavigationEvents;
 using System.Text.Json;
 using com.fennozo.CRS.Windows.Services;
 using com.fennozo.CRS.Windows.Services.FileSystem;
@@ -111,7 +109,7 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
             {
                 new()
                 {
-                    ApplicationMode = AppMode.ONLINE_DEVICE,
+                    ApplicationMode = AppMode.APPMODE_CRS_FULL,
                     Title = Resource.ACTIVATION_CRS_LICENSE_ACTIVATION.ToUpper(),
                     Description = Resource.ACTIVATION_CRS_LICENSE_ACTIVATION_DESCRIPTION
                 }
@@ -131,9 +129,9 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
         {
             if (selectedAppMode is not null)
             {
-                if (selectedAppMode.ApplicationMode == AppMode.ONLINE_DEVICE)
+                if (selectedAppMode.ApplicationMode == AppMode.APPMODE_CRS_FULL)
                 {
-                    _crsMediatorService.Notify(nameof(global::CRS.Fennozo.Communication.Helpers.NavigationEvents.GoToConnectionStateSelection));
+                    _crsMediatorService.Notify(Constants.GO_TO_CONNECTION_STATE_SELECTION);
                 }
 
                 _selectedCrsAppMode = null;

@@ -6,11 +6,8 @@ using System.Net.Http;
 using CRS.Fennozo.Resources.Windows;
 using com.fennozo.CRS.Windows.HelperFunctions;
 using com.fennozo.CRSSubscription;
-using static CRS.Fennozo.Communication.OnlineRepositories.OnlineApiConstants;
-using static CRS.Fennozo.Communication.Helpers.NavigationEvents;
 using GalaSoft.MvvmLight.Command;
 using System.Windows;
-using com.fennozo.CRS.Windows.Models.NavigationEvents;
 using com.fennozo.CRS.Windows.Services;
 using Newtonsoft.Json.Linq;
 using Microsoft.Extensions.Logging;
@@ -65,11 +62,11 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
         #region FUNCTIONS
         private void NavigateToOnlineActivationPage()
         {
-            _crsMediatorService.Notify(nameof(GoToOnlineActivation));
+            _crsMediatorService.Notify(Constants.GO_TO_ONLINE_ACTIVATION);
         }
         private void NavigateToLicenceTypePage()
         {
-            _crsMediatorService.Notify(nameof(GoToLicencetypeSelection));
+            _crsMediatorService.Notify(Constants.GO_TO_LICENCE_TYPE_SELECTION);
         }
         #endregion
     }

@@ -9,7 +9,7 @@ namespace com.fennozo.CRS.Windows.Controls
     /// </summary>
     public partial class NeutralToggle : UserControl
     {
-        public RelayCommand<bool> SetToggleValue;
+        public RelayCommand<bool> SetToggleValue { get; }
 
         public static readonly DependencyProperty LabelFalseProperty = DependencyProperty.Register("LabelFalse", typeof(string), typeof(NeutralToggle), new PropertyMetadata(null));
         public static readonly DependencyProperty LabelTrueProperty = DependencyProperty.Register("LabelTrue", typeof(string), typeof(NeutralToggle), new PropertyMetadata(null));

@@ -21,27 +21,27 @@ namespace com.fennozo.CRS.Windows.Converters
                 switch (parameterString)
                 {
                     case "UsaStates":
-                        if (country.Country == CRSCountry.UNITED_STATES)
+                        if (country.Country == CRSCountry.USA)
                             resultType = Visibility.Visible;
                         break;
 
                     case "CheColors":
-                        if(country.Country == CRSCountry.SWITZERLAND || country.Country == CRSCountry.LIECHTENSTEIN)
+                        if(country.Country == CRSCountry.Switzerland || country.Country == CRSCountry.Liechtenstein)
                             resultType = Visibility.Visible;
                         break;
 
                     case "FinlandVehicleTypeCode":
-                        if (country.Country == CRSCountry.FINLAND)
+                        if (country.Country == CRSCountry.Finland)
                             resultType = Visibility.Visible;
                         break;
 
                     case "LicensePlateRegionAustria":
-                        if(country.Country == CRSCountry.AUSTRIA)
+                        if(country.Country == CRSCountry.Austria)
                             resultType = Visibility.Visible;
                         break;
 
                     case "AustralianStates":
-                        if (country.Country == CRSCountry.AUSTRALIA)
+                        if (country.Country == CRSCountry.Australia)
                             resultType = Visibility.Visible;
                         break;
                 }

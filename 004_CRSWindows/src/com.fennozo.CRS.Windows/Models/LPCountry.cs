@@ -73,19 +73,19 @@ namespace com.fennozo.CRS.Windows.Models
 
         public static IReadOnlyList<LPCountry> LicensePlateCountryDefaultsList =>
         [
-            new(CRSCountry.AUT, "A", Resource.COUNTRY_AUT, Brushes.White, Brushes.Black, 4, 9),
-            new(CRSCountry.BEL, "BE", Resource.COUNTRY_BEL, Brushes.White, Brushes.Red, 2, 8),
-            new(CRSCountry.CHE, "CH", Resource.COUNTRY_CHE, Brushes.White, Brushes.Black, 2, 8),
-            new(CRSCountry.DEN, "DK", Resource.COUNTRY_DEN, Brushes.White, Brushes.Black, 2, 7),
-            new(CRSCountry.FIN, "FIN", Resource.COUNTRY_FIN, Brushes.White, Brushes.Black, 3, 9),
-            new(CRSCountry.FRO, "FO", Resource.COUNTRY_FRO, Brushes.White, Brushes.Black, 1, 6),
-            new(CRSCountry.GER, "D", Resource.COUNTRY_GER, Brushes.White, Brushes.Black, 3, 11),
-            new(CRSCountry.LIE, "FL", Resource.COUNTRY_LIE, Brushes.White, Brushes.Black, 2, 8),
-            new(CRSCountry.NLD, "NL", Resource.COUNTRY_NLD, new SolidColorBrush(Color.FromRgb(241, 182, 0)),
+            new(CRSCountry.Austria, "A", Resource.COUNTRY_AUT, Brushes.White, Brushes.Black, 4, 9),
+            new(CRSCountry.Belgium, "BE", Resource.COUNTRY_BEL, Brushes.White, Brushes.Red, 2, 8),
+            new(CRSCountry.Switzerland, "CH", Resource.COUNTRY_CHE, Brushes.White, Brushes.Black, 2, 8),
+            new(CRSCountry.Denmark, "DK", Resource.COUNTRY_DEN, Brushes.White, Brushes.Black, 2, 7),
+            new(CRSCountry.Finland, "FIN", Resource.COUNTRY_FIN, Brushes.White, Brushes.Black, 3, 9),
+            new(CRSCountry.FaroeIslands, "FO", Resource.COUNTRY_FRO, Brushes.White, Brushes.Black, 1, 6),
+            new(CRSCountry.Germany, "D", Resource.COUNTRY_GER, Brushes.White, Brushes.Black, 3, 11),
+            new(CRSCountry.Liechtenstein, "FL", Resource.COUNTRY_LIE, Brushes.White, Brushes.Black, 2, 8),
+            new(CRSCountry.Netherlands, "NL", Resource.COUNTRY_NLD, new SolidColorBrush(Color.FromRgb(241, 182, 0)),
                 Brushes.Black, 6, 8),
-            new(CRSCountry.NOR, "N", Resource.COUNTRY_NOR, Brushes.White, Brushes.Black, 2, 7),
-            new(CRSCountry.SE, "S", Resource.COUNTRY_SE, Brushes.White, Brushes.Black, 2, 7),
-            new(CRSCountry.UK, "UK", Resource.COUNTRY_UK, Brushes.White, Brushes.Black, 2, 7),
+            new(CRSCountry.Norway, "N", Resource.COUNTRY_NOR, Brushes.White, Brushes.Black, 2, 7),
+            new(CRSCountry.Sweden, "S", Resource.COUNTRY_SE, Brushes.White, Brushes.Black, 2, 7),
+            new(CRSCountry.UnitedKingdom, "UK", Resource.COUNTRY_UK, Brushes.White, Brushes.Black, 2, 7),
             new(CRSCountry.USA, "US", Resource.COUNTRY_USA, Brushes.White, Brushes.Black, 2, 8)
         ];
 

@@ -18,21 +18,21 @@ namespace com.fennozo.CRS.Windows.Models
 
         public LpVehicleTypeCodeFinland()
         {
-            _lpFinlandVehicleTypeCodeList.Add(new LpVehicleTypeCodeFinland(FinlandVehicleTypeCode.Unknown,
+            _lpFinlandVehicleTypeCodeList.Add(new LpVehicleTypeCodeFinland(FinlandVehicleTypeCode.Unspecified,
                 Resource.VEHICLE_TYPE_UNKNOWN));
             _lpFinlandVehicleTypeCodeList.Add(new LpVehicleTypeCodeFinland(FinlandVehicleTypeCode.Moped,
                 Resource.VEHICLE_TYPE_MOPED));
-            _lpFinlandVehicleTypeCodeList.Add(new LpVehicleTypeCodeFinland(FinlandVehicleTypeCode.Cars,
+            _lpFinlandVehicleTypeCodeList.Add(new LpVehicleTypeCodeFinland(FinlandVehicleTypeCode.Car,
                 Resource.MENU_ITEM_CARS_VANS));
-            _lpFinlandVehicleTypeCodeList.Add(new LpVehicleTypeCodeFinland(FinlandVehicleTypeCode.Motors,
+            _lpFinlandVehicleTypeCodeList.Add(new LpVehicleTypeCodeFinland(FinlandVehicleTypeCode.MotorCycle,
                 Resource.MENU_ITEM_MOTORS));
-            _lpFinlandVehicleTypeCodeList.Add(new LpVehicleTypeCodeFinland(FinlandVehicleTypeCode.Tractors,
+            _lpFinlandVehicleTypeCodeList.Add(new LpVehicleTypeCodeFinland(FinlandVehicleTypeCode.TractorOrMobileMachinery,
                 Resource.MENU_ITEM_AGRICULTURAL_VEHICLES));
-            _lpFinlandVehicleTypeCodeList.Add(new LpVehicleTypeCodeFinland(FinlandVehicleTypeCode.Atv,
+            _lpFinlandVehicleTypeCodeList.Add(new LpVehicleTypeCodeFinland(FinlandVehicleTypeCode.AllTerrainVehicle,
                 Resource.VEHICLE_TYPE_ALL_TERRAIN_VEHICLE));
             _lpFinlandVehicleTypeCodeList.Add(new LpVehicleTypeCodeFinland(FinlandVehicleTypeCode.Trailer,
                 Resource.VEHICLE_TYPE_TRANSFER_PERMIT_NUMBER));
-            _lpFinlandVehicleTypeCodeList.Add(new LpVehicleTypeCodeFinland(FinlandVehicleTypeCode.Recreational,
+            _lpFinlandVehicleTypeCodeList.Add(new LpVehicleTypeCodeFinland(FinlandVehicleTypeCode.ExportRegistration,
                 Resource.VEHICLE_TYPE_EXPORT_REGISTRATION));
         }
 

@@ -26,8 +26,8 @@ namespace com.fennozo.CRS.Windows.Models
             RegCountry = CRSCountry.Unknown;
             UsaStateAbbr = null;
             AusStateAbbr = null;
-            CheColorCode = CheColorCode.Unknown;
-            FinlandVehicleTypeCode = FinlandVehicleTypeCode.Unknown;
+            CheColorCode = CheColorCode.UNKNOWN;
+            FinlandVehicleTypeCode = FinlandVehicleTypeCode.Unspecified;
         }
     }
 }

@@ -2,11 +2,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Microsoft.Extensions.Logging;
 using com.fennozo.CRS.Windows.Models;
-using com.fennozo.CRS.Windows.Models.Database;
-using com.fennozo.CRS.Windows.Models.Devices;
-using com.fennozo.CRS.Windows.Models.Events;
 using com.fennozo.CRS.Windows.Models.Exceptions;
-using com.fennozo.CRS.Windows.Models.Localization.Profiles;
 using com.fennozo.CRS.Windows.Models.Preferences;
 using com.fennozo.CRS.Windows.Services;
 using com.fennozo.CRS.Windows.Services.FileSystem;
@@ -16,7 +12,6 @@ using com.fennozo.CRS.Windows.Models.HandoverProtocol.FormDefinition;
 using com.fennozo.CRS.Windows.Services.Dialog.NotificationDialog.Interface;
 using com.fennozo.CRS.Windows.HelperFunctions;
 using com.fennozo.CRS.Windows.Routers;
-using com.fennozo.CRS.Windows.Services.Http;
 using com.fennozo.CRSGlobals;
 using com.fennozo.CRSGlobals.Constants;
 using com.fennozo.CRSGlobals.Constants.Enums;
@@ -281,7 +276,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                 this.tiles = tiles;
                 foreach (var item in tiles)
                 {
-                    if (item.Rank is Rank.Primary)
+                    if (item.Rank is Models.Configurations.MainMenuTileRank.Primary)
                     {
                         PrimaryMainMenuItems.Add(item);
                     }

@@ -12,23 +12,24 @@ namespace com.fennozo.CRS.Windows.ViewModels;
 
 public static class MenuTilesService
 {
-    private static readonly CRSProduct[] licensePlateCrsEditions = { CRSProduct.BASIC, CRSProduct.PROMU, CRSProduct.MAXI };
+    private static readonly CRSProduct[] licensePlateCrsEditions = { CRSProduct.CRS_PRODUCTID_RDW, CRSProduct.CRS_PRODUCTID_RDW_LITE, CRSProduct.CRS_PRODUCTID_RDW_RSA, CRSProduct.CRS_PRODUCTID_RDW_PLUS, CRSProduct.CRS_PRODUCTID_RDW_PLUS_LITE };
 
     private static readonly CRSProduct[] vinCodeCrsEditions =
     [
-        CRSProduct.BASIC,
-        CRSProduct.PROMU,
-        CRSProduct.MAXI,
-        CRSProduct.ENTERPRISE,
-        CRSProduct.TRIAL,
-        CRSProduct.DEVLOPER_TEST
+        CRSProduct.CRS_PRODUCTID_VIN,
+        CRSProduct.CRS_PRODUCTID_VIN_LITE,
+        CRSProduct.CRS_PRODUCTID_RDW_PLUS,
+        CRSProduct.CRS_PRODUCTID_RDW_PLUS_LITE
     ];
 
     private static readonly CRSProduct[] allVehicleCategoryCrsEditions =
     [
-        CRSProduct.PROMU,
-        CRSProduct.MAXI,
-        CRSProduct.ENTERPRISE
+        CRSProduct.CRS_PRODUCTID_STD_FULL,
+        CRSProduct.CRS_PRODUCTID_STD_RSA,
+        CRSProduct.CRS_PRODUCTID_RDW,
+        CRSProduct.CRS_PRODUCTID_RDW_RSA,
+        CRSProduct.CRS_PRODUCTID_RDW_PLUS,
+        CRSProduct.CRS_PRODUCTID_VIN
     ];
 
     public static IEnumerable<MainMenuTileConfigViewModel> GetTiles(CRSPreferences preferences, CRSProduct crsEdition, Action<MainMenuTileConfigViewModel>? onRankChange = null)

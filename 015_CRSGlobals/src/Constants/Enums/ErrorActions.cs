@@ -4,4 +4,5 @@ public enum ErrorActions
 {
     NO_ACTION           = 0,
     ACTIVATION_DELETED  = 1,
+    SHUTDOWN            = 2,
 }

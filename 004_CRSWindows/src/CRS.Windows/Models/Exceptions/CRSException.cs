@@ -34,11 +34,21 @@ namespace com.fennozo.CRS.Windows.Models.Exceptions
 			Description = innerException?.GetBaseException().Message;
 		}
 
+		public CRSException(int errorCode, string description, Exception innerException)
+			: base($"{Resource.AN_ERROR_OCCURRED} {Resource.THE_ERROR_CODE_IS} {errorCode}.", innerException)
+		{
+			ErrorCode = errorCode;
+			Description = description;
+		}
+
 		public static CRSException Create(int exceptionCode) => new CRSException(exceptionCode, (string)null);
 
 		public static CRSException Create(int exceptionCode, string description) => new CRSException(exceptionCode, description);
 
 		public static CRSException Create(int exceptionCode, Exception innerException) => new CRSException(exceptionCode, innerException);
+
+		public static CRSException Create(int exceptionCode, string description, Exception innerException)
+			=> new CRSException(exceptionCode, description, innerException);
 
 		public static CRSException ForHttpRequestException(HttpStatusCode httpStatusCode, int exceptionCode, Exception innerException)
 			=> new CRSException(exceptionCode, new System.Net.Http.HttpRequestException(innerException?.Message, innerException, httpStatusCode))

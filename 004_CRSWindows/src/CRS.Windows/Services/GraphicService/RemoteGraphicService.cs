@@ -17,6 +17,8 @@ using Microsoft.Net.Http.Headers;
 
 using VehicleDataAccessServices;
 
+using Dimensions = com.fennozo.CRS.Windows.Services.GraphicService.Interfaces.Dimensions;
+
 namespace com.fennozo.CRS.Windows.Services.GraphicService
 {
     public sealed class RemoteGraphicService : IRemoteGraphicService

@@ -190,7 +190,7 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
 
             var licenseValidity = await _activationHelperFunctions.GetLicenseValidity();
 
-            if (ShowGracePeriodWarning = licenseValidity.Equals(LicenseValidity.GRACEPERIOD))
+            if (ShowGracePeriodWarning = licenseValidity.Equals(LicenseValidity.GRACE))
             {
                 GracePeriodWarning = string.Format(CRS.ACTIVATION_SUBSCRIPTION_GRACE_PERIOD_WARNING, LicenseCode, GetGracePeriodDaysLeft());
             }

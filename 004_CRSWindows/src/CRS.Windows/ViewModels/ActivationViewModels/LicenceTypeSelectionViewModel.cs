@@ -48,7 +48,7 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
 
         private void NavigateTo(OfflineMode selectedOfflineMode)
         {
-            if (selectedOfflineMode?.CrsLicenseType is LicenseType.SingleSeat)
+            if (selectedOfflineMode?.CrsLicenseType is LicenseType.SINGLESEAT)
             {
                 _crsMediatorService.Notify("GoToOfflineSingleseatActivation");
             }
@@ -60,7 +60,7 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
             {
                 new OfflineMode()
                 {
-                    CrsLicenseType = LicenseType.SingleSeat,
+                    CrsLicenseType = LicenseType.SINGLESEAT,
                     Title = global::CRS.Fennozo.Resources.Windows.Resource.LICENSE_TYPE_SINGLE_SEAT.ToUpper(),
                     Description = global::CRS.Fennozo.Resources.Windows.Resource.LICENSE_TYPE_SINGLE_SEAT_DESCRIPTION
                 }

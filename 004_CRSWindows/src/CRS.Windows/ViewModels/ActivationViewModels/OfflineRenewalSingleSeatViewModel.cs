@@ -8,7 +8,6 @@ using com.fennozo.CRS.Windows.Services;
 using com.fennozo.CRS.Windows.Services.Dialog.NotificationDialog.Interface;
 using com.fennozo.CRS.Windows.Services.ExceptionManagement.Resources;
 using com.fennozo.CRS.Windows.Services.StringService;
-using com.fennozo.CRS.Windows.ViewModels.CustomViewModels.ApplyClientSettings;
 using com.fennozo.CRSGlobals;
 using com.fennozo.CRSGlobals.Constants.Enums;
 using com.fennozo.CRSOCRSBusinessEntities;
@@ -481,10 +480,10 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
                 EndDate = SelectedOfflineActivationEndDate,
                 IDCode = _identificationCodeService.CreateIdCode(LicenseCode, FPType.UNKNOWN),
                 CompleteActivationCode = $"{ActivationCodePart1}{_DASH}{ActivationCodePart2}{_DASH}{ActivationCodePart3}{_DASH}{ActivationCodePart4}{_DASH}{ActivationCodePart5}",
-                BuildType = CRSBuildType.ACTIVATE_ACTIVATE_NOFP
+                BuildType = CRSBuildType.Standard
             };
 
-            _currentActivation.Source = Source.ACTIVATION;
+            _currentActivation.Source = Source.OFFLINE;
             var error = await _currentActivation.LoadSubscriptionInfo();
 
             if (error == 0)
@@ -633,7 +632,7 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
         private async Task CalculateActivationCodeAsync()
         {
             var prefs = _preferenceService.Load();
-            var activation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.WIN32, Source.ADMINISTRATION, prefs, _toActivate);
+            var activation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, Source.OFFLINE, prefs, _toActivate);
 
             _toActivate = new CRSActivation
             {
@@ -662,7 +661,7 @@ namespace com.fennozo.CRS.Windows.ViewModels.ActivationViewModels
                 throw CRSException.Create((int)Errors.CALCULATEACTIVATIONCODEASYNC_LOADSUBSCRIPTIONINFO_CURRENTACTIVATION_ERROR, new Exception(message));
             }
 
-            var buildType = CRSBuildType.ACTIVATE_ACTIVATE_NOFP;
+            var buildType = CRSBuildType.Standard;
             if (SelectedCrsEdition == null)
             {
                 var exceptionMessage = string.Format(ExceptionStrings.NULL_REFERENCE_DEFAULT, nameof(SelectedCrsEdition));

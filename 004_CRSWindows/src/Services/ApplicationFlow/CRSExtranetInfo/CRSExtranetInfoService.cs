@@ -5,7 +5,6 @@ namespace com.fennozo.CRS.Windows.Services
     using System;
     using System.IO;
 
-    using CRSSubscription.ExtranetAPI;
 
     using com.fennozo.CRS.Windows.AppSettingsOptions;
     using com.fennozo.CRS.Windows.HelperFunctions;

@@ -1,8 +1,6 @@
 using com.fennozo.CRS.Windows.Services.VehicleRequestManagement.BusinessServices;
 using com.fennozo.CRS.Windows.Services.VehicleRequestManagement.Models;
 using com.fennozo.CRSSubscription;
-using com.fennozo.CRSSubscription.DataModels.SubscribedClient;
-using com.fennozo.ObneNex.Models.Requests;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Threading.Tasks;

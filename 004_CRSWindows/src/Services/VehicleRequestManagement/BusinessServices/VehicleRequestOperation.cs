@@ -135,8 +135,8 @@ namespace com.fennozo.CRS.Windows.Services.VehicleRequestManagement.BusinessServ
         private async Task<IActivation> GetCurrentActivation()
         {
             var crsPreferences = LoadPreferences();
-            var currentActivation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.StoreUsingPreferences,
-                                                                                            Source.VRS,
+            var currentActivation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML,
+                                                                                            Source.ONLINE,
                                                                                             crsPreferences);
 
             int result;

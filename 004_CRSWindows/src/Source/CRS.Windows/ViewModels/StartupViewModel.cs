@@ -182,7 +182,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
                 LicenseValidity currentLicenseValidity = await this._activationHelperFunctions.GetLicenseValidity();
 
-                if (currentLicenseValidity == LicenseValidity.INVALID)
+                if (currentLicenseValidity == LicenseValidity.EXPIRED)
                 {
                     this.showLicenceManagement();
                 }
@@ -249,7 +249,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                             if (!this._ignoreStartupArguments && this.TryGetStartupUri(Environment.GetCommandLineArgs(), out Uri startupUri))
                             {
                                 string errorMessage = string.Empty;
-                                if (CRSGlobals.Constants.StartupUri.ValidateStartupUri(startupUri.ToString(), ref errorMessage, this._activationHelperFunctions.Activation.SubscriptionInfo.Product))
+                                if (CRSGlobals.Constants.StartupUri.ValidateStartupUri(startupUri.ToString(), out errorMessage, this._activationHelperFunctions.Activation.SubscriptionInfo.Product))
                                 {
                                     await this._startupUriService.ProcessStartUpUriAsync(startupUri);
                                 }
@@ -390,11 +390,11 @@ namespace com.fennozo.CRS.Windows.ViewModels
             // handle message and type of update
             if (dataUpdateType != DataUpdateType.NoUpdate)
             {
-                IActivation currentActivation = this._activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.Default, Source.CRS, this._preferenceService.Load());
+                IActivation currentActivation = this._activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, Source.OFFLINE, this._preferenceService.Load());
                 await currentActivation.LoadSubscriptionInfo();
 
                 MessageBoxResult response = MessageBoxResult.No;
-                if (currentActivation.SubscriptionInfo.LicenseType == LicenseType.Initial && HelperFunctions.ActivationHelperFunctions.IsFirstStartupDay(DateTime.Now.Date) && !this._dataInfoHelperFunctions.ValidDataFiles)
+                if (currentActivation.SubscriptionInfo.LicenseType == LicenseType.UNKNOWN && HelperFunctions.ActivationHelperFunctions.IsFirstStartupDay(DateTime.Now.Date) && !this._dataInfoHelperFunctions.ValidDataFiles)
                 {
                     response = MessageBoxResult.Yes;
                 }
@@ -478,7 +478,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    this._notificationDialogService.ShowDialog(Resource.AVAILABLE_UPDATES, Resource.MESSAGE_NEW_FULL_DATABASE, isYesNoDialog: false);
+                    this._notificationDialogService.ShowDialog(Resource.AVAILABLE_UPDATES, Resource.MESSAGE_NEW_FULL_DATABASE, denyButton: false);
                 });
             }
             else if (dataUpdateType == DataUpdateType.Update && this._preferences.SuppressStartupDataUpdateMessage)
@@ -545,7 +545,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                     result = this._notificationDialogService.ShowDialog(Resource.CRS_CAMELCASE,
                         string.Format(Resource.SW_UPDATE_VERSION_AVAILABLE, softwareVersion) + Environment.NewLine +
                         string.Format(Resource.MESSAGE_NEW_SOFTWARE_UPDATE, softwareVersion),
-                        isYesNoDialog: false);
+                        denyButton: false);
                 });
             }
 
@@ -657,10 +657,10 @@ namespace com.fennozo.CRS.Windows.ViewModels
             return info.AppMode switch
             {
                 // Create Activation for Initial Setup
-                AppMode.New => this.LoadConfigFiles(),
+                AppMode.APPMODE_CRS_UNKNOWN => this.LoadConfigFiles(),
 
                 // Create Activation for OEM Layer 6
-                AppMode.OEM when this._activationHelperFunctions.RequireActivation => this.LoadConfigFiles(),
+                AppMode.APPMODE_CRS_FULL when this._activationHelperFunctions.RequireActivation => this.LoadConfigFiles(),
 
                 // Default: No Activation Needed
                 _ => false,
@@ -677,7 +677,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
             this.Status = Resource.ACTIVATION_HEADER_ACTIVATE_ONLINE + "...";
 
             // Create the activation code to start activation.
-            ActivationInformation activationInformation = await this._activationHelperFunctions.GenerateActivationInformationAsync(licenseCode, CRSProduct.Extranet, DateTime.MinValue, buildType: GetCrsBuildType(), string.Empty);
+            ActivationInformation activationInformation = await this._activationHelperFunctions.GenerateActivationInformationAsync(licenseCode, CRSProduct.CRS_PRODUCTID_UKNOWN, DateTime.MinValue, buildType: GetCrsBuildType(), string.Empty);
             if (string.IsNullOrEmpty(await this._activationHelperFunctions.ActivateOnlineLicenseAsync(this._activationHelperFunctions.Activation, activationInformation, this._preferences)))
             {
                 await this.CheckSoftwareConfigurationsAsync();
@@ -707,7 +707,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                 IDCode = this._identificationCodeService.CreateIdCode(licenseCode, FPType.UNKNOWN)
             };
 
-            this._activationHelperFunctions.Activation.Source = Source.CRS;
+            this._activationHelperFunctions.Activation.Source = Source.OFFLINE;
 
             if (await this._activationHelperFunctions.ActivateOfflineSiteLicenseAsync(this._activationHelperFunctions.Activation, activationInformation) == 0)
             {
@@ -721,7 +721,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
         private CRSBuildType GetCrsBuildType()
         {
-            return CRSBuildType.Release;
+            return CRSBuildType.Standard;
         }
 
         /// <summary>

@@ -113,7 +113,7 @@ namespace com.fennozo.CRS.Windows.Services
             var crsBuildType = this.GetCRSBuildType();
 
             ActivationInformation activationInformation = await _activationHelperFunctions.GenerateActivationInformationAsync(
-                licenceCode, CRSProduct.None, DateTime.MinValue, crsBuildType, "");
+                licenceCode, CRSProduct.CRS_PRODUCTID_UKNOWN, DateTime.MinValue, crsBuildType, "");
             string activationResult = await _activationHelperFunctions.ActivateOnlineLicenseAsync(_activationHelperFunctions.Activation, activationInformation, this._cRSPreferences);
 
             return string.IsNullOrEmpty(activationResult);
@@ -121,7 +121,7 @@ namespace com.fennozo.CRS.Windows.Services
 
         private CRSBuildType GetCRSBuildType()
         {
-            return CRSBuildType.COMMDiagCommercial;
+            return CRSBuildType.Standard;
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace com.fennozo.CRS.Windows.Services
             if (this._cRSPreferences != null)
             {
                 await this._activationHelperFunctions.LoadActivationAsync(this._cRSPreferences);
-                if (await _activationHelperFunctions.GetLicenseValidity() == LicenseValidity.Expired)
+                if (await _activationHelperFunctions.GetLicenseValidity() == LicenseValidity.EXPIRED)
                 {
                     _crsMediatorService.Notify("GoToLicenceManagement", null!);  
                 }

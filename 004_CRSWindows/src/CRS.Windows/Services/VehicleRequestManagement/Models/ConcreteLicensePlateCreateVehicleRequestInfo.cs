@@ -36,7 +36,7 @@ namespace com.fennozo.CRS.Windows.Services.VehicleRequestManagement.Models
             ILicensePlateVehicleRequestInfo licensePlateVehicleInfo = requestInfo as ILicensePlateVehicleRequestInfo;
             RegistrationInfo registrationInfoVRS = null;
             CheColorCode CheColorCode = CheColorCode.WHITE;
-            switch (licensePlateVehicleInfo.Country)
+            switch ((CRSCountry)licensePlateVehicleInfo.Country)
             {
                 case CRSCountry.USA:
                     string sateAbbr = licensePlateVehicleInfo.StateUSA?.StateAbbreviation;
@@ -45,22 +45,22 @@ namespace com.fennozo.CRS.Windows.Services.VehicleRequestManagement.Models
                         .SetUSAState(sateAbbr)
                         .Build();
                     break;
-                case CRSCountry.AUSTRALIA:
+                case CRSCountry.Australia:
                     string stateAbbr = licensePlateVehicleInfo.StateAustralia?.StateCode;
                     registrationInfoVRS = new LicensePlateRegistrationInfoBuilderAus()
                         .SetVehicleRegistration(licensePlateVehicleInfo.RegistrationNumber)
                         .SetAustralianStateState(stateAbbr)
                         .Build();
                     break;
-                case CRSCountry.SWITZERLAND:
-                case CRSCountry.LIECHTENSTEIN:
+                case CRSCountry.Switzerland:
+                case CRSCountry.Liechtenstein:
                     CheColorCode = licensePlateVehicleInfo.LPColorChe;
                     registrationInfoVRS = new LicensePlateRegistrationInfoBuilderCH()
                         .SetVehicleRegistration(licensePlateVehicleInfo.RegistrationNumber)
                         .SetLicensePlateColour((int)CheColorCode)
                         .Build();
                     break;
-                case CRSCountry.FINLAND:
+                case CRSCountry.Finland:
                     FinlandVehicleTypeCode? vehicleTypeCode = licensePlateVehicleInfo.vehicleTypeCodeFinland?.FinlandVehicleTypeCode;
                     registrationInfoVRS = new LicensePlateRegistrationInfoBuilderFIN()
                         .SetVehicleRegistration(licensePlateVehicleInfo.RegistrationNumber)

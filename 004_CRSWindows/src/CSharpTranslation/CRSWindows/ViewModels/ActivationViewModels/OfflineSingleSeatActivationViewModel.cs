@@ -239,7 +239,7 @@ public class OfflineSingleSeatActivationViewModel : ViewModelBase
             {
                 _logger.LogError(ex.Message, ex);
                 _notificationDialogService.ShowDialog(Resource.MSG_TITLE_WARNING, Resource.LICENCE_ERROR_ON_VALIDATION,
-                    informAboutCrsSelfService: true);
+                    showAsWarning: true);
             }
         }
     }
@@ -292,7 +292,7 @@ public class OfflineSingleSeatActivationViewModel : ViewModelBase
                 System.Windows.Application.Current.Dispatcher.BeginInvoke(() =>
                 {
                     _notificationDialogService.ShowDialog(Resource.MSG_TITLE_WARNING,
-                        Resource.LICENCE_ERROR_ACTIVATION_CODE, informAboutCrsSelfService: true);
+                        Resource.LICENCE_ERROR_ACTIVATION_CODE, showAsWarning: true);
                 });
             }
         }
@@ -321,7 +321,7 @@ public class OfflineSingleSeatActivationViewModel : ViewModelBase
                 System.Windows.Application.Current.Dispatcher.BeginInvoke(() =>
                 {
                     _notificationDialogService.ShowDialog(Resource.MSG_TITLE_WARNING,
-                        Resource.LICENCE_ERROR_ACTIVATION_CODE, informAboutCrsSelfService: true);
+                        Resource.LICENCE_ERROR_ACTIVATION_CODE, showAsWarning: true);
                 });
             }
         }
@@ -350,7 +350,7 @@ public class OfflineSingleSeatActivationViewModel : ViewModelBase
                 System.Windows.Application.Current.Dispatcher.BeginInvoke(() =>
                 {
                     _notificationDialogService.ShowDialog(Resource.MSG_TITLE_WARNING,
-                        Resource.LICENCE_ERROR_ACTIVATION_CODE, informAboutCrsSelfService: true);
+                        Resource.LICENCE_ERROR_ACTIVATION_CODE, showAsWarning: true);
                 });
             }
         }
@@ -379,7 +379,7 @@ public class OfflineSingleSeatActivationViewModel : ViewModelBase
                 System.Windows.Application.Current.Dispatcher.BeginInvoke(() =>
                 {
                     _notificationDialogService.ShowDialog(Resource.MSG_TITLE_WARNING,
-                        Resource.LICENCE_ERROR_ACTIVATION_CODE, informAboutCrsSelfService: true);
+                        Resource.LICENCE_ERROR_ACTIVATION_CODE, showAsWarning: true);
                 });
             }
         }
@@ -416,7 +416,7 @@ public class OfflineSingleSeatActivationViewModel : ViewModelBase
                 System.Windows.Application.Current.Dispatcher.BeginInvoke(() =>
                 {
                     _notificationDialogService.ShowDialog(Resource.MSG_TITLE_WARNING,
-                        Resource.LICENCE_ERROR_ACTIVATION_CODE, informAboutCrsSelfService: true);
+                        Resource.LICENCE_ERROR_ACTIVATION_CODE, showAsWarning: true);
                 });
             }
         }
@@ -566,11 +566,11 @@ public class OfflineSingleSeatActivationViewModel : ViewModelBase
             IDCode = _identificationCodeService.CreateIdCode(LicenseCode!, FPType.UNKNOWN),
             CompleteActivationCode = string.Format("{0}-{1}-{2}-{3}-{4}",
                 ActivationCodePart1, ActivationCodePart2, ActivationCodePart3, ActivationCodePart4, ActivationCodePart5),
-            BuildType = CRSBuildType.SINGLESEAT
+            BuildType = CRSBuildType.Standard
         };
 
         //Laod the subscriptionInfo
-        _currentActivation.Source = Source.EMBEDDED;
+        _currentActivation.Source = Source.OFFLINE;
         error = await _currentActivation.LoadSubscriptionInfo();
 
         if (error == 0)
@@ -710,8 +710,8 @@ public class OfflineSingleSeatActivationViewModel : ViewModelBase
     private async Task CalculateActivationCodeAsync()
     {
         var prefs = _preferenceService.Load();
-        var _lastLoadedLicense = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.FILE,
-                                    Source.FENNOZO, prefs, _toActivate);
+        var _lastLoadedLicense = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML,
+                                    Source.OFFLINE, prefs, _toActivate);
         _toActivate = new CRSActivation()
         {
             StoreSettings = _lastLoadedLicense.StoreSettings,
@@ -735,7 +735,7 @@ public class OfflineSingleSeatActivationViewModel : ViewModelBase
             throw CRSException.Create((int)Errors.CALCULATEACTIVATIONCODEASYNC_LOADSUBSCRIPTIONINFO_CURRENTACTIVATION_ERROR, new Exception(msg));
         }
 
-        var buildType = CRSBuildType.SINGLESEAT;
+        var buildType = CRSBuildType.Standard;
 
         if (SelectedCrsEdition == null)
         {

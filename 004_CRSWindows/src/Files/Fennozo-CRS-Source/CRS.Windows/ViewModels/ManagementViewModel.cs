@@ -132,8 +132,8 @@ public class ManagementViewModel : ViewModelBase
             var preferences = _preferenceService.Load();
 
             var activation = _activationHelperFunctions.InitialiseActivationObject(
-                ActivationInformationStoreType.LOCAL,
-                Source.REMOTE,
+                ActivationInformationStoreType.XML,
+                Source.ONLINE,
                 preferences);
             if (activation != null)
             {

@@ -1,6 +1,7 @@
 namespace com.fennozo.CRS.Windows.Services.BackgroundManagement.BusinessServices;
 
 using com.fennozo.CRS.Windows.Models;
+using Microsoft.Extensions.Logging;
 
 /// <summary>
 /// Business service for checking the preconditions of notify icon in the sytem tray.

@@ -1,6 +1,7 @@
 namespace com.fennozo.CRS.Windows.Services.BackgroundManagement.BusinessServices;
 
 using com.fennozo.CRS.Windows.Models;
+using Microsoft.Extensions.Logging;
 using com.fennozo.CRS.Windows.Models.Exceptions;
 using com.fennozo.CRS.Windows.Services.BackgroundManagement.Models;
 using System.Reflection;

@@ -1,5 +1,6 @@
 using System.Net.Http.Json;
-using CRSAppConfiguration;
+using System.Net.Http;
+using com.fennozo.CRSAppConfiguration;
 using com.fennozo.CRS.Windows.HelperFunctions;
 using Microsoft.IdentityModel.JsonWebTokens;
 

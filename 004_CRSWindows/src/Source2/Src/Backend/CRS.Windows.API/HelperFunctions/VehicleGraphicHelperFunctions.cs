@@ -3,6 +3,8 @@ using com.fennozo.CRS.Windows.Models.Exceptions;
 using CRS.Fennozo.Resources.Windows;
 using CRS.SvgParser;
 using com.fennozo.CRSGlobals.Constants.Enums;
+using CRSBuildType = CRS.SvgParser.CRSBuildType;
+using CRSLocale = com.fennozo.CRSGlobals.Constants.Enums.CRSLocale;
 using Microsoft.Extensions.Logging;
 using System;
 using System.Linq;

@@ -140,7 +140,7 @@ public class ActivationSuccessfulViewModel : ViewModelBase
         CrsSubscriptionDatabase = activeSubscriptionInfo.SubscriptionDatabase;
         CrsSubscriptionSoftware = activeSubscriptionInfo.SubscriptionSoftware;
         CrsSubscriptionEndDate = activeSubscriptionInfo.SubscriptionEndDate;
-        ShowSiteLicenseElement = activeSubscriptionInfo.LicenseType == LicenseType.SITELICENSE;
+        ShowSiteLicenseElement = activeSubscriptionInfo.LicenseType == LicenseType.SITE;
 
         if (CurrentActivation is null)
         {

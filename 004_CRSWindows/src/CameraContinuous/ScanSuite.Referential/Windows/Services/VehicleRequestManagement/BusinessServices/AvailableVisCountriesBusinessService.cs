@@ -47,7 +47,7 @@ public sealed class AvailableVisCountriesBusinessService(IBriviDexHelperFunction
     
     private async Task<IReadOnlyList<VisSupportedCountry>> ReloadSupportedCountries(string licenseCode, CRSLocale language)
     {
-        VRSClient reloadVrsClient = _briviDexHelper.CreateDefaultBriviDexClient();
+        com.fennozo.BriviDex.BriviDexClient reloadVrsClient = _briviDexHelper.CreateDefaultBriviDexClient();
         VisSupportedCountriesReply availableCountriesReply = await reloadVrsClient.VisSupportedCountries.RequestVisSupportedCountris(licenseCode, language);
 
         List<VisSupportedCountry> supportedVisCountries = (availableCountriesReply.VisSupportedCountryItemReplies ?? Array.Empty<VisSupportedCountryItemReply>())
@@ -165,7 +165,7 @@ public sealed class AvailableVisCountriesBusinessService(IBriviDexHelperFunction
 
     private static VisSupportedCountry ToVisSupportedCountry(VisSupportedCountryItemReply supportedCountryReply) =>
         new(supportedCountryReply.CountryName,
-            supportedCountryReply.CountryId,
+            (CRSCountry)supportedCountryReply.CountryId,
             supportedCountryReply.VisActions
                                  .Cast<VisAction>()
                                  .ToList(),
@@ -235,24 +235,18 @@ public sealed class AvailableVisCountriesBusinessService(IBriviDexHelperFunction
     private static LicensePlateLengthBoundaries GetLicensPlateLengthBoundaries(in CRSCountry country) =>
         country switch
         {
-            CRSCountry.Serbia         => new LicensePlateLengthBoundaries(4, 9),
             CRSCountry.Germany        => new LicensePlateLengthBoundaries(2, 8),
-            CRSCountry.HolySee        => new LicensePlateLengthBoundaries(2, 8),
-            CRSCountry.MontenegroLong => new LicensePlateLengthBoundaries(2, 7),
-            CRSCountry.NorthMacedonia => new LicensePlateLengthBoundaries(3, 9),
             CRSCountry.Slovenia       => new LicensePlateLengthBoundaries(1, 6),
             CRSCountry.Italy          => new LicensePlateLengthBoundaries(3, 11),
-            CRSCountry.PRC_ROC        => new LicensePlateLengthBoundaries(2, 8),
-            CRSCountry.Holland        => new LicensePlateLengthBoundaries(6, 8),
-            CRSCountry.SpainPeninsula => new LicensePlateLengthBoundaries(2, 7),
-            CRSCountry.SpainCanaries  => new LicensePlateLengthBoundaries(2, 7),
+            CRSCountry.Netherlands        => new LicensePlateLengthBoundaries(6, 8),
+            CRSCountry.Spain => new LicensePlateLengthBoundaries(2, 7),
             CRSCountry.Poland         => new LicensePlateLengthBoundaries(2, 7),
             CRSCountry.Austria        => new LicensePlateLengthBoundaries(2, 8),
             _                         => new LicensePlateLengthBoundaries(short.MinValue, short.MaxValue),
         };
     
     private static SolidColorBrush GetLicensePlateColorFor(in CRSCountry country) =>
-        country == CRSCountry.Holland
+        country == CRSCountry.Netherlands
             ? new SolidColorBrush(Color.FromRgb(241, 182, 0))
             : Brushes.White;
     
@@ -268,7 +262,7 @@ public sealed class AvailableVisCountriesBusinessService(IBriviDexHelperFunction
             string ERROR_MESSAGE = ExceptionStrings.NULL_REFERENCE_DEFAULT;
 
             string message = string.Format(ERROR_MESSAGE, nameof(DeviceHelperFunctions.RootPath));
-            throw CRSException.Create(CREATEVISAVAILABLECOUNTRIESJSONFILE_ROOTPATH_NULL_REFERENCE_EXCEPTION,
+            throw CRSException.Create((int)CREATEVISAVAILABLECOUNTRIESJSONFILE_ROOTPATH_NULL_REFERENCE_EXCEPTION,
                                       new NullReferenceException(message));
         }
 
@@ -290,7 +284,7 @@ public sealed class AvailableVisCountriesBusinessService(IBriviDexHelperFunction
             string ERROR_MESSAGE = ExceptionStrings.NULL_REFERENCE_DEFAULT;
 
             string message = string.Format(ERROR_MESSAGE, nameof(AppSettings.VisAvailableCountriesJsonFile));
-            throw CRSException.Create(SAVE_VISAVAILABLECOUNTRIESJSONFILE_NULL_REFERENCE_EXCEPTION,
+            throw CRSException.Create((int)SAVE_VISAVAILABLECOUNTRIESJSONFILE_NULL_REFERENCE_EXCEPTION,
                                       new NullReferenceException(message));
         }
 
@@ -299,7 +293,7 @@ public sealed class AvailableVisCountriesBusinessService(IBriviDexHelperFunction
             string ERROR_MESSAGE = ExceptionStrings.NULL_REFERENCE_DEFAULT;
 
             string message = string.Format(ERROR_MESSAGE, nameof(DeviceHelperFunctions.RootPath));
-            throw CRSException.Create(SAVE_ROOTPATH_NULL_REFERENCE_EXCEPTION,
+            throw CRSException.Create((int)SAVE_ROOTPATH_NULL_REFERENCE_EXCEPTION,
                                       new NullReferenceException(message));
         }
         

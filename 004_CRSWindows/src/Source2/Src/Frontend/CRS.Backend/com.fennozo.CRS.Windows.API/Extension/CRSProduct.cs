@@ -7,22 +7,22 @@ public static class CRSProductExtensions
 {
     public static CRSMode ToCrsMode( this CRSProduct product ) =>
         product switch {
-            InspectionIntoService or EVMHelper =>
-                CRSMode.CRS_MAIN,
+            CRS_PRODUCTID_STD_FULL or CRS_PRODUCTID_RDW or CRS_PRODUCTID_VIN =>
+                CRSMode.CRSMODE_FULL,
             
-            DealerConnect =>
-                CRSMode.WEBQAMPV2_TYPE_APPROVAL_LITE,
+            CRS_PRODUCTID_STD_LITE or CRS_PRODUCTID_RDW_LITE or CRS_PRODUCTID_VIN_LITE or CRS_PRODUCTID_RDW_PLUS_LITE =>
+                CRSMode.CRSMODE_LITE,
             
-            TEST_APP or TEST_CLI or PreInspection or CheckAuthority =>
-                CRSMode.VHICS,
+            CRS_PRODUCTID_STD_BASIC =>
+                CRSMode.CRSMODE_BASIC,
             
-            TyreCondition =>
-                CRSMode.TYRE_APP,
+            CRS_PRODUCTID_STD_RSA =>
+                CRSMode.CRSMODE_RSA,
 
-            DamageReporterMobile =>
-                CRSMode.TYRE_APP,
+            CRS_PRODUCTID_RDW_RSA =>
+                CRSMode.CRSMODE_RSA,
             
             // This shouldn't actually be a problem, but let's be careful
-            _ => CRSMode.CRS_MAIN
+            _ => CRSMode.CRSMODE_FULL
         };
 }

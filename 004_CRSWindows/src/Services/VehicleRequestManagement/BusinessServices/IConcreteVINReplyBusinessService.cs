@@ -1,0 +1,6 @@
+namespace com.fennozo.CRS.Windows.Services.VehicleRequestManagement.BusinessServices
+{
+    public interface IConcreteVINReplyBusinessService : IVehicleReplyBusinessService
+    {
+    }
+}
