@@ -16,5 +16,6 @@ app.MapTokenHost();
 app.MapTelemetryHost();
 app.MapGraphicHost();
 app.MapDocumentHost();
+app.MapVrsHost();
 
 app.Run();

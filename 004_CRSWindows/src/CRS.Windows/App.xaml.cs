@@ -17,6 +17,7 @@ using com.fennozo.CRS.Windows.Services.DataAccessServices.DataAccess;
 using com.fennozo.CRS.Windows.Services.DataAccessServices.VehicleSelectionServices;
 using com.fennozo.CRS.Windows.Services.FileSystem;
 using com.fennozo.CRS.Windows.Services.GraphicService;
+using com.fennozo.CRS.Windows.Services.GraphicService.Interfaces;
 using com.fennozo.CRS.Windows.Services;
 using com.fennozo.CRS.Windows.Services.HandoverProtocol;
 using com.fennozo.CRSData.Local;
@@ -97,9 +98,7 @@ namespace com.fennozo.CRS.Windows
                     logging.AddNLog("nlog.config");
                     logging.AddSentry(o =>
                     {
-                        o.InitializeSdk = false;
                         o.MinimumBreadcrumbLevel = LogLevel.Trace;
-                        o.MaxBreadcrumbs = 100;
                     });
                 })
                 .Build();
@@ -123,6 +122,7 @@ namespace com.fennozo.CRS.Windows
                 {
                     options.Dsn = "https://publickey@o0.ingest.sentry.example/0";
                     options.StackTraceMode = StackTraceMode.Enhanced;
+                    options.MaxBreadcrumbs = 100;
                     options.SampleRate = 1f; // Initial (non startup) error sampling, not performance tracing
                     options.TracesSampleRate = 1.0d; // Initial Performance Auto instrumentation
                     options.CacheDirectoryPath = _host.Services.GetRequiredService<IDeviceHelperFunctions>().GetTempFolderPath();

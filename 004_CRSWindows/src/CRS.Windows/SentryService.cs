@@ -5,6 +5,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using com.fennozo.CRS.Windows.HelperFunctions;
+using com.fennozo.CRS.Windows.Models.Exceptions;
 using com.fennozo.CRS.Windows.Services;
 using com.fennozo.CRSSubscription;
 using Sentry;
@@ -88,7 +89,7 @@ internal sealed class SentryService
                 scope.Level = SentryLevel.Error;
 
                 scope.AddAttachment(
-                    contents: Encoding.UTF8.GetBytes(logDataTask.Result.ToString()),
+                    data: Encoding.UTF8.GetBytes(logDataTask.Result.ToString()),
                     fileName: "CRS.Windows.log",
                     type: AttachmentType.Default,
                     contentType: "text/plain");
@@ -125,7 +126,7 @@ internal sealed class SentryService
                                     Source.OFFLINE,
                                     preferenceService.CRSPreferences);
 
-        if (await currentActivation.LoadSubscriptionInfo() != ResultStatus.Success
+        if (await currentActivation.LoadSubscriptionInfo() != (int)CRSException.Errors.DEFAULT_ERROR
             || currentActivation?.SubscriptionInfo == null)
         {
             return null;

@@ -27,7 +27,7 @@ public static class Startup
                 .Contains(name, StringComparer.Ordinal);
 
         services.Scan(scan => scan
-            .FromCallingAssembly()
+            .FromAssemblies(typeof(Startup).Assembly)
             .AddClasses(c => c.Where(e =>
                 e.FullName.StartsWith($"{nameof(com)}.{nameof(fennozo)}.{nameof(CRS)}.{nameof(Windows)}.", StringComparison.CurrentCulture) &&
                 e.Name.EndsWith("ViewModel", StringComparison.CurrentCulture)))
@@ -36,7 +36,7 @@ public static class Startup
             .WithSingletonLifetime());
 
         services.Scan(scan => scan
-            .FromCallingAssembly()
+            .FromAssemblies(typeof(Startup).Assembly)
             .AddClasses(c => c.Where(e =>
                 e.FullName.StartsWith($"{nameof(com)}.{nameof(fennozo)}.{nameof(CRS)}.{nameof(Windows)}.Views.", StringComparison.CurrentCulture) &&
                 e.Name.EndsWith("Window", StringComparison.CurrentCulture)))
@@ -45,7 +45,7 @@ public static class Startup
             .WithTransientLifetime());
 
         services.Scan(scan => scan
-            .FromCallingAssembly()
+            .FromAssemblies(typeof(Startup).Assembly)
             .AddClasses(c => c.Where(e =>
                 e.FullName.StartsWith($"{nameof(com)}.{nameof(fennozo)}.{nameof(CRS)}.{nameof(Windows)}.HelperFunctions.", StringComparison.CurrentCulture) &&
                 e.Name.EndsWith($"NetworkStatusHelperFunctions", StringComparison.CurrentCulture)))
@@ -54,7 +54,7 @@ public static class Startup
             .WithSingletonLifetime());
 
         services.Scan(scan => scan
-            .FromCallingAssembly()
+            .FromAssemblies(typeof(Startup).Assembly)
             .AddClasses(c => c.Where(e =>
                 e.FullName.StartsWith($"{nameof(com)}.{nameof(fennozo)}.{nameof(CRS)}.{nameof(Windows)}.HelperFunctions.", StringComparison.CurrentCulture) &&
                 e.Name.EndsWith($"{nameof(HelperFunctions)}", StringComparison.CurrentCulture) &&
@@ -64,7 +64,7 @@ public static class Startup
             .WithTransientLifetime());
 
         services.Scan(scan => scan
-            .FromCallingAssembly()
+            .FromAssemblies(typeof(Startup).Assembly)
             .AddClasses(c =>
                 c.Where(e =>
                     e.FullName.StartsWith($"{nameof(com)}.{nameof(fennozo)}.{nameof(CRS)}.{nameof(Windows)}.Services.", StringComparison.CurrentCulture) &&

@@ -52,7 +52,7 @@ public static class VehicleGraphicFiles
         string w = width.ToString(CultureInfo.InvariantCulture);
         string h = height.ToString(CultureInfo.InvariantCulture);
         string title = SecurityElement.Escape($"{vehicle.Make} {vehicle.Model} {vehicle.ModelInfo}");
-        return $"<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"{w}\" height=\"{h}\" viewBox=\"0 0 400 200\">" +
+        return $"<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"{w}\" height=\"{h}\" viewBox=\"0 0 400 240\">" +
                $"<title>{title}</title>" +
                "<rect x=\"40\" y=\"70\" width=\"320\" height=\"70\" rx=\"20\" fill=\"none\" stroke=\"#000000\" stroke-width=\"4\"/>" +
                "<circle cx=\"110\" cy=\"145\" r=\"22\" fill=\"#000000\"/><circle cx=\"290\" cy=\"145\" r=\"22\" fill=\"#000000\"/>" +

@@ -417,10 +417,8 @@ public class OCRViewModel : ViewModelBase
                 _notificationDialogService.ShowDialog(
                    title: warningTitle,
                    message: warningMessage,
-                   defaultDialog: true,
-                   copyIsVisible: false,
-                   licenseInformationIsVisible: true,
-                   highlightWarningColor: false);
+                   okButton: true,
+                   showAsWarning: false);
             });
         }
     }

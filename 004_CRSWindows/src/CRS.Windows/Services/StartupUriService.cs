@@ -4,7 +4,9 @@ using System.Collections.Specialized;
 using System.Threading.Tasks;
 using System.Web;
 using com.fennozo.CRS.Windows.HelperFunctions;
+using com.fennozo.CRS.Windows.Extension;
 using com.fennozo.CRS.Windows.Models;
+using com.fennozo.CRS.Windows.Models.Exceptions;
 using com.fennozo.CRS.Windows.Models.Preferences;
 using com.fennozo.CRSGlobals.Constants.Enums;
 using com.fennozo.CRSSubscription;
@@ -85,14 +87,14 @@ namespace com.fennozo.CRS.Windows.Services
             switch (navigationPage)
             {
                 case "numberplate":
-                    if (new List<CRSProduct>() { CRSProduct.CHECKIT, CRSProduct.CHECKIT4PRINT, CRSProduct.CHECKIT4PRSOAP, CRSProduct.CHECKITEXPRESS, CRSProduct.CHECKITEXPRESSPRINT }.Contains(productSerial))
+                    if (new List<CRSProduct>() { CRSProduct.CRS_PRODUCTID_RDW, CRSProduct.CRS_PRODUCTID_RDW_LITE, CRSProduct.CRS_PRODUCTID_RDW_RSA, CRSProduct.CRS_PRODUCTID_RDW_PLUS, CRSProduct.CRS_PRODUCTID_RDW_PLUS_LITE }.Contains(productSerial))
                     {
                         NavigateToLicenceplateSearch(queryDictionary);
                     }
                     break;
 
                 case "vincode":
-                    if (new List<CRSProduct>() { CRSProduct.VINCODE, CRSProduct.VINCODEPRINT, CRSProduct.CHECKITEXPRESS, CRSProduct.CHECKITEXPRESSPRINT }.Contains(productSerial))
+                    if (new List<CRSProduct>() { CRSProduct.CRS_PRODUCTID_VIN, CRSProduct.CRS_PRODUCTID_VIN_LITE, CRSProduct.CRS_PRODUCTID_RDW_PLUS, CRSProduct.CRS_PRODUCTID_RDW_PLUS_LITE }.Contains(productSerial))
                     {
                         NavigateToVinSearch(queryDictionary);
                     }
@@ -142,7 +144,7 @@ namespace com.fennozo.CRS.Windows.Services
                     registrationInfoMessage.UsaStateAbbr = stateUsaAbbr.ToUpper();
                 }
 
-                if (country.As<CRSCountry>() == CRSCountry.AUSTRALIA && stateUsaAbbr?.Length is 2 or 3)
+                if (country.As<CRSCountry>() == CRSCountry.Australia && stateUsaAbbr?.Length is 2 or 3)
                 {
                     registrationInfoMessage.AusStateAbbr = stateUsaAbbr.ToUpper();
                 }
@@ -175,42 +177,42 @@ namespace com.fennozo.CRS.Windows.Services
                     FinlandVehicleTypeCode finVehicleTypeCode;
                     if (Enum.TryParse(finVehicleType, out FinlandVehicleTypeCode paredValue))
                     {
-                        finVehicleTypeCode = (paredValue == FinlandVehicleTypeCode.OTHER) ? FinlandVehicleTypeCode.UNDEFINED : paredValue;
+                        finVehicleTypeCode = (paredValue == FinlandVehicleTypeCode.Unspecified) ? FinlandVehicleTypeCode.Unspecified : paredValue;
                     }
                     else
                     {
                         switch (finVehicleType)
                         {
                             case "moped":
-                                finVehicleTypeCode = FinlandVehicleTypeCode.MOPED;
+                                finVehicleTypeCode = FinlandVehicleTypeCode.Moped;
                                 break;
 
                             case "car":
-                                finVehicleTypeCode = FinlandVehicleTypeCode.CAR;
+                                finVehicleTypeCode = FinlandVehicleTypeCode.Car;
                                 break;
 
                             case "motorcycle":
-                                finVehicleTypeCode = FinlandVehicleTypeCode.MOTORCYCLE;
+                                finVehicleTypeCode = FinlandVehicleTypeCode.MotorCycle;
                                 break;
 
                             case "tractor":
-                                finVehicleTypeCode = FinlandVehicleTypeCode.TRACTOR;
+                                finVehicleTypeCode = FinlandVehicleTypeCode.TractorOrMobileMachinery;
                                 break;
 
                             case "allterrainvehicle":
-                                finVehicleTypeCode = FinlandVehicleTypeCode.ALLTERRAINVEHICLE;
+                                finVehicleTypeCode = FinlandVehicleTypeCode.AllTerrainVehicle;
                                 break;
 
                             case "transferpermitnumber":
-                                finVehicleTypeCode = FinlandVehicleTypeCode.TRANSFERPERMITNUMBER;
+                                finVehicleTypeCode = FinlandVehicleTypeCode.TransferPermitNumber;
                                 break;
 
                             case "exportregistration":
-                                finVehicleTypeCode = FinlandVehicleTypeCode.EXPORTREGISTRATION;
+                                finVehicleTypeCode = FinlandVehicleTypeCode.ExportRegistration;
                                 break;
 
                             default:
-                                finVehicleTypeCode = FinlandVehicleTypeCode.UNDEFINED;
+                                finVehicleTypeCode = FinlandVehicleTypeCode.Unspecified;
                                 break;
                         }
                     }

@@ -488,7 +488,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
         private async Task NavigateVehicleGraphicAsync(CRSResult crsResult, VehicleRegistrationInfo vehicleRegistrationInfo)
         {
-            var activation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.File, Source.VehicleInformation, Preferences);
+            var activation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, Source.OFFLINE, Preferences);
 
             var errorResult = await activation.LoadSubscriptionInfo();
             if (errorResult != 0)

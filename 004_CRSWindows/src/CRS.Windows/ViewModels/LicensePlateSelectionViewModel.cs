@@ -244,7 +244,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
          
          if (SelectedCheColor == null)
          {
-            SelectedCheColor = CheColors.SingleOrDefault(color => color.LpCheColorCode == CheColorCode.Default);
+            SelectedCheColor = CheColors.SingleOrDefault(color => color.LpCheColorCode == CheColorCode.WHITE);
          }
          else
          {
@@ -254,7 +254,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
          
          if (SelectedFinlandVehicleTypeCode == null)
          {
-            SelectedFinlandVehicleTypeCode = FinlandVehicleTypeCodes.SingleOrDefault(vehicleType => vehicleType.FinlandVehicleTypeCode == FinlandVehicleTypeCode.Subcategory_M1_130Kw);
+            SelectedFinlandVehicleTypeCode = FinlandVehicleTypeCodes.SingleOrDefault(vehicleType => vehicleType.FinlandVehicleTypeCode == FinlandVehicleTypeCode.Car);
          }
          else
          {
@@ -269,7 +269,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
          switch (_selectedCountry?.Country)
          {
             case CRSCountry.Switzerland:
-            case CRSCountry.Luxembourg:
+            case CRSCountry.Liechtenstein:
                if (_selectedCheColor != null)
                {
                   LicensePlateTextColor = _selectedCheColor.LpTextColor;
@@ -526,7 +526,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                   break;
 
                case CRSCountry.Switzerland:
-               case CRSCountry.Luxembourg:
+               case CRSCountry.Liechtenstein:
                   Regex swissPattern = new Regex(@"^[a-zA-Z]{1,2}[0-9\.]{1,}$", RegexOptions.IgnoreCase);
                   if (swissPattern.Matches(_licensePlateNumber).Count >= 1)
                   {
@@ -603,7 +603,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                switch (_selectedCountry.Country)
                {
                   case CRSCountry.Switzerland:
-                  case CRSCountry.Luxembourg:
+                  case CRSCountry.Liechtenstein:
                      if (_selectedCheColor != null)
                      {
                         LicensePlateTextColor = _selectedCheColor.LpTextColor;
@@ -997,9 +997,9 @@ namespace com.fennozo.CRS.Windows.ViewModels
       private async Task<bool> ShouldAutoNavigateAsync()
       {
          var activation = await GetCurrentActivation();
-         return activation.SubscriptionInfo.Product != CRSProduct.RFID_License
+         return activation.SubscriptionInfo.Product != CRSProduct.CRS_PRODUCTID_RDW
              || SelectedCountry?.Country is not CRSCountry.Switzerland
-               and not CRSCountry.Luxembourg
+               and not CRSCountry.Liechtenstein
                and not CRSCountry.Netherlands;
       }
 
@@ -1033,15 +1033,15 @@ namespace com.fennozo.CRS.Windows.ViewModels
          ObservableCollection<VRSSelectionItem> itemsList = new ObservableCollection<VRSSelectionItem>();
          groupHeader = vehicleResult.RegistrationDescription;
 
-         var CurrentActivation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.FileSytem, CRSSubscription.Source.Unknown, Preferences);
+         var CurrentActivation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, CRSSubscription.Source.OFFLINE, Preferences);
          var loadSubscriptionInfoReturnValue = await CurrentActivation.LoadSubscriptionInfo();
-         if (loadSubscriptionInfoReturnValue != (int)VehicleRegistrationServiceErrorCode.CheckActivationLicenseInfo_OK) { throw CRSException.Create(exceptionCode: loadSubscriptionInfoReturnValue); }
+         if (loadSubscriptionInfoReturnValue != 0) { throw CRSException.Create(exceptionCode: loadSubscriptionInfoReturnValue); }
 
          switch (SelectedCountry?.Country)
          {
             case CRSCountry.Switzerland:
-            case CRSCountry.Luxembourg:
-               if (string.IsNullOrWhiteSpace(vehicleResult.RegistrationId) || CurrentActivation.SubscriptionInfo.Product != CRSProduct.RFID_License)
+            case CRSCountry.Liechtenstein:
+               if (string.IsNullOrWhiteSpace(vehicleResult.RegistrationId) || CurrentActivation.SubscriptionInfo.Product != CRSProduct.CRS_PRODUCTID_RDW)
                   break;
 
                vehicleRegistrationId = vehicleResult.RegistrationId;
@@ -1049,7 +1049,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                break;
 
             case CRSCountry.Netherlands:
-               if(CurrentActivation.SubscriptionInfo.Product == CRSProduct.RFID_License)
+               if(CurrentActivation.SubscriptionInfo.Product == CRSProduct.CRS_PRODUCTID_RDW)
                   vehicleRegistrationId = _licensePlateNumber ?? string.Empty;
                break;
          }
@@ -1083,7 +1083,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
             else if (SelectedCountry?.Country == CRSCountry.Australia && SelectedAustralianState != null) {
                regNr = LicensePlateNumber + ", " + SelectedAustralianState.StateCode;
             }
-            else if ((SelectedCountry?.Country == CRSCountry.Luxembourg || SelectedCountry?.Country == CRSCountry.Switzerland) && SelectedCheColor != null)
+            else if ((SelectedCountry?.Country == CRSCountry.Liechtenstein || SelectedCountry?.Country == CRSCountry.Switzerland) && SelectedCheColor != null)
             {
                regNr = LicensePlateNumber + ", " + SelectedCheColor.LpCheColorName;
             }
@@ -1099,7 +1099,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
             uint vehicleWeightInKg = vehicleResult.VehicleProperties?.WeightInKg is uint vehicleWeight && vehicleWeight > 0 ? vehicleWeight : 0;
             foreach (var crsMatch in vehicleResult.CRSResults)
             {
-               var dbVehicle = await _dataAccessService.GetVehicleByCrsId(recid: crsMatch.RecId);
+               var dbVehicle = await _dataAccessService.GetVehicleByCrsId(recId: crsMatch.RecId);
 
                VRSSelectionItem vehicleRegistrationResultItem = new VRSSelectionItem(VrsFuelTypeExtension.FromResultInfo(vehicleResult.ResultInfoTable))
                {
@@ -1130,9 +1130,9 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
       private async Task<IActivation?> GetCurrentActivation()
       {
-         var CurrentActivation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.FileSytem, CRSSubscription.Source.Unknown, Preferences);
+         var CurrentActivation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, CRSSubscription.Source.OFFLINE, Preferences);
          int loadSubscriptionInfoReturnValue = await CurrentActivation.LoadSubscriptionInfo();
-         if (loadSubscriptionInfoReturnValue != (int)VehicleRegistrationServiceErrorCode.CheckActivationLicenseInfo_OK) { throw CRSException.Create(exceptionCode: loadSubscriptionInfoReturnValue); }
+         if (loadSubscriptionInfoReturnValue != 0) { throw CRSException.Create(exceptionCode: loadSubscriptionInfoReturnValue); }
 
          return CurrentActivation;
       }
@@ -1211,9 +1211,9 @@ namespace com.fennozo.CRS.Windows.ViewModels
       private async Task NavigateVehicleGraphicAsync(CRSResult crsResult, VehicleRegistrationInfo vehicleRegistrationInfo)
       {
          //check for suspended subscription
-         var CurrentActivation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.FileSytem, CRSSubscription.Source.Unknown, Preferences);
+         var CurrentActivation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, CRSSubscription.Source.OFFLINE, Preferences);
          var loadSubscriptionInfoReturnValue = await CurrentActivation.LoadSubscriptionInfo();
-         if (loadSubscriptionInfoReturnValue != (int)VehicleRegistrationServiceErrorCode.CheckActivationLicenseInfo_OK) { throw CRSException.Create(exceptionCode: loadSubscriptionInfoReturnValue); }
+         if (loadSubscriptionInfoReturnValue != 0) { throw CRSException.Create(exceptionCode: loadSubscriptionInfoReturnValue); }
 
          if (CRSVehicle.Instance != null && crsResult.RecId == CRSVehicle.Instance.ModelRecId && CRSVehicle.Instance.VehicleRegInfo != null && vehicleRegistrationInfo.RegNr == CRSVehicle.Instance.VehicleRegInfo.RegNr)
          {
@@ -1222,7 +1222,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
             return;
          }
 
-         var vehicle = await _dataAccessService.GetVehicleByCrsId(recid: crsResult.RecId);
+         var vehicle = await _dataAccessService.GetVehicleByCrsId(recId: crsResult.RecId);
          if (vehicle == null)
          {
             throw CRSException.Create((int)Errors.LICENSEPLATESELECTIONVIEWMODEL_ONITEMTAPPED_DBVEHICLE_IS_NULL);
@@ -1267,8 +1267,8 @@ namespace com.fennozo.CRS.Windows.ViewModels
             else
             {
                _logger.LogInformation("Multiple OCR results found");
-               var result = _notificationDialogService.ShowDialogSelectList(numberplates, Resource.MULTIPLE_OCR_MATCHES_FOUND + Environment.NewLine + Resource.SHOW_RESULTS_FOR);
-               switch (result)
+               var selection = _notificationDialogService.ShowDialogSelectList(numberplates, Resource.MULTIPLE_OCR_MATCHES_FOUND + Environment.NewLine + Resource.SHOW_RESULTS_FOR, false, true, numberplate => numberplate.ToString());
+               switch (selection)
                {
                   case Selected<NumberplateAustria> selected:
                      numberplate = selected.Item;

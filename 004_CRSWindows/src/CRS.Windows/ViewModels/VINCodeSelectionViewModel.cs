@@ -435,7 +435,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 		private async Task<com.fennozo.CRSSubscription.IActivation> GetCurrentActivation()
 		{
 			var CurrentActivation = _activationHelperFunctions.InitialiseActivationObject(
-				com.fennozo.CRSSubscription.ActivationInformationStoreType.Json, com.fennozo.CRSSubscription.Source.Little, Preferences);
+				com.fennozo.CRSSubscription.ActivationInformationStoreType.XML, com.fennozo.CRSSubscription.Source.OFFLINE, Preferences);
 			var result = await CurrentActivation.LoadSubscriptionInfo();
 			if (result != 0)
 			{
@@ -518,8 +518,8 @@ namespace com.fennozo.CRS.Windows.ViewModels
 			{
 				throw CRSException.Create(
 					(int)Errors.VINCODESELECTIONVIEWMODEL_VRS_EXCEPTION2,
-					$"{global::CRS.Fennozo.Resources.Windows.Resource.MESSAGE_VRS_REQUEST_SERVICE_ERROR}" +
-						$"{Environment.NewLine}{global::CRS.Fennozo.Resources.Windows.Resource.EXCEPTION_INFO}:" +
+					$"{(global::CRS.Fennozo.Resources.Windows.Resource.MESSAGE_VRS_REQUEST_SERVICE_ERROR)}" +
+						$"{Environment.NewLine}{(global::CRS.Fennozo.Resources.Windows.Resource.EXCEPTION_INFO)}:" +
 						$"{Environment.NewLine}{ex.Message}", ex);
 			}
 			finally
@@ -538,9 +538,9 @@ namespace com.fennozo.CRS.Windows.ViewModels
 				if (!reply.IsServiceReachable.Value)
 				{
 					ShowWarning(global::CRS.Fennozo.Resources.Windows.Resource.NO_CONNCECTION,
-						$"{global::CRS.Fennozo.Resources.Windows.Resource.NO_INTERNET_CONNECTION}{Environment.NewLine}" +
-						$"{global::CRS.Fennozo.Resources.Windows.Resource.INTERNET_CONNECTION_IS_REQUIRED}{Environment.NewLine}" +
-						$"{global::CRS.Fennozo.Resources.Windows.Resource.ESTABLISH_INTERNET_CONNECTION}");
+						$"{(global::CRS.Fennozo.Resources.Windows.Resource.NO_INTERNET_CONNECTION)}{Environment.NewLine}" +
+						$"{(global::CRS.Fennozo.Resources.Windows.Resource.INTERNET_CONNECTION_IS_REQUIRED)}{Environment.NewLine}" +
+						$"{(global::CRS.Fennozo.Resources.Windows.Resource.ESTABLISH_INTERNET_CONNECTION)}");
 					IsBusy = false;
 					return;
 				}
@@ -605,7 +605,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
 			if (vehicleInfoReply.MultipleRegistrationsFound)
 			{
-				UpdateFooter($"{global::CRS.Fennozo.Resources.Windows.Resource.STATUS_VRS_REQUEST_MULTIPLE_VEHICLES_REGISTERED} ({vehicleInfoReply.NumberOfRegistrations})");
+				UpdateFooter($"{(global::CRS.Fennozo.Resources.Windows.Resource.STATUS_VRS_REQUEST_MULTIPLE_VEHICLES_REGISTERED)} ({vehicleInfoReply.NumberOfRegistrations})");
 
 				includeStatusInGroupHeader = true;
 			}
@@ -633,7 +633,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 						RegNr = firstMatch.RegNr,
 						WeightInKg = firstMatch.WeightInKg
 					};
-					var crsResult = firstMatch.ItemObject as VRSReply.CRSResult;
+					var crsResult = firstMatch.ItemObject as com.fennozo.BriviDex.Models.VRSReply.CRSResult;
 					await Application.Current.Dispatcher.Invoke(async () => await NavigateVehicleGraphicAsync(crsResult, vehicleRegistrationInfo));
 				}
 			}
@@ -653,11 +653,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 			if (!string.IsNullOrWhiteSpace(warningMessage))
 			{
 				Application.Current.Dispatcher.Invoke(() =>
-					_notificationDialogService.ShowDialog(warningTitle, warningMessage,
-						showDecoratorImage: true,
-						showWebsiteLinkText: false,
-						showButtonsInGrid: true,
-						showCopyToClipboardButton: false));
+					_notificationDialogService.ShowDialog(warningTitle, warningMessage));
 			}
 		}
 
@@ -669,8 +665,8 @@ namespace com.fennozo.CRS.Windows.ViewModels
 			var itemsList = new ObservableCollection<VRSSelectionItem>();
 
 			var CurrentActivation = _activationHelperFunctions.InitialiseActivationObject(
-				com.fennozo.CRSSubscription.ActivationInformationStoreType.Json,
-				com.fennozo.CRSSubscription.Source.Little,
+				com.fennozo.CRSSubscription.ActivationInformationStoreType.XML,
+				com.fennozo.CRSSubscription.Source.OFFLINE,
 				Preferences);
 			int result = await CurrentActivation.LoadSubscriptionInfo();
 			if (result != 0)
@@ -742,9 +738,9 @@ namespace com.fennozo.CRS.Windows.ViewModels
 			return itemsList;
 		}
 
-		public async Task CheckDescriptionWithRegions(VRSReply.Results<VRSReply.CRSResult> crsResults)
+		public async Task CheckDescriptionWithRegions(com.fennozo.BriviDex.Models.VRSReply.Results<com.fennozo.BriviDex.Models.VRSReply.CRSResult> crsResults)
 		{
-			foreach (VRSReply.CRSResult result in crsResults)
+			foreach (com.fennozo.BriviDex.Models.VRSReply.CRSResult result in crsResults)
 			{
 				result.Description = result.Description.Replace("-  -", "-");
 				// Get data/region from the database based on Rec Id
@@ -757,19 +753,19 @@ namespace com.fennozo.CRS.Windows.ViewModels
 						switch (dbRegion)
 						{
 							case DBRegion.DB_REGION_EU:
-								result.Description += $" ({global::CRS.Fennozo.Resources.Windows.Resource.DBREGION}: {global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_EU})";
+								result.Description += $" ({(global::CRS.Fennozo.Resources.Windows.Resource.DBREGION)}: {(global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_EU)})";
 								break;
 							case DBRegion.DB_REGION_USA:
-								result.Description += $" ({global::CRS.Fennozo.Resources.Windows.Resource.DBREGION}: {global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_USA})";
+								result.Description += $" ({(global::CRS.Fennozo.Resources.Windows.Resource.DBREGION)}: {(global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_USA)})";
 								break;
 							case DBRegion.DB_REGION_UK:
-								result.Description += $" ({global::CRS.Fennozo.Resources.Windows.Resource.DBREGION}: {global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_UK})";
+								result.Description += $" ({(global::CRS.Fennozo.Resources.Windows.Resource.DBREGION)}: {(global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_UK)})";
 								break;
 							case DBRegion.DB_REGION_PACIFIC:
-								result.Description += $" ({global::CRS.Fennozo.Resources.Windows.Resource.DBREGION}: {global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_PAC})";
+								result.Description += $" ({(global::CRS.Fennozo.Resources.Windows.Resource.DBREGION)}: {(global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_PAC)})";
 								break;
 							case DBRegion.DB_REGION_RSA:
-								result.Description += $" ({global::CRS.Fennozo.Resources.Windows.Resource.DBREGION}: {global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_RSA})";
+								result.Description += $" ({(global::CRS.Fennozo.Resources.Windows.Resource.DBREGION)}: {(global::CRS.Fennozo.Resources.Windows.Resource.DBREGION_RSA)})";
 								break;
 						}
 					}
@@ -784,7 +780,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 		/// <returns></returns>
 		private async Task OnItemTapped(VRSSelectionItem tappedItem)
 		{
-			VRSReply.CRSResult? crsResult = null;
+			com.fennozo.BriviDex.Models.VRSReply.CRSResult? crsResult = null;
 			VehicleRegistrationInfo? vehicleRegistrationInfo = null;
 
 			if (tappedItem == null)
@@ -829,11 +825,11 @@ namespace com.fennozo.CRS.Windows.ViewModels
 			}
 		}
 
-		private async Task NavigateVehicleGraphicAsync(VRSReply.CRSResult crsResult, VehicleRegistrationInfo vehicleRegistrationInfo)
+		private async Task NavigateVehicleGraphicAsync(com.fennozo.BriviDex.Models.VRSReply.CRSResult crsResult, VehicleRegistrationInfo vehicleRegistrationInfo)
 		{
 			var result = await _activationHelperFunctions.InitialiseActivationObject(
-				com.fennozo.CRSSubscription.ActivationInformationStoreType.Json,
-				com.fennozo.CRSSubscription.Source.Little,
+				com.fennozo.CRSSubscription.ActivationInformationStoreType.XML,
+				com.fennozo.CRSSubscription.Source.OFFLINE,
 				Preferences
 				).LoadSubscriptionInfo();
 

@@ -5,7 +5,7 @@ using com.fennozo.CRS.Windows.HelperFunctions;
 using com.fennozo.CRS.Windows.Models;
 using com.fennozo.CRS.Windows.Models.Messages;
 using com.fennozo.CRS.Windows.Models.Preferences;
-using com.fennozo.CRS.Windows.Models.Video;
+using com.fennozo.CRS.Windows.Models.Camera;
 using com.fennozo.CRS.Windows.Services;
 using com.fennozo.CRS.Windows.Services.AzureComputerVision;
 using com.fennozo.CRS.Windows.Services.Camera;
@@ -348,7 +348,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
             {
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
-                    _notificationDialogService.ShowDialog(warningTitle, warningMessage, centerText: true);
+                    _notificationDialogService.ShowDialog(warningTitle, warningMessage);
                 });
             }
         }

@@ -13,7 +13,7 @@ using com.fennozo.CRS.Windows.Services.GraphicService.Interfaces;
 using GraphicServices;
 
 using Microsoft.Extensions.Logging;
-using Microsoft.Net.Http.Headers;
+using System.Net.Http.Headers;
 
 using VehicleDataAccessServices;
 

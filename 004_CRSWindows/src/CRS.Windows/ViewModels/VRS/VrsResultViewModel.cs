@@ -11,7 +11,7 @@ using com.fennozo.CRS.Windows.Services.Dialog.NotificationDialog.Interface;
 using com.fennozo.CRS.Windows.Views;
 using com.fennozo.CRSGlobals;
 using com.fennozo.CRSGlobals.Constants.Enums;
-using com.fennozo.CRSGlobals.HelpFunctions;
+using com.fennozo.CRS.Windows.HelperFunctions;
 using com.fennozo.CRSGlobals.Models;
 using com.fennozo.CRSSubscription;
 using com.fennozo.BriviDex.Models.VRSReply;
@@ -230,7 +230,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
             var crsVehicleList = new ObservableCollection<VRSSelectionItem>();
 
             bool isLiteEdition      = false;
-            var  CurrentActivation  = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.Local, Source.Local, Preferences);
+            var  CurrentActivation  = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, Source.OFFLINE, Preferences);
             int  CurrentActStatusRC = await CurrentActivation.LoadSubscriptionInfo();
             if (CurrentActStatusRC != 0)
             {
@@ -293,7 +293,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
             }
 
             // There is a need to check for activation status because certain functions are not available in Lite Edition.
-            var currentActivation  = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.Local, Source.Local, Preferences);
+            var currentActivation  = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, Source.OFFLINE, Preferences);
             int currentActStatusRC = await currentActivation.LoadSubscriptionInfo();
             if (currentActStatusRC != 0)
             {

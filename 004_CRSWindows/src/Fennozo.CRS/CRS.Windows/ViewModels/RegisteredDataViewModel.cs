@@ -440,7 +440,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
         private async Task<IActivation?> GetCurrentActivation()
         {
-            var activation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.InSqliteStore, Source.VRS, Preferences);
+            var activation = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, Source.ONLINE, Preferences);
             int result = await activation.LoadSubscriptionInfo();
             if (result != 0)
             {

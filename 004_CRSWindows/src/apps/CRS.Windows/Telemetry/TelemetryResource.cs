@@ -86,10 +86,10 @@ internal static class TelemetryResource
     {
         return product switch
         {
-            CRSProduct.Lite or CRSProduct.LiteDemo or CRSProduct.LiteTrial or CRSProduct.Family40 => "lite",
-            CRSProduct.Unlimited or CRSProduct.UnlimitedTrial or CRSProduct.UnlimitedDemo or CRSProduct.UnlimitedInternationalDemo => "full",
-            CRSProduct.Basic => "basic",
-            CRSProduct.RSA or CRSProduct.RSAReportOnly => "rsa",
+            CRSProduct.CRS_PRODUCTID_STD_LITE or CRSProduct.CRS_PRODUCTID_RDW_LITE or CRSProduct.CRS_PRODUCTID_VIN_LITE or CRSProduct.CRS_PRODUCTID_RDW_PLUS_LITE => "lite",
+            CRSProduct.CRS_PRODUCTID_STD_FULL or CRSProduct.CRS_PRODUCTID_RDW or CRSProduct.CRS_PRODUCTID_VIN or CRSProduct.CRS_PRODUCTID_RDW_PLUS => "full",
+            CRSProduct.CRS_PRODUCTID_STD_BASIC => "basic",
+            CRSProduct.CRS_PRODUCTID_STD_RSA or CRSProduct.CRS_PRODUCTID_RDW_RSA => "rsa",
             _ => "unknown",
         };
     }

@@ -58,7 +58,7 @@ public sealed class VehicleLookupRecorder(ICrsTelemetry telemetry, ICRSPreferenc
     /// </summary>
     public void FavouriteOpened()
         => telemetry.VehicleLookupCompleted(
-            VehicleLookupMethod.Favourite, VehicleLookupOutcome.Found, CurrentDataSource);
+            VehicleLookupMethod.Favourite, VehicleLookupOutcome.Found, CurrentDataSource, null);
 
     /// <summary>
     /// Shared timing/outcome wrapper: records the elapsed time and the outcome the callbacks
