@@ -8,5 +8,7 @@ namespace com.fennozo.CRS.Windows.Models
         public object ItemObject { get; set; }
 
         public string ItemDescription { get; set; }
+
+        public bool IsIncludedInLicense { get; set; }
     }
 }

@@ -220,8 +220,8 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
             int _queryResult = await _activationHelperFunctions
                 .InitialiseActivationObject(
-                    ActivationInformationStoreType.File,
-                    Source.Smartphone,
+                    ActivationInformationStoreType.XML,
+                    Source.OFFLINE,
                     Preferences)
                 .LoadSubscriptionInfo();
 
@@ -263,8 +263,8 @@ namespace com.fennozo.CRS.Windows.ViewModels
             if (vehicle != null)
             {
                 int _queryResult = await _activationHelperFunctions.InitialiseActivationObject(
-                                    ActivationInformationStoreType.File,
-                                    Source.Smartphone,
+                                    ActivationInformationStoreType.XML,
+                                    Source.OFFLINE,
                                     Preferences).LoadSubscriptionInfo();
 
                 if (_queryResult != 0)

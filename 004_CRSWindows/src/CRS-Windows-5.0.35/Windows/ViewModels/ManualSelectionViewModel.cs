@@ -3,7 +3,6 @@ using com.fennozo.CRS.Windows.Extension;
 using com.fennozo.CRS.Windows.Models;
 using com.fennozo.CRS.Windows.Models.Exceptions;
 using com.fennozo.CRS.Windows.Models.Preferences;
-using com.fennozo.CRS.Windows.Models.Vehicles;
 using com.fennozo.CRS.Windows.Routers;
 using com.fennozo.CRS.Windows.Telemetry;
 using com.fennozo.CRS.Windows.Services;

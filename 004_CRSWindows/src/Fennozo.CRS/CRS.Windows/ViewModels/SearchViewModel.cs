@@ -155,7 +155,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
         private async Task LoadSearchVehicles()
         {
-            IActivation activationInformationStore = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.InSqliteStore, Source.VRS, _preferences);
+            IActivation activationInformationStore = _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, Source.ONLINE, _preferences);
 
             int returnResult = await activationInformationStore.LoadSubscriptionInfo();
 

@@ -9,7 +9,6 @@ using com.fennozo.CRS.Windows.Models.Preferences;
 using com.fennozo.CRS.Windows.Routers;
 using com.fennozo.CRS.Windows.Services;
 using com.fennozo.CRS.Windows.Services.Dialog.NotificationDialog.Interface;
-using com.fennozo.CRS.Windows.Services.Logger.Extensions;
 using com.fennozo.CRS.Windows.Telemetry;
 using com.fennozo.CRSGlobals.Constants.Enums;
 using com.fennozo.CRSGlobals.Models;
@@ -242,7 +241,7 @@ public class OEMIDSelectionViewModel : ViewModelBase
 
     private async Task LoadCrsVehicleList(IReadOnlyList<Vehicle> vehicles)
     {
-        var result = await _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.CRS_OBJECT, Source.CRS, Preferences).LoadSubscriptionInfo();
+        var result = await _activationHelperFunctions.InitialiseActivationObject(ActivationInformationStoreType.XML, Source.OFFLINE, Preferences).LoadSubscriptionInfo();
         if (result != 0)
         {
             throw CRSException.Create(result);

@@ -7,7 +7,6 @@ using com.fennozo.CRS.Windows.Routers;
 using com.fennozo.CRS.Windows.Services;
 using com.fennozo.CRS.Windows.Services.Camera;
 using com.fennozo.CRS.Windows.Services.Dialog.NotificationDialog.Interface;
-using com.fennozo.CRS.Windows.Services.Logger.Extensions;
 using com.fennozo.CRS.Windows.Services.Transformations;
 using com.fennozo.CRS.Windows.Telemetry;
 using com.fennozo.CRSGlobals.Constants.Enums;
@@ -34,7 +33,7 @@ public class QRCodeSelectionViewModel : ViewModelBase, IDisposable
 {
     private readonly ILogger _logger;
     private readonly ICRSPreferenceService _preferenceService;
-    private readonly BarcodeReader _barcodeReader = new BarcodeReader();
+    private readonly BarcodeReaderGeneric _barcodeReader = new BarcodeReaderGeneric();
     private readonly IVideoCaptureService _videoCaptureService;
     private readonly IActivationHelperFunctions _activationHelperFunctions;
     private readonly ICRSMediatorService _crsMediatorService;
