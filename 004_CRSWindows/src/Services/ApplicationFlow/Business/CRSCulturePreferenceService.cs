@@ -5,7 +5,7 @@ namespace com.fennozo.CRS.Windows.Services
     using System;
     using Microsoft.Extensions.Logging;
     using com.fennozo.CRS.Windows.Services.SystemSettingsInfo.BusinessServices;
-    using com.fennozo.CRSGlobals.Constants;
+    using Enums = com.fennozo.CRSGlobals.Constants.Enums;
     using com.fennozo.CRS.Windows.Services.SystemSettingsInfo.Models;
 
     #endregion
@@ -36,20 +36,20 @@ namespace com.fennozo.CRS.Windows.Services
 
             switch (_regionalSystemSettings.RegionInfo.Id)
             {
-                case 12:  result = Enums.CRSCountry.NETHERLANDS; break;
-                case 21:  result = Enums.CRSCountry.BELGIUM; break;
-                case 39:  result = Enums.CRSCountry.DEUTSCHLAND; break;
-                case 36:  result = Enums.CRSCountry.SPAIN; break;
-                case 94:  result = Enums.CRSCountry.FRANCE; break;
-                case 145: result = Enums.CRSCountry.MOROCCO; break;
-                case 183: result = Enums.CRSCountry.ITALY; break;
-                case 177: result = Enums.CRSCountry.ICELAND; break;
-                case 221: result = Enums.CRSCountry.UNITED_KINGDOM; break;
-                case 223: result = Enums.CRSCountry.UNITED_STATES; break;
-                case 242: result = Enums.CRSCountry.LUXEMBOURG; break;
-                case 244: result = Enums.CRSCountry.SWITZERLAND; break;
-                case 81:  result = Enums.CRSCountry.SERBIA; break;
-                default:  result = Enums.CRSCountry.UNKNOWN; break;
+                case 12:  result = Enums.CRSCountry.Netherlands; break;
+                case 21:  result = Enums.CRSCountry.Belgium; break;
+                case 39:  result = Enums.CRSCountry.Germany; break;
+                case 36:  result = Enums.CRSCountry.Spain; break;
+                case 94:  result = Enums.CRSCountry.France; break;
+                case 145: result = Enums.CRSCountry.Unknown; break;
+                case 183: result = Enums.CRSCountry.Italy; break;
+                case 177: result = Enums.CRSCountry.Unknown; break;
+                case 221: result = Enums.CRSCountry.UnitedKingdom; break;
+                case 223: result = Enums.CRSCountry.USA; break;
+                case 242: result = Enums.CRSCountry.Unknown; break;
+                case 244: result = Enums.CRSCountry.Switzerland; break;
+                case 81:  result = Enums.CRSCountry.Unknown; break;
+                default:  result = Enums.CRSCountry.Unknown; break;
             }
 
             return result;
@@ -61,27 +61,27 @@ namespace com.fennozo.CRS.Windows.Services
 
             switch (_regionalSystemSettings.LanguageInfo.TwoLetterISO)
             {
-                case "de": result = Enums.CRSLocale.DE; break;
-                case "nl": result = Enums.CRSLocale.NL; break;
-                case "fr": result = Enums.CRSLocale.FR; break;
-                case "es": result = Enums.CRSLocale.ES; break;
-                case "pt": result = Enums.CRSLocale.PT; break;
-                case "it": result = Enums.CRSLocale.IT; break;
-                case "pl": result = Enums.CRSLocale.PL; break;
-                case "cs": result = Enums.CRSLocale.CS; break;
-                case "sv": result = Enums.CRSLocale.SV; break;
-                case "da": result = Enums.CRSLocale.DA; break;
-                case "nn": result = Enums.CRSLocale.NN; break;
-                case "fi": result = Enums.CRSLocale.FI; break;
-                case "hu": result = Enums.CRSLocale.HU; break;
-                case "hr": result = Enums.CRSLocale.HR; break;
-                case "he": result = Enums.CRSLocale.HE; break;
-                case "sl": result = Enums.CRSLocale.SL; break;
-                case "ru": result = Enums.CRSLocale.RU; break;
-                case "ar": result = Enums.CRSLocale.AR; break;
-                case "uk": result = Enums.CRSLocale.UK; break;
-                case "fo": result = Enums.CRSLocale.DA; break;
-                default:   result = Enums.CRSLocale.EN; break;
+                case "de": result = Enums.CRSLocale.LOCALE_GER; break;
+                case "nl": result = Enums.CRSLocale.LOCALE_NLD; break;
+                case "fr": result = Enums.CRSLocale.LOCALE_FRA; break;
+                case "es": result = Enums.CRSLocale.LOCALE_ESP; break;
+                case "pt": result = Enums.CRSLocale.LOCALE_POR; break;
+                case "it": result = Enums.CRSLocale.LOCALE_ITA; break;
+                case "pl": result = Enums.CRSLocale.LOCALE_POL; break;
+                case "cs": result = Enums.CRSLocale.LOCALE_CZE; break;
+                case "sv": result = Enums.CRSLocale.LOCALE_SWE; break;
+                case "da": result = Enums.CRSLocale.LOCALE_DAN; break;
+                case "nn": result = Enums.CRSLocale.LOCALE_NOR; break;
+                case "fi": result = Enums.CRSLocale.LOCALE_FIN; break;
+                case "hu": result = Enums.CRSLocale.LOCALE_HUN; break;
+                case "hr": result = Enums.CRSLocale.LOCALE_HRV; break;
+                case "he": result = Enums.CRSLocale.LOCALE_HEB; break;
+                case "sl": result = Enums.CRSLocale.LOCALE_SLV; break;
+                case "ru": result = Enums.CRSLocale.LOCALE_RUS; break;
+                case "ar": result = Enums.CRSLocale.LOCALE_ARA; break;
+                case "uk": result = Enums.CRSLocale.LOCALE_UKR; break;
+                case "fo": result = Enums.CRSLocale.LOCALE_DAN; break;
+                default:   result = Enums.CRSLocale.LOCALE_ENU; break;
             }
 
             return result;
@@ -94,19 +94,19 @@ namespace com.fennozo.CRS.Windows.Services
 
             switch (cRSCountry)
             {
-                case Enums.CRSCountry.NETHERLANDS:
-                case Enums.CRSCountry.ITALY:
-                    dbRegion = Enums.DBRegion.SPAIN;
+                case Enums.CRSCountry.Netherlands:
+                case Enums.CRSCountry.Italy:
+                    dbRegion = Enums.DBRegion.DB_REGION_EU;
                     break;
-                case Enums.CRSCountry.LUXEMBOURG:
-                    dbRegion = Enums.DBRegion.BELGIUM;
+                case Enums.CRSCountry.Unknown:
+                    dbRegion = Enums.DBRegion.DB_REGION_EU;
                     break;
-                case Enums.CRSCountry.DEUTSCHLAND:
-                case Enums.CRSCountry.SWITZERLAND:
-                    dbRegion = Enums.DBRegion.US;
+                case Enums.CRSCountry.Germany:
+                case Enums.CRSCountry.Switzerland:
+                    dbRegion = Enums.DBRegion.DB_REGION_USA;
                     break;
                 default:
-                    dbRegion = Enums.DBRegion.ALL;
+                    dbRegion = Enums.DBRegion.DB_REGION_EU;
                     break;
             }
 
