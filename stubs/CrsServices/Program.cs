@@ -17,5 +17,11 @@ app.MapTelemetryHost();
 app.MapGraphicHost();
 app.MapDocumentHost();
 app.MapVrsHost();
+app.MapUpdateApiHost();
+app.MapUpdateHost();
+app.MapFileStorageHost();
+app.MapConfigHost();
+app.MapHandoverHost();
+app.MapOcrHost();
 
 app.Run();

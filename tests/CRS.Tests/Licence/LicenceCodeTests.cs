@@ -12,6 +12,6 @@ public class LicenceCodeTests
     {
         using var setup = new LicenceSetup();
 
-        Assert.Equal(valid, setup.Activation.ValidLicenseCode(licenceCode));
+        Assert.Equal(valid, setup.Helper.Activation.ValidLicenseCode(licenceCode));
     }
 }

@@ -1,57 +1,100 @@
-using System.Net.Http;
+using System.Reactive.Concurrency;
+using com.fennozo.CRS.Windows.AppSettingsOptions;
+using com.fennozo.CRS.Windows.Extension;
+using com.fennozo.CRS.Windows.HelperFunctions;
+using com.fennozo.CRS.Windows.HttpMessageHandlers;
 using com.fennozo.CRS.Windows.Models;
+using com.fennozo.CRS.Windows.Models.Preferences;
+using com.fennozo.CRS.Windows.Routers;
 using com.fennozo.CRS.Windows.Services;
-using com.fennozo.CRSAppConfiguration;
+using com.fennozo.CRS.Windows.Services.DataAccessServices.CrsBearerAuthentication;
+using com.fennozo.CRS.Windows.Services.DataAccessServices.DataAccess;
+using com.fennozo.CRS.Windows.Services.DataAccessServices.VehicleSelectionServices;
+using com.fennozo.CRS.Windows.Services.SystemSettingsInfo.BusinessServices;
+using com.fennozo.CRS.Windows.Services.SystemSettingsInfo.Models;
+using com.fennozo.CRS.Windows.Telemetry;
+using com.fennozo.CRSData.Local;
 using com.fennozo.CRSGlobals.Constants.Enums;
-using com.fennozo.CRSSubscription;
 using CRS.Tests.Support;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Logging.Abstractions;
+using Sentry;
 
 namespace CRS.Tests.Licence;
 
 /// <summary>
-/// The licence objects as ActivationHelperFunctions makes them (InitialiseActivationObject, GenerateActivationInformationAsync),
-/// with the licence files in a temporary folder, the subscription service at the stand-in and the hardware (WMI) left out.
-/// ActivationHelperFunctions itself needs INotificationDialogService, whose ShowDialog names WPF's MessageBoxResult, so
-/// it cannot be built where WPF is missing.
+/// The licence services as the program registers them (App.configureServices' lines the licence jobs need, then
+/// Startup.ConfigureServices' conventions and the telemetry pipeline), with the machine moved aside: the program folder
+/// (CommonApplicationData) is a temporary folder whose preference file points the subscription service at the stand-in,
+/// and what Windows answers (the hardware fingerprint through WMI, the region and language through kernel32) is fixed.
 /// </summary>
 public sealed class LicenceSetup : IDisposable
 {
     public LicenceSetup()
     {
-        AppConfiguration.Instance.SubscriptionServiceBaseAddress = StubServer.Url("subscription");
-        RootPath = Directory.CreateTempSubdirectory("crs-licence-").FullName;
-        var httpClientFactory = new ServiceCollection().AddHttpClient().BuildServiceProvider().GetRequiredService<IHttpClientFactory>();
-        Activation = ActivationFactory.Make(ActivationInformationStoreType.XML, httpClientFactory);
-        Activation.StoreSettings.SetInfoSettings(RootPath);
-        IdentificationCode = new CRSIdentificationCodeService(NullLogger<CRSIdentificationCodeService>.Instance, Fake<IDeviceInfo>.Create((m, _) =>
-            m.Name == nameof(IDeviceInfo.GetFingerPrint)
-                ? new Fingerprint { FingerPrintString = "BFEBFBFF000906EA-Z390-00330-80000-00000-AAOEM", FingerPrintType = FPType.DEFAULT }
-                : null));
+        var configuration = new ConfigurationBuilder()
+            .AddJsonFile(Path.Combine(AppContext.BaseDirectory, "appsettings.json"), optional: false)
+            .Build();
+        var services = new ServiceCollection();
+        services.AddLogging();
+        services.AddSingleton<IConfiguration>(configuration);
+
+        // As App.configureServices.
+        services.Configure<AppSettings>(configuration.GetSection("AppSettings"));
+        services.AddHttpClientWithProxy();
+        services.AddMemoryCache();
+        services.AddTransient<IBearerTokenCache, BearerTokenCache>();
+        services.AddTransient<AuthHeaderHandler>();
+        services.AddTransient<SentryHttpMessageHandler>();
+        services.AddHttpClient<ICrsBearerAuthenticationHttpClient, CrsBearerAuthenticationHttpClient>();
+        services.AddHttpClient<VehicleDataAccessServiceHttpClient>(httpClient => httpClient.BaseAddress = new Uri(StubServer.Url("vehicledata/")))
+            .AddHttpMessageHandler<AuthHeaderHandler>();
+        services.AddTransient<ILocalCRSDataAccess, LocalCRSDataAccess>();
+        services.AddTransient<IOnlineDataAccesService, OnlineDataAccessService>();
+        services.AddSingleton<ILocalDataAccessService, LocalVehicleDataAccessService>();
+        services.AddTransient<IDataAccessServiceRouter, DataAccessServiceRouter>();
+        services.AddTransient<IAzureConfigurationService, AzureConfigurationService>();
+        services.AddTransient<IScheduler, TaskPoolScheduler>(_ => TaskPoolScheduler.Default);
+        com.fennozo.CRS.Windows.Startup.ConfigureServices(services);
+        TelemetryPipeline.AddCrsTelemetry(services, configuration, TelemetryBuildInfo.Current, null);
+
+        services.AddSingleton(Fake<IDeviceHelperFunctions>.Create((method, _) => method.Name switch
+        {
+            "get_RootPath" => Folder,
+            "GetDataFolderPath" => Path.Combine(Folder, "Data"),
+            "GetDatabasePath" => Path.Combine(Folder, "Data", "crs_selection.sqlite"),
+            "GetTempFolderPath" => Path.Combine(Folder, "Temp"),
+            _ => null,
+        }));
+        services.AddSingleton(Fake<IDeviceInfo>.Create((method, _) => method.Name switch
+        {
+            nameof(IDeviceInfo.GetFingerPrint) => new Fingerprint { FingerPrintString = "BFEBFBFF000906EA-Z390-00330-80000-00000-AAOEM", FingerPrintType = FPType.DEFAULT },
+            nameof(IDeviceInfo.GetDeviceInfo) => new DeviceProperties { DeviceName = "TEST-PC", SoftwareVersion = "5.0.34.0", Platform = XPlatform.WINDOWS_DESKTOP, DeviceType = XDeviceType.DESKTOP, Model = "Test, Test, Windows.Desktop" },
+            _ => null,
+        }));
+        services.AddTransient(_ => Fake<ISystemSettingsInfoBusinessService>.Create((_, _) => new RegionalSystemSettings
+        {
+            RegionInfo = new SystemRegionInfo { Id = 39 },
+            LanguageInfo = new SystemLanguageInfo { TwoLetterISO = "de" },
+        }));
+        Services = services.BuildServiceProvider();
+
+        Directory.CreateDirectory(Path.Combine(Folder, "Settings"));
+        Services.GetRequiredService<ICRSPreferenceService>().Save(new CRSPreferences { SubServiceBaseAddress = StubServer.Url("subscription") });
     }
 
-    public string RootPath { get; }
+    public string Folder { get; } = Directory.CreateTempSubdirectory("crs-licence-").FullName;
 
-    public Activation Activation { get; }
+    public ServiceProvider Services { get; }
 
-    public ICRSIdentificationCodeService IdentificationCode { get; }
+    /// <summary>ActivationHelperFunctions as the pages and AutomaticActivationService get it: its activation object made on the folder.</summary>
+    public IActivationHelperFunctions Helper => Services.GetRequiredService<IActivationHelperFunctions>();
 
-    /// <summary>The request for <paramref name="licenceCode"/> on this device, as GenerateActivationInformationAsync fills it.</summary>
-    public ActivationInformation Request(string licenceCode, CRSProduct product, DateTime endDate) => new()
+    public CRSPreferences Preferences => Services.GetRequiredService<ICRSPreferenceService>().Load();
+
+    public void Dispose()
     {
-        IDCode = IdentificationCode.CreateIdCode(licenceCode),
-        LicenseCode = licenceCode,
-        Product = product,
-        EndDate = endDate,
-        BuildType = CRSBuildType.Standard,
-        ComputerName = "TEST-PC",
-        SoftwareVersion = "5.0.34.0",
-        DatabaseVersion = "Unknown",
-        Platform = CRSFunctions.XPlatformOSToPlatformOS(XPlatform.WINDOWS_DESKTOP),
-        DeviceType = CRSFunctions.XDeviceTypeToDeviceType(XDeviceType.DESKTOP),
-        ModelName = "Test, Test, Windows.Desktop",
-    };
-
-    public void Dispose() => Directory.Delete(RootPath, recursive: true);
+        Services.Dispose();
+        Directory.Delete(Folder, recursive: true);
+    }
 }

@@ -1,28 +1,30 @@
-using com.fennozo.CRS.Windows.Telemetry;
+using com.fennozo.CRS.Windows.Models;
 using com.fennozo.CRSAppConfiguration;
 using com.fennozo.CRSGlobals.Constants.Enums;
 using com.fennozo.CRSSubscription;
+using CRS.Fennozo.Resources.Windows;
 
 namespace CRS.Tests.Licence;
 
 [Collection(nameof(AppConfiguration))]
 public class OnlineActivationTests
 {
-    // What ActivationHelperFunctions.ActivateOnlineLicenseAsync asks the subscription service (OnlineActivationViewModel,
-    // AutomaticActivationService): the stand-in refuses, ActivateOnlineLicenseAsync turns 1104 into
-    // MESSAGE_SUBSCRIPTION_SERVICE_LICENSECODE_UNKNOWN for the failure page, and no licence file is written.
+    // The two calls OnlineActivationViewModel.OnlineActivationAsync (online page) and AutomaticActivationService.ActivateOnlineAsync
+    // (command line `licencecode=`) make. The stand-in refuses with 1104: the page goes to the failure page with this message,
+    // ExecuteAsync returns string.IsNullOrEmpty(message) = false and App shuts down with exit code 1. Neither caller runs whole
+    // here: the view model's method and ExecuteAsync's first step (LoadActivationAsync -> ActivationHelperFunctions.ShouldActivate)
+    // name System.Windows.Application, whose assembly (PresentationFramework) the JIT must load and Linux doesn't have.
     [Fact]
-    public async Task Activate_Online_AgainstTheStandIn_IsRefusedWithUnknownLicenceCode()
+    public async Task ActivateOnline_AgainstTheStandIn_EndsOnTheFailurePathWithTheRefusalMessage()
     {
         using var setup = new LicenceSetup();
-        Assert.Equal(0, await setup.Activation.LoadSubscriptionInfo());
-        setup.Activation.Source = Source.ONLINE;
+        var helper = setup.Helper;
+        Assert.True(helper.Activation.ValidLicenseCode("12345621"));
 
-        int error = await setup.Activation.Activate(setup.Request("12345621", CRSProduct.CRS_PRODUCTID_UKNOWN, DateTime.MinValue));
+        ActivationInformation request = await helper.GenerateActivationInformationAsync("12345621", CRSProduct.CRS_PRODUCTID_UKNOWN, DateTime.MinValue, CRSBuildType.Standard, "");
+        string message = await helper.ActivateOnlineLicenseAsync(helper.Activation, request, setup.Preferences);
 
-        Assert.Equal((int)SubscriptionServiceErrors.UNKNOWN_LICENSECODE, error);
-        Assert.True(setup.Activation.IsSubscriptionServiceError(error));
-        Assert.Equal(ActivationOutcome.InvalidCode, ActivationTelemetry.OutcomeOf(error));
-        Assert.False(File.Exists(Path.Combine(setup.RootPath, "crs.xml")));
+        Assert.Equal(string.Format(Resource.MESSAGE_SUBSCRIPTION_SERVICE_LICENSECODE_UNKNOWN, 1104, Environment.NewLine, ContactInfoModel.SupportContactInfo), message);
+        Assert.False(File.Exists(Path.Combine(setup.Folder, "crs.xml")));
     }
 }

@@ -4,7 +4,8 @@ using System.Windows.Input;
 namespace com.fennozo.CRS.Windows.Behaviours
 {
     /// <summary>
-    /// Executes a command when the element it is attached to is loaded (the pages' LoadingCommand).
+    /// Executes a command when the element it is attached to is loaded (the pages' LoadingCommand), and another when
+    /// it is unloaded (the pages' UnloadingCommand: cameras stopped, drafts kept, handlers unhooked).
     /// </summary>
     public class LoadedCommandBehaviour
     {
@@ -12,6 +13,21 @@ namespace com.fennozo.CRS.Windows.Behaviours
             DependencyProperty.RegisterAttached("Command",
             typeof(ICommand), typeof(LoadedCommandBehaviour),
             new PropertyMetadata(null, OnCommandChanged));
+
+        public static readonly DependencyProperty UnloadedCommandProperty =
+            DependencyProperty.RegisterAttached("UnloadedCommand",
+            typeof(ICommand), typeof(LoadedCommandBehaviour),
+            new PropertyMetadata(null, OnUnloadedCommandChanged));
+
+        public static void SetUnloadedCommand(DependencyObject dp, ICommand value)
+        {
+            dp.SetValue(UnloadedCommandProperty, value);
+        }
+
+        public static ICommand GetUnloadedCommand(DependencyObject dp)
+        {
+            return (ICommand)dp.GetValue(UnloadedCommandProperty);
+        }
 
         public static void SetCommand(DependencyObject dp, ICommand value)
         {
@@ -32,9 +48,27 @@ namespace com.fennozo.CRS.Windows.Behaviours
             }
         }
 
+        private static void OnUnloadedCommandChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (sender is FrameworkElement element)
+            {
+                element.Unloaded -= Element_Unloaded;
+                element.Unloaded += Element_Unloaded;
+            }
+        }
+
         private static void Element_Loaded(object sender, RoutedEventArgs e)
         {
-            ICommand command = GetCommand((DependencyObject)sender);
+            Execute(GetCommand((DependencyObject)sender));
+        }
+
+        private static void Element_Unloaded(object sender, RoutedEventArgs e)
+        {
+            Execute(GetUnloadedCommand((DependencyObject)sender));
+        }
+
+        private static void Execute(ICommand command)
+        {
             if (command != null && command.CanExecute(null))
             {
                 command.Execute(null);

@@ -144,7 +144,7 @@ namespace com.fennozo.CRS.Windows.HelperFunctions
             // look for a new configuration file only when remote services are reachabel 
             if (!requireActivation
                     && activation.SubscriptionInfo?.InFullMode() == true
-                    && activation.SubscriptionInfo?.LicenseType == LicenseType.REFERENCE)
+                    && activation.SubscriptionInfo?.LicenseType == LicenseType.SITE)
             {
                 // create  a factory and intialize CRS config service
                 var embeddedConfigService = new EmbeddedConfigService(new LocalConfigReader(localConfigfilePath));
@@ -205,9 +205,9 @@ namespace com.fennozo.CRS.Windows.HelperFunctions
                                                                 .SetLocalConfigFilePath(localConfigfilePath)
                                                                 .SetRemoteConfigFilter(configFilter)
                                                                 .SetRemoteConnection(
-                                                                    serversideBaseUrl: CRSAppConfiguration.AppConfiguration.Instance.ConfigServiceBaseAddress,
-                                                                    clientAccessKey: null, // no longer used
-                                                                    proxyCredentials: null,
+                                                                    baseAddress: CRSAppConfiguration.AppConfiguration.Instance.ConfigServiceBaseAddress,
+                                                                    apiVersion: null, // no longer used
+                                                                    userAuthentication: null,
                                                                     httpClientFactory: _httpClientFactory)
                                                                 .Build();
 

@@ -207,7 +207,7 @@ namespace com.fennozo.CRS.Windows.HelperFunctions
                 throw CRSException.Create((int)Errors.GETOBJECTFROMRESOURCE_OUTPUTPATH_ARG_NULL_EXCEPTION, new ArgumentNullException(nameof(outputPath)));
             }
 
-            Assembly resourceAssembly = typeof(CRSConstants).GetTypeInfo().Assembly;
+            Assembly resourceAssembly = typeof(Constants).GetTypeInfo().Assembly;
 
             await Task.Run(() =>
             {

@@ -40,20 +40,20 @@ namespace com.fennozo.CRS.Windows.Models
         private void createCountryList()
         {
             _crsCountryList = new List<SelectableCountry>();
-            _crsCountryList.Add(new SelectableCountry(CRSCountry.NL, Resource.COUNTRY_NLD));
-            _crsCountryList.Add(new SelectableCountry(CRSCountry.GBR, Resource.COUNTRY_UK));
-            _crsCountryList.Add(new SelectableCountry(CRSCountry.SWE, Resource.COUNTRY_SE));
-            _crsCountryList.Add(new SelectableCountry(CRSCountry.DEN, Resource.COUNTRY_DEN));
-            _crsCountryList.Add(new SelectableCountry(CRSCountry.GER, Resource.COUNTRY_GER));
-            _crsCountryList.Add(new SelectableCountry(CRSCountry.NOR, Resource.COUNTRY_NOR));
+            _crsCountryList.Add(new SelectableCountry(CRSCountry.Netherlands, Resource.COUNTRY_NLD));
+            _crsCountryList.Add(new SelectableCountry(CRSCountry.UnitedKingdom, Resource.COUNTRY_UK));
+            _crsCountryList.Add(new SelectableCountry(CRSCountry.Sweden, Resource.COUNTRY_SE));
+            _crsCountryList.Add(new SelectableCountry(CRSCountry.Denmark, Resource.COUNTRY_DEN));
+            _crsCountryList.Add(new SelectableCountry(CRSCountry.Germany, Resource.COUNTRY_GER));
+            _crsCountryList.Add(new SelectableCountry(CRSCountry.Norway, Resource.COUNTRY_NOR));
             _crsCountryList.Add(new SelectableCountry(CRSCountry.USA, Resource.COUNTRY_USA));
-            _crsCountryList.Add(new SelectableCountry(CRSCountry.CAN, Resource.COUNTRY_CAN));
-            _crsCountryList.Add(new SelectableCountry(CRSCountry.BEL, Resource.COUNTRY_BEL));
-            _crsCountryList.Add(new SelectableCountry(CRSCountry.CHE, Resource.COUNTRY_CHE));
-            _crsCountryList.Add(new SelectableCountry(CRSCountry.LIE, Resource.COUNTRY_LIE));
-            _crsCountryList.Add(new SelectableCountry(CRSCountry.AUT, Resource.COUNTRY_AUT));
-            _crsCountryList.Add(new SelectableCountry(CRSCountry.FIN, Resource.COUNTRY_FIN));
-            _crsCountryList.Add(new SelectableCountry(CRSCountry.FRO, Resource.COUNTRY_FRO));
+            _crsCountryList.Add(new SelectableCountry(CRSCountry.Canada, Resource.COUNTRY_CAN));
+            _crsCountryList.Add(new SelectableCountry(CRSCountry.Belgium, Resource.COUNTRY_BEL));
+            _crsCountryList.Add(new SelectableCountry(CRSCountry.Switzerland, Resource.COUNTRY_CHE));
+            _crsCountryList.Add(new SelectableCountry(CRSCountry.Liechtenstein, Resource.COUNTRY_LIE));
+            _crsCountryList.Add(new SelectableCountry(CRSCountry.Austria, Resource.COUNTRY_AUT));
+            _crsCountryList.Add(new SelectableCountry(CRSCountry.Finland, Resource.COUNTRY_FIN));
+            _crsCountryList.Add(new SelectableCountry(CRSCountry.FaroeIslands, Resource.COUNTRY_FRO));
         }
 
         public SelectableCountry()

@@ -1,5 +1,5 @@
 using com.fennozo.CRS.Windows.ViewModels;
-using com.fennozo.CRS.Windows.Extensions;
+using com.fennozo.CRS.Windows.Extension;
 using System;
 using System.Windows;
 using System.Windows.Controls;

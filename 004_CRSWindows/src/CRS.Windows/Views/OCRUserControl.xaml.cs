@@ -1,4 +1,3 @@
-using com.fennozo.CRS.Windows.Services.ImagingLibrary;
 using com.fennozo.CRS.Windows.ViewModels;
 using System;
 using System.Drawing;

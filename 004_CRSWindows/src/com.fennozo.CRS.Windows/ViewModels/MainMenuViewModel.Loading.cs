@@ -44,6 +44,16 @@ namespace com.fennozo.CRS.Windows.ViewModels
                     return;
                 }
 
+                try
+                {
+                    // The handover tile shows only when the licence has forms: they are synced here, and kept from the cache when offline.
+                    await _handoverProtocolService.SyncForms();
+                }
+                catch (Exception sync_exception)
+                {
+                    _logger.LogWarning(sync_exception, "The handover forms could not be synced; the cached forms are used");
+                }
+
                 _handoverForms = _handoverProtocolService.Forms.ToList();
 
                 var imagesFolder = Preferences.DarkMode ? Path.Combine("Images", "Dark") : "Images";

@@ -1,4 +1,4 @@
-using CRSGlobals.Constants;
+using com.fennozo.CRSGlobals.Constants;
 
 namespace com.fennozo.CRS.Windows.Models  
 {  

@@ -6,8 +6,6 @@ using System.Windows.Threading;
 using ZXing;
 using AForge.Video;
 using com.fennozo.CRS.Windows.ViewModels;
-using com.fennozo.Interop.BusinessEntities;
-using com.fennozo.CRS.Windows.Views.Administration;
 
 namespace com.fennozo.CRS.Windows.Views;
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using com.fennozo.CRS.Windows.Utilities;
 using com.fennozo.CRS.Windows.ViewModels;
 
 namespace com.fennozo.CRS.Windows.Views;

@@ -56,7 +56,7 @@ public partial class VinOcrScannerUserControl : UserControl
                 var img = args.Source as Image;
                 return (width: img.ActualWidth, height: img.ActualHeight);
             })
-            .StartWith((captureFrame.ActualWidth, captureFrame.ActualHeight))
+            .StartWith((width: captureFrame.ActualWidth, height: captureFrame.ActualHeight))
             .Where(img => img is { width: > 0, height: > 0 })
             .TakeUntil(captureFrame.Events().Unloaded)
             .Subscribe(_ => { ResetMask(); });
@@ -131,6 +131,19 @@ public partial class VinOcrScannerUserControl : UserControl
             }
 
             captureMask.Dispatcher.Invoke(() => AddLayers(overLay, overLayBorder));
+        }
+    }
+
+    private void AddLayers(RectangleGeometry[] overLay, RectangleGeometry[] overLayBorder)
+    {
+        foreach (var geometry in overLay)
+        {
+            captureMask.Children.Add(geometry);
+        }
+
+        foreach (var geometry in overLayBorder)
+        {
+            borderMask.Children.Add(geometry);
         }
     }
 

@@ -1,0 +1,9 @@
+using System;
+
+namespace com.fennozo.CRS.Windows.Services
+{
+    public interface IFennozoDateFormatParserBusinessService : IBusinessService
+    {
+        DateTime Execute(string date);
+    }
+}
