@@ -1,3 +1,4 @@
+using com.fennozo.CRSAppConfiguration;
 using com.fennozo.CRS.Windows.HelperFunctions;
 using com.fennozo.CRS.Windows.Models;
 using Microsoft.Extensions.DependencyInjection;
@@ -8,6 +9,7 @@ namespace CRS.Tests.Graphic;
 /// The documents as DocumentViewerViewModel gets them through FennozoDocHelperFunctions: found at the document service,
 /// downloaded into the document folder, then opened by the PDF renderer page by page.
 /// </summary>
+[Collection(nameof(AppConfiguration))]
 public class DocumentTests
 {
     [Fact]

@@ -1,3 +1,4 @@
+using com.fennozo.CRSAppConfiguration;
 using Azure.Storage.Blobs;
 using com.fennozo.CRS.Windows.Models.Preferences;
 using CrsServices.Hosts;
@@ -10,6 +11,7 @@ namespace CRS.Tests.Graphic;
 /// &lt;vehicle file name&gt;/&lt;id&gt;_&lt;LANG&gt;.pdf, its existence, its MD5 and the download to the temporary folder.
 /// (The view model itself does not load here: its INotificationDialogService answers WPF's MessageBoxResult.)
 /// </summary>
+[Collection(nameof(AppConfiguration))]
 public class RescueSheetPdfTests
 {
     private static BlobContainerClient Container()

@@ -1,3 +1,4 @@
+using com.fennozo.CRSAppConfiguration;
 using com.fennozo.CRS.Windows.Models;
 using com.fennozo.CRS.Windows.Services.GraphicService.Interfaces;
 
@@ -7,6 +8,7 @@ namespace CRS.Tests.Graphic;
 /// The rescue sheet as VehicleGraphicViewModel.LoadSVG asks the graphic service router for it: the SVG written to the
 /// temporary folder, from the local engine or from the graphic service, carrying the registration data from the VRS.
 /// </summary>
+[Collection(nameof(AppConfiguration))]
 public class RescueSheetTests
 {
     private static readonly SvgMetaData Registration = new("AB-123-C", "Plug-in hybrid", 1650, new Version(1, 0));

@@ -96,9 +96,6 @@ internal sealed class UpdateSetup : IDisposable
             _ => null,
         }));
         services.AddSingleton(Fake<INetworkStatusHelperFunctions>.Create((method, _) => method.Name == "get_InternetAvailable" ? InternetAvailability.AVAILABLE : null));
-        // DataInfoHelperFunctions (the data files' check) is not in the build yet: the data files count as valid once
-        // a database is installed.
-        services.AddSingleton(Fake<IDataInfoHelperFunctions>.Create((method, _) => method.Name == "get_ValidDataFiles" ? File.Exists(Database) : null));
         services.AddTransient<ILocalCRSDataAccess, LocalCRSDataAccess>();
         services.AddSingleton<ILocalDataAccessService, LocalVehicleDataAccessService>();
         com.fennozo.CRS.Windows.Startup.ConfigureServices(services);

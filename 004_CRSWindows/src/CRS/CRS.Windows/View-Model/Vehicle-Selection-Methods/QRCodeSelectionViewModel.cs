@@ -275,7 +275,7 @@ public class QRCodeSelectionViewModel : ViewModelBase, IDisposable
                 vehicle.VehicleModelInfo.ModelInfoName = Resource.EMPTY_MODEL_INFO_CAPTION;
             }
 
-            if (vehicles.Count != 1)
+            if (vehicles.Count == 1)
             {
                 if (!vehicle.IsAuthorizedForRescueSheet)
                 {
@@ -313,13 +313,13 @@ public class QRCodeSelectionViewModel : ViewModelBase, IDisposable
                     IsIncludedInLicense = vehicle.IsAuthorizedForRescueSheet
                 });
             }
+        }
 
-            if (relevantVehiclesToAdd.Count > 0)
+        if (relevantVehiclesToAdd.Count > 0)
+        {
+            foreach (var relevantVehicle in relevantVehiclesToAdd.OrderBy(x => x.ItemDescription).ToList())
             {
-                foreach (var relevantVehicle in relevantVehiclesToAdd.OrderBy(x => x.ItemDescription).ToList())
-                {
-                    CrsVehicleList.Add(relevantVehicle);
-                }
+                CrsVehicleList.Add(relevantVehicle);
             }
         }
     }
