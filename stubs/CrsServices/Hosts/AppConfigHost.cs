@@ -1,3 +1,4 @@
+// Stand-in for Azure App Configuration: the key-values the program reads at start-up.
 using System.Security.Cryptography;
 using System.Text;
 

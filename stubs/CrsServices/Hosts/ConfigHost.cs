@@ -1,3 +1,4 @@
+// Stand-in for the config service: the licence's remote configuration (Config/LatestAvailableCRSConfig).
 using System.Text.Json.Nodes;
 
 namespace CrsServices.Hosts;

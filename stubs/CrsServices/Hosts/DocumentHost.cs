@@ -1,3 +1,4 @@
+// Stand-in for the document service: FAQ, licence agreement and privacy statement as small PDFs, by language.
 using System.Text.RegularExpressions;
 
 namespace CrsServices.Hosts;

@@ -1,3 +1,4 @@
+// Stand-in for the update file storage: the release files, with HTTP Range requests.
 namespace CrsServices.Hosts;
 
 /// <summary>

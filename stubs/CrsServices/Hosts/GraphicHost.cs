@@ -1,3 +1,4 @@
+// Stand-in for the graphic service: a rescue-sheet SVG computed from the request's vehicle and registration.
 using System.Globalization;
 using System.Security;
 using System.Text;

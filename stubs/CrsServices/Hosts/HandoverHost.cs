@@ -1,3 +1,4 @@
+// Stand-in for the handover protocol service: forms by licence, submitted forms stored and listed.
 using System.Collections.Concurrent;
 using System.Text.Json;
 using System.Text.Json.Nodes;

@@ -1,3 +1,4 @@
+// Stand-in for the OCR service: plates and VINs read from the barcode or QR text in the picture sent.
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using StbImageSharp;

@@ -1,3 +1,4 @@
+// Part of the stand-in server stubs/CrsServices: the path prefix of each host it serves and their reachability check.
 namespace CrsServices.Hosts;
 
 /// <summary>

@@ -1,3 +1,4 @@
+// Stand-in for the subscription (licence) service: it always refuses.
 using System.Xml.Linq;
 
 namespace CrsServices.Hosts;

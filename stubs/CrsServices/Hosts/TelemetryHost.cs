@@ -1,3 +1,4 @@
+// Stand-in for the telemetry intake: usage metrics taken and dropped.
 namespace CrsServices.Hosts;
 
 /// <summary>

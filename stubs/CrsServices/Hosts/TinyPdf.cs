@@ -1,3 +1,4 @@
+// Part of the stand-in server stubs/CrsServices: writes the small PDFs the document host serves.
 using System.Globalization;
 using System.Text;
 

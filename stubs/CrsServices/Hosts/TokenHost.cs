@@ -1,3 +1,4 @@
+// Stand-in for the bearer-token (sign-in) service: an unsigned token with an expiry.
 using System.Text;
 using System.Text.Json;
 

@@ -1,3 +1,4 @@
+// Stand-in for the update service API: latest configuration, available data and software updates.
 namespace CrsServices.Hosts;
 
 /// <summary>

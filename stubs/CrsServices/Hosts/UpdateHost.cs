@@ -1,3 +1,4 @@
+// Stand-in for the DrasaZo update server: the dataConfig.json of a software version.
 namespace CrsServices.Hosts;
 
 /// <summary>

@@ -1,3 +1,4 @@
+// Part of the stand-in server stubs/CrsServices: the data release, incremental update and installer it serves.
 using System.IO.Compression;
 using System.Xml.Linq;
 using Microsoft.Data.Sqlite;

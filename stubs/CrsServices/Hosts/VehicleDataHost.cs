@@ -1,3 +1,4 @@
+// Stand-in for the vehicle data access service, answering from the stand-in's vehicle database.
 using Microsoft.Data.Sqlite;
 
 namespace CrsServices.Hosts;

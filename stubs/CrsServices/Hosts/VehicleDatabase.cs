@@ -1,3 +1,4 @@
+// Part of the stand-in server stubs/CrsServices: builds its vehicle database from the shipped schema and data set.
 using Microsoft.Data.Sqlite;
 
 namespace CrsServices.Hosts;

@@ -1,3 +1,4 @@
+// Part of the stand-in server stubs/CrsServices: the .mpfz graphic files of its vehicles.
 using System.Globalization;
 using System.IO.Compression;
 using System.Security;

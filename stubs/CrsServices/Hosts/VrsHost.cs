@@ -1,3 +1,4 @@
+// Stand-in for the vehicle registration service (VRS), answering from a small registration data set.
 using System.IO.Compression;
 using System.Text;
 using System.Text.Json;
