@@ -12,7 +12,7 @@ namespace CrsServices.Hosts;
 /// NumberplateRequest*Data / VinOcrRequestUploadData whose picture (PNG, BMP or JPEG) is base64-coded in ImageBytes
 /// (or File). The matches are read from the picture: the text of each barcode or QR code that ZXing finds in it,
 /// answered as { "data": ... } (the client's DataApiResponse). A picture with nothing readable gives no match; a
-/// request without a picture, or with one that is not an image, is answered with 400.
+/// request without a picture, or with one that is not an image, is answered with 400, its error in the same envelope.
 /// </summary>
 public static class OcrHost
 {
@@ -59,7 +59,7 @@ public static class OcrHost
         }
         catch (Exception)
         {
-            return Results.Json(new { statusCode = 400, message = "The request holds no readable image." }, statusCode: 400);
+            return Results.Json(new { data = new { statusCode = 400, message = "The request holds no readable image." } }, statusCode: 400);
         }
 
         return Results.Json(new { data = answer(texts, country) });

@@ -8,6 +8,7 @@ using com.fennozo.CRSGlobals.Constants.Enums;
 using com.fennozo.CRSOCRSBusinessEntities;
 using com.fennozo.CRSSubscription;
 using com.fennozo.ObneNex;
+using com.fennozo.ObneNex.Api.Exceptions;
 using com.fennozo.ObneNex.Http;
 using CRS.Tests.Support;
 using ZXing;
@@ -65,17 +66,28 @@ public class OcrTests
         Assert.Equal(("W", "12345A"), (plate.Region, plate.Registration));
     }
 
-    [Fact]
-    public async Task GetVinResults_APictureOfAVin_GivesTheVin()
+    private static VinOcrBusinessService VinService()
     {
         AppConfiguration.Instance.OcrServiceBaseAddress = StubServer.Url("ocr");
         IActivation activation = Fake<IActivation>.Create((method, _) => method.Name == "get_SubscriptionInfo" ? new CRSSubscriptionInfo(null, null) { DeviceID = "TEST-DEVICE" } : null);
-        var service = new VinOcrBusinessService(VrsSetup.HttpClientFactory,
+        return new VinOcrBusinessService(VrsSetup.HttpClientFactory,
             Fake<IActivationHelperFunctions>.Create((method, _) => method.Name == "get_Activation" ? activation : null),
             Fake<ICRSPreferenceService>.Create((method, _) => method.Name == nameof(ICRSPreferenceService.Load) ? new CRSPreferences() : null));
+    }
 
-        var vins = await service.GetVinResults(new MemoryStream(Picture("WVWZZZCDZMW000001")));
+    [Fact]
+    public async Task GetVinResults_APictureOfAVin_GivesTheVin()
+    {
+        var vins = await VinService().GetVinResults(new MemoryStream(Picture("WVWZZZCDZMW000001")));
 
         Assert.Equal("WVWZZZCDZMW000001", Assert.Single(vins).Vin);
+    }
+
+    [Fact]
+    public async Task GetVinResults_NoImage_IsABadRequestWithTheServicesMessage()
+    {
+        var error = await Assert.ThrowsAsync<BadRequestException>(() => VinService().GetVinResults(new MemoryStream("not a picture"u8.ToArray())));
+
+        Assert.Equal("The request holds no readable image.", error.Message);
     }
 }
