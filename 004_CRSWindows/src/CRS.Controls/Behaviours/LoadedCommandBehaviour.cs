@@ -1,11 +1,13 @@
 using System.Windows;
+using System.Windows.Data;
 using System.Windows.Input;
 
 namespace com.fennozo.CRS.Windows.Behaviours
 {
     /// <summary>
     /// Executes a command when the element it is attached to is loaded (the pages' LoadingCommand), and another when
-    /// it is unloaded (the pages' UnloadingCommand: cameras stopped, drafts kept, handlers unhooked).
+    /// it is unloaded (the pages' UnloadingCommand: cameras stopped, drafts kept, handlers unhooked), and another when
+    /// one of its bindings (NotifyOnSourceUpdated=True) has written the user's change to the view model (a selection, a date).
     /// </summary>
     public class LoadedCommandBehaviour
     {
@@ -18,6 +20,21 @@ namespace com.fennozo.CRS.Windows.Behaviours
             DependencyProperty.RegisterAttached("UnloadedCommand",
             typeof(ICommand), typeof(LoadedCommandBehaviour),
             new PropertyMetadata(null, OnUnloadedCommandChanged));
+
+        public static readonly DependencyProperty SourceUpdatedCommandProperty =
+            DependencyProperty.RegisterAttached("SourceUpdatedCommand",
+            typeof(ICommand), typeof(LoadedCommandBehaviour),
+            new PropertyMetadata(null, OnSourceUpdatedCommandChanged));
+
+        public static void SetSourceUpdatedCommand(DependencyObject dp, ICommand value)
+        {
+            dp.SetValue(SourceUpdatedCommandProperty, value);
+        }
+
+        public static ICommand GetSourceUpdatedCommand(DependencyObject dp)
+        {
+            return (ICommand)dp.GetValue(SourceUpdatedCommandProperty);
+        }
 
         public static void SetUnloadedCommand(DependencyObject dp, ICommand value)
         {
@@ -57,6 +74,15 @@ namespace com.fennozo.CRS.Windows.Behaviours
             }
         }
 
+        private static void OnSourceUpdatedCommandChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (sender is FrameworkElement element)
+            {
+                element.SourceUpdated -= Element_SourceUpdated;
+                element.SourceUpdated += Element_SourceUpdated;
+            }
+        }
+
         private static void Element_Loaded(object sender, RoutedEventArgs e)
         {
             Execute(GetCommand((DependencyObject)sender));
@@ -65,6 +91,11 @@ namespace com.fennozo.CRS.Windows.Behaviours
         private static void Element_Unloaded(object sender, RoutedEventArgs e)
         {
             Execute(GetUnloadedCommand((DependencyObject)sender));
+        }
+
+        private static void Element_SourceUpdated(object sender, DataTransferEventArgs e)
+        {
+            Execute(GetSourceUpdatedCommand((DependencyObject)sender));
         }
 
         private static void Execute(ICommand command)

@@ -24,6 +24,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
     {
         private readonly ILogger<SettingsViewModel> _logger;
         private readonly ICRSPreferenceService _preferenceService;
+        private readonly ICRSMediatorService _crsMediatorService;
 
         private bool _isModified;
         private CRSLocale _crsLanguage;
@@ -43,20 +44,23 @@ namespace com.fennozo.CRS.Windows.ViewModels
         private BitmapSource _previewImage;
         private VideoCaptureDevice _previewCamera;
 
-        public SettingsViewModel(ILogger<SettingsViewModel> logger, ICRSPreferenceService preferenceService)
+        public SettingsViewModel(ILogger<SettingsViewModel> logger, ICRSPreferenceService preferenceService, ICRSMediatorService crsMediatorService)
         {
             _logger = logger ?? throw new ArgumentNullException(nameof(logger));
             _preferenceService = preferenceService ?? throw new ArgumentNullException(nameof(preferenceService));
+            _crsMediatorService = crsMediatorService ?? throw new ArgumentNullException(nameof(crsMediatorService));
 
             LoadingCommand = new RelayCommand(LoadSettings);
             SavePreferencesCommand = new RelayCommand(SavePreferences);
             PreviewCameraCommand = new RelayCommand(StartPreviewCamera, () => SelectedCamera != null);
+            MainMenuEditorCommand = new RelayCommand(() => _crsMediatorService.Notify(Constants.GO_TO_MAIN_MENU_EDITOR));
         }
 
         #region Public Properties
         public RelayCommand LoadingCommand { get; }
         public RelayCommand SavePreferencesCommand { get; }
         public RelayCommand PreviewCameraCommand { get; }
+        public RelayCommand MainMenuEditorCommand { get; }
 
         /// <summary>
         /// Gets or sets whether a setting was changed since the last load or save; broadcast so the main window shows the save button
