@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
@@ -39,9 +40,9 @@ public class ManagementViewModel : ViewModelBase
     private readonly IProcessDownloadDataBusinessService _processDownloadDataBusinessService;
     private readonly INetworkStatusHelperFunctions _networkStatusHelperFunctions;
 
-    private List<ManagementItem> _managementMenu;
+    private ObservableCollection<ManagementItem> _managementMenu;
 
-    public List<ManagementItem> ManagementMenu
+    public ObservableCollection<ManagementItem> ManagementMenu
     {
         get { return _managementMenu; }
         set { _ = Set(ref _managementMenu, value); }
@@ -154,7 +155,7 @@ public class ManagementViewModel : ViewModelBase
 
             bool shouldAddLicenceManagementToMenu = ShouldAddLicenceManagementToMenu(activation.SubscriptionInfo);
 
-            ManagementMenu = new List<ManagementItem>();
+            ManagementMenu = new ObservableCollection<ManagementItem>();
 
             if (shouldAddPreferencesToMenu)
             {
