@@ -32,7 +32,7 @@ namespace com.fennozo.MineLix.Api.Exceptions
             }
 
             var exception = (T)Activator.CreateInstance(typeof(T), message, detailedInformationException);
-            exception.HttpStatusCode = httpStatusCode;
+            exception.HttpStatusCode = httpStatusCode ?? exception.HttpStatusCode;
             exception.RequestUrl = requestUrl;
             exception.ResponseContent = responseContent;
 
