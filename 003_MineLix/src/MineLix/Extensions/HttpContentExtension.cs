@@ -17,6 +17,9 @@ namespace com.fennozo.MineLix.Extensions
 
             DataApiResponse dataApiResponse = JsonConvert.DeserializeObject<DataApiResponse>(response);
 
+            if (dataApiResponse?.Data == null)
+                return default;
+
             return JsonConvert.DeserializeObject<T>(dataApiResponse.Data.ToString());
         }
     }
