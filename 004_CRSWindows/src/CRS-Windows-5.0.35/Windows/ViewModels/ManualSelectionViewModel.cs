@@ -383,9 +383,9 @@ namespace com.fennozo.CRS.Windows.ViewModels
                                     CRSVehicle.Instance.VehicleModelInfo = new ModelInfo(Resource.EMPTY_MODEL_INFO_CAPTION);
                                 reRun = true;
                             }
-                            else if (modelInfos.Count == 2 && Preferences.QuickSelect == true && (modelInfos[0].ModelInfoName.Equals("?") || modelInfos[1].ModelInfoName.Equals("?")))
+                            else if (modelInfos.Count == 2 && Preferences.QuickSelect == true && (string.Equals(modelInfos[0].ModelInfoName, "?") || string.Equals(modelInfos[1].ModelInfoName, "?")))
                             {
-                                if(modelInfos[0].ModelInfoName.Equals("?"))
+                                if(string.Equals(modelInfos[0].ModelInfoName, "?"))
                                 {
                                     CRSVehicle.Instance.VehicleModelInfo = modelInfos[1];
                                 }
