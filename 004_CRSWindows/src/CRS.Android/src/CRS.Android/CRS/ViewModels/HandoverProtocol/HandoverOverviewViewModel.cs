@@ -119,12 +119,24 @@ public class HandoverOverviewViewModel : ViewModelBase
                 Forms.Add(form);
             }
         }
+
+        Forms = Forms.ToList();
     }
 
     private async Task LoadAsync()
     {
         IsBusy = true;
-        await _handoverProtocolService.SyncForms();
-        IsBusy = false;
+        try
+        {
+            await _handoverProtocolService.SyncForms();
+        }
+        catch (Exception e)
+        {
+            System.Diagnostics.Debug.WriteLine(e);
+        }
+        finally
+        {
+            IsBusy = false;
+        }
     }
 }
