@@ -49,8 +49,18 @@ public class SubmittedHandoverOverviewViewModel : ViewModelBase
     private async Task LoadAsync()
     {
         IsBusy = true;
-        var formStatuses = await _handoverProtocolService.GetSubmittedHandoverStatuses();
-        Forms = formStatuses.OrderByDescending(handovers => handovers.CreationTime).ToList();
-        IsBusy = false;
+        try
+        {
+            var formStatuses = await _handoverProtocolService.GetSubmittedHandoverStatuses();
+            Forms = formStatuses.OrderByDescending(handovers => handovers.CreationTime).ToList();
+        }
+        catch (Exception ex)
+        {
+            System.Diagnostics.Debug.WriteLine(ex);
+        }
+        finally
+        {
+            IsBusy = false;
+        }
     }
 }
