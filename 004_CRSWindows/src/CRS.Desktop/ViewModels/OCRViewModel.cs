@@ -400,6 +400,8 @@ public class OCRViewModel : ViewModelBase
 
     private void CancelOCR()
     {
+        _cts?.Cancel();
+        _cts = null;
         _mediatorService.Notify("GoBack", null);
     }
 
