@@ -163,7 +163,7 @@ namespace com.fennozo.CRS.Windows.HelperFunctions
                 Version localVersion;
                 if (hasInternetConnection)
                 {
-                    localVersion = preferences.ConfigVersion;
+                    localVersion = preferences.ConfigVersion ?? new Version(0, 0);
                     if (LocalConfigFileExist())
                     {
                         //if the source does not match the licence, remove it
