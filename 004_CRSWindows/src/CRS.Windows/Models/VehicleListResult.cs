@@ -37,7 +37,7 @@ namespace com.fennozo.CRS.Windows.Models
 		{
 			if (Favourites.Any(item => item.RecId == vehicleFavourite.RecId))
 			{
-				Favourites.Remove(vehicleFavourite);
+				Favourites.Remove(Favourites.First(item => item.RecId == vehicleFavourite.RecId));
 			}
 		}
 
