@@ -98,6 +98,7 @@ internal sealed class SentryService
         catch (Exception ex)
         {
             Console.WriteLine($"Error while logging: {ex.Message}");
+            SentrySdk.CaptureException(exception);
         }
     }
 
