@@ -154,6 +154,10 @@ public class DrasaZoApiClient : IDownloadApiClient
 
           // Retry request
           response = await httpClient.SendAsync(resumeDownloadMessage, HttpCompletionOption.ResponseHeadersRead, cts.Token);
+          if (response.StatusCode != HttpStatusCode.PartialContent)
+          {
+            throw new CRSException((int)Errors.DOWNLOADTOFILEASYNC_HTTPSTATUS_NOT_OK, $"The resume request returned with HTTP status code {response.StatusCode}");
+          }
 
           _logger.LogInformation($"{nameof(DownloadToFileAsync)} :: {processDownloadModel.UpdateFile.FileName} Open current file, set correct position ({downloadFileInfo.Length})");
 
