@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using com.fennozo.CRS.Windows.Models;
 using com.fennozo.CRS.Windows.Models.Exceptions;
@@ -85,7 +86,7 @@ namespace com.fennozo.CRS.Windows.Services
             if (fennozoDatabaseVersion != null)
             {
                 int fennozoMonth = this.fennozoMonthToRealMonth(fennozoDatabaseVersion.Month);
-                if (!DateTime.TryParse($"{fennozoDatabaseVersion.Day}-{fennozoMonth}-{fennozoDatabaseVersion.Year}", out parsedDatabaseDate))
+                if (!DateTime.TryParseExact($"{fennozoDatabaseVersion.Day}-{fennozoMonth}-{fennozoDatabaseVersion.Year:D4}", "d-M-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out parsedDatabaseDate))
                 {
                     parsedDatabaseDate = DateTime.MinValue;
                 }
