@@ -86,7 +86,7 @@ namespace com.fennozo.CRS.Windows.Services.GraphicService
 
             string disposition = response.Headers.TryGetValue("Content-Disposition", out var v) ? v.FirstOrDefault(string.Empty) : string.Empty;
             string vehicleFileName = ContentDispositionHeaderValue.TryParse(disposition, out ContentDispositionHeaderValue? contentDisposition)
-                ? Path.GetFileNameWithoutExtension(contentDisposition.FileNameStar).ToString()
+                ? Path.GetFileNameWithoutExtension(contentDisposition.FileNameStar ?? contentDisposition.FileName?.Trim('"')) ?? string.Empty
                 : string.Empty;
 
             try
@@ -104,7 +104,7 @@ namespace com.fennozo.CRS.Windows.Services.GraphicService
                 return await Task.FromCanceled<SvgLink>(cancellationToken);
             }
 
-            return new(await this.WriteVehicleOutputAsync(vehicleSvg, vehicleFileName, cancellationToken), vehicleFileName);
+            return new(await this.WriteVehicleOutputAsync(vehicleSvg, string.IsNullOrWhiteSpace(vehicleFileName) ? "vehicle.svg" : vehicleFileName, cancellationToken), vehicleFileName);
         }
 
         private async Task<Uri> WriteVehicleOutputAsync(string content, string fileName = "vehicle.svg", CancellationToken cancellationToken = default)
