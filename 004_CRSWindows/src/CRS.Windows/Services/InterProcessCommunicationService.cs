@@ -157,15 +157,19 @@ namespace com.fennozo.CRS.Windows.Services
             if (await IsFullyActivatedAsync())
             {
                 _cancellationTokenSource = new CancellationTokenSource();
-                _ipcServerTask = new Task(async () =>
+                _ipcServerTask = new Task(() =>
                 {
                     try
                     {
-                        await StartNamedPipeServerAsync(_cancellationTokenSource.Token);
+                        StartNamedPipeServerAsync(_cancellationTokenSource.Token).GetAwaiter().GetResult();
                     }
                     catch (ThreadAbortException)
                     {
                         _logger.LogInformation("IPC server aborted");
+                    }
+                    catch (Exception exception)
+                    {
+                        _logger.LogError(exception, $"{nameof(StartIPCServerAsync)}", (int)Errors.STARTNAMEDPIPESERVERASYNC_GENERAL_EXCEPTION);
                     }
                 }, _cancellationTokenSource.Token);
 
@@ -177,7 +181,10 @@ namespace com.fennozo.CRS.Windows.Services
         {
             _cancellationTokenSource.Cancel();
             DisposePipeServer();
-            _ipcServerTask.Dispose();
+            if (_ipcServerTask.IsCompleted)
+            {
+                _ipcServerTask.Dispose();
+            }
             _ipcServerTask = null;
         }
 
