@@ -126,7 +126,8 @@ public class RegistrySystemService : IRegistrySystemService
         }
         finally
         {
-            this.closeRegistryKey(registryKey);
+            if (registryKey != null)
+                this.closeRegistryKey(registryKey);
         }
 
         return result;
@@ -173,7 +174,8 @@ public class RegistrySystemService : IRegistrySystemService
         }
         finally
         {
-            this.closeRegistryKey(registryKey);
+            if (registryKey != null)
+                this.closeRegistryKey(registryKey);
         }
 
         return result;
@@ -300,7 +302,7 @@ public class RegistrySystemService : IRegistrySystemService
         try
         {
             // Logic
-            registryKey = this.openLocalMachineSubKey(registryKeyValue.SubKeyName, true);
+            registryKey = this.openLocalMachineSubKey(registryKeyValue.SubKeyName, false);
 
             // Validation
             if (registryKey == null)
@@ -326,7 +328,8 @@ public class RegistrySystemService : IRegistrySystemService
         }
         finally
         {
-            this.closeRegistryKey(registryKey);
+            if (registryKey != null)
+                this.closeRegistryKey(registryKey);
         }
 
         this._logger.LogInformation($"Information found: {foundInfo}");
@@ -378,7 +381,8 @@ public class RegistrySystemService : IRegistrySystemService
         }
         finally
         {
-            this.closeRegistryKey(registryKey);
+            if (registryKey != null)
+                this.closeRegistryKey(registryKey);
         }
 
         this._logger.LogInformation($"Information found: {foundInfo}");
