@@ -169,7 +169,8 @@ namespace com.fennozo.CRS.Windows.Services.Schedulers
 
                     return currentDateTimeWithInterval;
                 }, this._scheduler)
-                .DelaySubscription(nextInterval, this._scheduler);
+                .DelaySubscription(nextInterval, this._scheduler)
+                .StartWith(this._scheduler, Unit.Default);
 
             _disposableObservable = scheduled
                 .Merge(notScheduled)
