@@ -93,7 +93,7 @@ namespace com.fennozo.CRS.Windows.Services.SystemSettingsInfo.BusinessServices
         /// </returns>
         CultureInfo getCurrentSystemLanguage()
         {
-            return InputLanguageManager.Current.CurrentInputLanguage;
+            return CultureInfo.CurrentUICulture;
         }
     }
 }
