@@ -187,7 +187,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
             bool _canSubmit = false;
 
             if (!string.IsNullOrWhiteSpace(_recID))
-                _canSubmit = uint.TryParse(_recID, out _rec_id);
+                _canSubmit = uint.TryParse(_recID, out _rec_id) && _rec_id > 0;
 
             return _canSubmit && !IsBusy;
         }
