@@ -358,9 +358,10 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
                 IsRefreshingForUpdates = false;
             }
-            else if (!Preferences.OnlineServicesEnabled && !_silentCheckRunning)
+            else if (!Preferences.OnlineServicesEnabled)
             {
-                showWarning(Resource.ONLINE_SERVICES_DISABLED, Resource.ENABLE_ONLINE_SERVICE_VEHICLE_REQUEST);
+                if (!_silentCheckRunning || isRefreshButtonPressed)
+                    showWarning(Resource.ONLINE_SERVICES_DISABLED, Resource.ENABLE_ONLINE_SERVICE_VEHICLE_REQUEST);
                 UpdateRefreshButtonState(false);
             }
             else
