@@ -64,6 +64,11 @@ public class VideoCaptureService : IVideoCaptureService
             throw CRSException.Create((int) VideoCaptureService.Errors.SETUPCAPTURE_VIDEODEVICE_NULL_ARGUMENT, new ArgumentNullException(nameof(videoDevice)));
         }
 
+        if (registeredNewFrameNotification && _videoSource != null)
+        {
+            _videoSource.NewFrame -= OnFrameChange;
+        }
+        registeredNewFrameNotification = false;
         _videoSource = new VideoCaptureDevice(videoDevice.MonikerString);
         if (!_videoSource.VideoCapabilities.Any())
         {
@@ -179,5 +184,5 @@ public class VideoCaptureService : IVideoCaptureService
         REGISTERFORNEWFRAMENOTIFICATION_GENERAL_EXCEPTION = 51103
     }
 
-    private static bool registeredNewFrameNotification = false;
+    private bool registeredNewFrameNotification = false;
 }
