@@ -97,7 +97,15 @@ public class ZipCompressedDataHandler : CompressedDataHandler, IZipCompressedDat
                                 $"{nameof(ExtractFileAsync)} :: Entry {entry.FullName} lies outside {extractPath}");
                         try
                         {
-                            entry.ExtractToFile(destinationPath, compressedFileInfoModel.OverwriteExistingFiles);
+                            if (string.IsNullOrEmpty(entry.Name))
+                            {
+                                Directory.CreateDirectory(destinationPath);
+                            }
+                            else
+                            {
+                                Directory.CreateDirectory(Path.GetDirectoryName(destinationPath)!);
+                                entry.ExtractToFile(destinationPath, compressedFileInfoModel.OverwriteExistingFiles);
+                            }
                             if (retVal != null)
                             {
                                 progress++;
