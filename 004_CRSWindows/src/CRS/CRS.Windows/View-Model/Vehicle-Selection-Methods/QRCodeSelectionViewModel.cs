@@ -219,6 +219,8 @@ public class QRCodeSelectionViewModel : ViewModelBase, IDisposable
         }
 
         IsBusy = true;
+        try
+        {
 
         qrText = qrText.Replace("http://", string.Empty).Replace("https://", string.Empty).TrimEnd('/');
 
@@ -255,7 +257,11 @@ public class QRCodeSelectionViewModel : ViewModelBase, IDisposable
             ShowWarning(Resource.CRS_CAMELCASE, warningMessage);
         }
 
-        IsBusy = false;
+        }
+        finally
+        {
+            IsBusy = false;
+        }
     }
 
     private async Task LoadCrsVehicleListAsync(IReadOnlyList<Vehicle> vehicles)
