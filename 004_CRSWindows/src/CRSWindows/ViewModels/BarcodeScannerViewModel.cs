@@ -105,6 +105,7 @@ public class BarCodeScannerViewModel : ViewModelBase, IDisposable
 
         //Determine if the camera has found a valid VIN number
         Result? result = ToBarCodeReadResult(cameraFrame);
+        cameraFrame.Bitmap.Dispose();
         if (IsValidVin(result))
         {
             if (_disposables is not { IsDisposed: false } || _isValidVinFound)
