@@ -148,15 +148,15 @@ public class ContactViewModel : ViewModelBase
 
     public string LogoSourceString
     {
-        get => Constants.LOGOIMAGESOURCE_OEM;
+        get => _logoSourceString;
         set
         {
-            if (value == LogoSourceString)
+            if (value == _logoSourceString)
             {
                 return;
             }
 
-            LogoSourceString = value;
+            _logoSourceString = value;
             RaisePropertyChanged("LogoSourceString");
         }
     }
@@ -212,6 +212,7 @@ public class ContactViewModel : ViewModelBase
     private string _contactInfoAddressCity = string.Empty;
     private string _crsEdition = string.Empty;
     private string _databaseDescription = string.Empty;
+    private string _logoSourceString = Constants.LOGOIMAGESOURCE_OEM;
 
     public ContactViewModel(ILogger<ContactViewModel> logger)
     {
