@@ -107,6 +107,10 @@ public sealed class AvailableVisCountriesBusinessService(IBriviDexHelperFunction
         catch (Exception ex)
         {
             _logger.LogError(ex, "Could not load visCountries properly");
+            if (loadedVisCountriesFromFileSystem?.VisSupportedCountries is not null)
+            {
+                return filterMap(loadedVisCountriesFromFileSystem.VisSupportedCountries);
+            }
         }
         
         return Array.Empty<T>();
@@ -127,7 +131,8 @@ public sealed class AvailableVisCountriesBusinessService(IBriviDexHelperFunction
 
             if (visSupportedCountryOfLanguage is not null &&
                 visSupportedCountryOfLanguage.Language == language &&
-                visSupportedCountryOfLanguage?.VisSupportedCountries is not null)
+                visSupportedCountryOfLanguage?.VisSupportedCountries is not null &&
+                visSupportedCountryOfLanguage.FetchedDataTimestamp != DateTime.MinValue)
             {
                 return ToLpCountries(visSupportedCountryOfLanguage.VisSupportedCountries);
             }
@@ -150,7 +155,8 @@ public sealed class AvailableVisCountriesBusinessService(IBriviDexHelperFunction
 
             if (visSupportedCountryOfLanguage is not null &&
                 visSupportedCountryOfLanguage.Language == language &&
-                visSupportedCountryOfLanguage?.VisSupportedCountries is not null)
+                visSupportedCountryOfLanguage?.VisSupportedCountries is not null &&
+                visSupportedCountryOfLanguage.FetchedDataTimestamp != DateTime.MinValue)
             {
                 return ToVinCountries(visSupportedCountryOfLanguage.VisSupportedCountries);
             }
