@@ -98,7 +98,17 @@ namespace com.fennozo.CRS.Windows.ViewModels
             _dataAccessService = dataAccessService ?? throw new ArgumentNullException(nameof(dataAccessService));
 
 
-            LoadingCommand = new RelayCommand(async () => await InitializeSearchPageAsync());
+            LoadingCommand = new RelayCommand(async () =>
+            {
+                try
+                {
+                    await InitializeSearchPageAsync();
+                }
+                catch (Exception ex)
+                {
+                    _logger.LogError(ex, "Failed to initialize search page");
+                }
+            });
             ResetSearchFilterCommand = new RelayCommand(ClearSearchFilter);
             SelectedItemCommand = new RelayCommand<SearchVehicle>(OnSearchVehicleSelected);
 
