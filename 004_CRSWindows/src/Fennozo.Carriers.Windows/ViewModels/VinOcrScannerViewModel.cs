@@ -139,8 +139,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                 handler => _videoCaptureService.NewFrameEvent += handler,
                 handler => _videoCaptureService.NewFrameEvent -= handler)
                 .Where(@event => @event.EventArgs.Frame != null)
-                .Select(ToBitmapAndByteArray)
-                .Do(x => _latestFrame = x.Item1);
+                .Select(ToBitmapAndByteArray);
         }
 
         #endregion
@@ -169,7 +168,16 @@ namespace com.fennozo.CRS.Windows.ViewModels
             frameStream
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(
-                image => VideoImage = image.Item1 != null ? ToBitImageSource(image.Item1) ?? VideoImage : VideoImage,
+                image =>
+                {
+                    VideoImage = image.Item1 != null ? ToBitImageSource(image.Item1) ?? VideoImage : VideoImage;
+                    var previousFrame = _latestFrame;
+                    _latestFrame = image.Item1;
+                    if (previousFrame != null && !ReferenceEquals(previousFrame, _latestFrame))
+                    {
+                        previousFrame.Dispose();
+                    }
+                },
                 DisplayWarningAndNavigateToPreviousPage,
                 Dispose
                 ).DisposeWith(disposables);
