@@ -63,6 +63,7 @@ namespace com.fennozo.CRS.Windows.HelperFunctions
             _vrsServer = server;
             _vrsUserName = username;
             _vrsPassword = password;
+            _viaCrsGateway = _preferences.UseCrsGateway;
         }
 
         DefaultVrsServerSettings GetDefaultSettings()
@@ -141,7 +142,7 @@ namespace com.fennozo.CRS.Windows.HelperFunctions
             try
             {
                 var builder = new com.fennozo.BriviDex.BriviDexClientBuilder()
-                 .ConnectViaCRSGateway(_viaCrsGateway)
+                 .ConnectViaCRSGateway(_preferences.UseCrsGateway)
                  .SetHttpClientFactory(_httpClientFactory);
                 builder.SetVRSServer(server, username, password);
                 return builder.Build();
