@@ -27,7 +27,8 @@ namespace com.fennozo.CRS.Windows.Models.Configurations
             {
                 throw new InvalidOperationException("No configreader initialised");
             }
-            string raw = JsonConvert.SerializeObject(ConfigReader.ReadConfigFile());
+            var config = ConfigReader.ReadConfigFile();
+            string raw = config == null ? null : JsonConvert.SerializeObject(config);
             if (!string.IsNullOrWhiteSpace(raw))
             {
                 byte[] encodedText = Encoding.UTF8.GetBytes(raw);
