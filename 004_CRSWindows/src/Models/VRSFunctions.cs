@@ -34,7 +34,7 @@ namespace com.fennozo.CRS.Windows.Models.VRS
         }
         catch (Exception ex)
         {
-          _crsLogger.Error(ex.Message);
+          _crsLogger?.Error(ex.Message);
         }
       }
 
@@ -242,7 +242,7 @@ namespace com.fennozo.CRS.Windows.Models.VRS
           }
           catch (Exception ex)
           {
-            _crsLogger.Error(ex.Message);
+            _crsLogger?.Error(ex.Message);
           }
         }
       }
@@ -271,7 +271,7 @@ namespace com.fennozo.CRS.Windows.Models.VRS
           var parsed = Enum.TryParse(resultInfo.ResultInfoCode, out ExtendedStatus status);
           if (!parsed)
           {
-            _crsLogger.Error("failed to parse resultInfo.ResultInfoCode to an ExtendedStatus");
+            _crsLogger?.Error("failed to parse resultInfo.ResultInfoCode to an ExtendedStatus");
           }
           return (parsed && extendedFuelTypeStatuses.Contains(status))
             ? EnumerableEx.Return(resultInfo.ResultInfoDescription)
