@@ -123,6 +123,7 @@ public class NetworkStatusHelperFunctions : GlobalHelperFunctions,
     {
         return NetworkInterface.GetAllNetworkInterfaces()
             .Where(networkInterface =>
+                networkInterface.OperationalStatus == OperationalStatus.Up &&
                 networkInterface.NetworkInterfaceType !=
                 NetworkInterfaceType.Loopback) // Ignore the LOOPBACK interface, we want real networks.
             .Select(networkinterface => (ToConnectionType(networkinterface), (long)networkinterface.Speed))
@@ -199,7 +200,7 @@ public class NetworkStatusHelperFunctions : GlobalHelperFunctions,
         
         if (!disposables.IsDisposed)
         {
-            disposables.Dispose();
+            disposables.Clear();
         }
     }
 
