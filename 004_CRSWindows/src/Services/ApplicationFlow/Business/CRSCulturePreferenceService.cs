@@ -101,8 +101,7 @@ namespace com.fennozo.CRS.Windows.Services
                 case Enums.CRSCountry.Unknown:
                     dbRegion = Enums.DBRegion.DB_REGION_EU;
                     break;
-                case Enums.CRSCountry.Germany:
-                case Enums.CRSCountry.Switzerland:
+                case Enums.CRSCountry.USA:
                     dbRegion = Enums.DBRegion.DB_REGION_USA;
                     break;
                 default:
