@@ -118,6 +118,8 @@ namespace com.fennozo.CRS.Windows.Services.DataManagement.Online.Handlers
                             }
                             catch (CRSException cRSException)
                             {
+                                ALogger.LogError(cRSException.ToString());
+
                                 statusReport.Report(new DownloadStatusReport()
                                 {
                                     DownloadStatus = CRSDownloadStatus.DOWNLOAD_CANCELED,
@@ -126,6 +128,8 @@ namespace com.fennozo.CRS.Windows.Services.DataManagement.Online.Handlers
                                         Code = cRSException.ErrorCode
                                     }
                                 });
+
+                                throw;
                             }
                             catch (Exception ex)
                             {
