@@ -121,7 +121,7 @@ namespace com.fennozo.CRS.Windows.Services.HandoverProtocol
                 if (Forms.Any()) Forms.Clear();
                 Forms.AddRange(formData);
             }
-            catch (JsonSerializationException)
+            catch (JsonException)
             {
                 _fileSystemService.DeleteFile(formDataFile);
                 return false;
