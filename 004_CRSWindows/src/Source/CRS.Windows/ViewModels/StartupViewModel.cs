@@ -62,6 +62,8 @@ namespace com.fennozo.CRS.Windows.ViewModels
         private CRSPreferences _preferences;
         private Progress<string> _progressStatus;
         private bool _ignoreStartupArguments;
+        private ResourceDictionary _startUpStyles;
+        private ResourceDictionary _startUpImages;
 
         public StartupViewModel(ILogger<StartupViewModel> logger,
             ICRSPreferenceService preferenceService,
@@ -340,7 +342,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
             if (await this.isUpdateServiceReachableAsync())
             {
                 navigateToMainMenu = await this.CheckAndUpdateCrsSoftwareAsync();
-                navigateToMainMenu = await this.CheckAndInstallDataUpdatesAsync();
+                navigateToMainMenu = navigateToMainMenu && await this.CheckAndInstallDataUpdatesAsync();
             }
             return navigateToMainMenu;
         }
@@ -729,12 +731,21 @@ namespace com.fennozo.CRS.Windows.ViewModels
         /// </summary>
         private void setTheme()
         {
-            ResourceDictionary startUpStyles = Application.LoadComponent(new Uri(this._preferences.DarkMode ? "\\Styles\\Styles.Dark.xaml" : "\\Styles\\Styles.White.xaml", UriKind.Relative)) as ResourceDictionary;
-            Application.Current.Resources.MergedDictionaries.Add(startUpStyles);
-            ResourceDictionary startUpImages = Application.LoadComponent(new Uri(this._preferences.DarkMode ? "\\Images\\Images.Dark.xaml" : "\\Images\\Images.xaml", UriKind.Relative)) as ResourceDictionary;
-            Application.Current.Resources.MergedDictionaries.Add(startUpImages);
-            Constants.LOGOIMAGESOURCE_OEM = this._preferences.DarkMode ? "/Images/logowhiteLarge.png" : "/Images/logoLarge.png";
-            this.LogoImageSource = Constants.LOGOIMAGESOURCE_OEM;
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                if (this._startUpStyles != null)
+                    Application.Current.Resources.MergedDictionaries.Remove(this._startUpStyles);
+                if (this._startUpImages != null)
+                    Application.Current.Resources.MergedDictionaries.Remove(this._startUpImages);
+                ResourceDictionary startUpStyles = Application.LoadComponent(new Uri(this._preferences.DarkMode ? "\\Styles\\Styles.Dark.xaml" : "\\Styles\\Styles.White.xaml", UriKind.Relative)) as ResourceDictionary;
+                Application.Current.Resources.MergedDictionaries.Add(startUpStyles);
+                ResourceDictionary startUpImages = Application.LoadComponent(new Uri(this._preferences.DarkMode ? "\\Images\\Images.Dark.xaml" : "\\Images\\Images.xaml", UriKind.Relative)) as ResourceDictionary;
+                Application.Current.Resources.MergedDictionaries.Add(startUpImages);
+                this._startUpStyles = startUpStyles;
+                this._startUpImages = startUpImages;
+                Constants.LOGOIMAGESOURCE_OEM = this._preferences.DarkMode ? "/Images/logowhiteLarge.png" : "/Images/logoLarge.png";
+                this.LogoImageSource = Constants.LOGOIMAGESOURCE_OEM;
+            });
         }
 
         /// <summary>
