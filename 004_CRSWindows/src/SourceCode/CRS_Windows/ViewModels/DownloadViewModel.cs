@@ -387,6 +387,11 @@ namespace com.fennozo.CRS.Windows.ViewModels
                         _logger.LogInformation("ProcessOnlineUpdateAsync :: User accepted to install to install new software update.");
 
                         await HandleSoftwareUpdateAsync(preferences.MobileDataEnabled);
+
+                        if (_deviceHelperFunctions.IsUserAdministrator() && _checkDataResult.FullReleaseUpdateAvailable != true && _checkDataResult.DatabaseUpdateAvailable != true)
+                        {
+                            return;
+                        }
                     }
                     else
                     {
@@ -616,7 +621,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
 
 
             }
-            else if (_networkStatusHelperFunctions.InternetAvailable == InternetAvailability.AVAILABLE)
+            else if (_networkStatusHelperFunctions.InternetAvailable == InternetAvailability.AVAILABLE && IsConnectionLost)
             {
                 _isConnectionBack = true;
                 IsConnectionLost = false;
