@@ -394,7 +394,14 @@ public class UpdateManagementViewModel : MvvmLight.ViewModelBase
                 .ObserveOn(ReactiveUI.RxApp.MainThreadScheduler)
                 .Do(async _ =>
                 {
-                    await SetSchedulerStatusInfoAsync(false);
+                    try
+                    {
+                        await SetSchedulerStatusInfoAsync(false);
+                    }
+                    catch (Exception ex)
+                    {
+                        _logger.LogError(ex, ex.Message);
+                    }
                 })
                 .Subscribe()
                 .DisposeWith(disposables);
