@@ -59,7 +59,7 @@ namespace com.fennozo.CRS.Windows.Services.UpdateManagement.Handlers
         }
         else
         {
-          versionHistories.Add(latestVersionHistory);
+          versionHistories = vehicleHistories.OrderByDescending(vh => vh.Id).ToList();
         }
         Successor.VersionHistories = versionHistories;
         databaseVersionHistoryResult = await Successor.HandleAsync();
