@@ -232,7 +232,7 @@ namespace com.fennozo.CRS.Windows.ViewModels.HandoverProtocol
         }
         public bool IsDirty()
         {
-            return Form.IsDirty() || _attachMediaViewModel.Pictures.Any() || _addRecipientsViewModel.Recipients.Any() || !string.IsNullOrWhiteSpace(_addNotesViewModel.Notes);
+            return (Form != null && Form.IsDirty()) || _attachMediaViewModel.Pictures.Any() || _addRecipientsViewModel.Recipients.Any() || !string.IsNullOrWhiteSpace(_addNotesViewModel.Notes);
         }
         public async Task Submit()
         {
