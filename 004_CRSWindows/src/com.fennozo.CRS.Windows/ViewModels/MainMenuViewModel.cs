@@ -216,6 +216,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                 if (!workspace.SearchEnabled)
                     tiles.RemoveAll(ById(MainMenuItemID.MAINMENU_ITEM_ID_SEARCH));
             }
+            availableVehicleTypes ??= [];
 
             if (!vehiclelist.HasFavourites)
                 tiles.RemoveAll(ById(MainMenuItemID.MAINMENU_ITEM_ID_VEHICLE_FAVOURITES));
