@@ -134,7 +134,10 @@ public sealed record ModelYears
                     break;
                 case >= 1 and <= 2:
                     lpTo = $"{endYear - 1u - 2000u + 50u:00}";
-                    notDefinedBelow = $"{endYear - 1u - 2000u:00}";
+                    if (endYear == 2002)
+                        notDefinedBelow = "Y";
+                    else
+                        notDefinedBelow = $"{endYear - 1u - 2000u:00}";
                     break;
             }
         }
