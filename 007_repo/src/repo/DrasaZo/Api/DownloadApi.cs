@@ -200,7 +200,7 @@ namespace com.fennozo.DrasaZo.Api
 
                             bytesDownloaded += bytesRead;
 
-                            double percentage = (double)bytesDownloaded / (double)contentLength;
+                            double percentage = contentLength.HasValue ? (double)bytesDownloaded / (double)contentLength.Value : 0;
 
                             progress.Report(percentage);
                         }
@@ -247,7 +247,7 @@ namespace com.fennozo.DrasaZo.Api
                 toRange = await getContentLength(url, cancellationToken).ConfigureAwait(false);
 
                 //Completed
-                if (fromRange == toRange.Value)
+                if (toRange.HasValue && fromRange == toRange.Value)
                 {
                     progress.Report(1);
                     return;
@@ -260,10 +260,11 @@ namespace com.fennozo.DrasaZo.Api
                 else
                 {
                     _httpClient.SetRange(0, 0);
+                    fromRange = 0;
                 }
 
-                mode = FileMode.Open;
-                loaded = Convert.ToInt32(fileInfo.Length);
+                mode = fromRange > 0 ? FileMode.Open : FileMode.Create;
+                loaded = Convert.ToInt32(fromRange);
             } else
             {
                 _httpClient.SetRange(0, 0);
@@ -391,6 +392,11 @@ namespace com.fennozo.DrasaZo.Api
                                 progress.Report(fileProgress);
                             }
                             while (bytesRead > 0);
+                        }
+                        else
+                        {
+                            await remoteStream.CopyToAsync(localStream, data.Length, cancellationToken).ConfigureAwait(false);
+                            await localStream.FlushAsync().ConfigureAwait(false);
                         }
                     }
                 }
