@@ -26,7 +26,7 @@ namespace com.fennozo.NorreNex.Extensions
             if (xmlRoot != null)
             {
                 className = xmlRoot.ElementName;
-                nameSpace = xmlRoot.Namespace;
+                nameSpace = xmlRoot.Namespace ?? string.Empty;
             }
             else
             {
