@@ -99,7 +99,7 @@ namespace com.fennozo.NorreNex.Models.Builders
 
         public virtual IAccountInfoRequestBuilder SetPassword(string password)
         {
-            _password = isBase64String(password) ? password : Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(password));
+            _password = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(password));
             return this;
         }
 
@@ -111,24 +111,6 @@ namespace com.fennozo.NorreNex.Models.Builders
                 _forAPI = false;
             }
             return this;
-        }
-
-        /// <summary>
-        /// Determines if the input string is convertable from a Base64 string.
-        /// </summary>
-        /// <param name="s">input string to determine</param>
-        /// <returns>True if the input string is a Base64 string.</returns>
-        private bool isBase64String(string s)
-        {
-            try
-            {
-                Convert.FromBase64String(s);
-                return true;
-            }
-            catch
-            {
-                return false;
-            }
         }
     }
 }
