@@ -71,7 +71,7 @@ namespace com.fennozo.NorreNex.Models.Builders
 
         public IChangePasswordInfoRequestBuilder SetConfirmPassword(string password)
         {
-            _confirmPassword = isBase64String(password) ? password : Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(password));
+            _confirmPassword = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(password));
             return this;
         }
 
@@ -83,32 +83,14 @@ namespace com.fennozo.NorreNex.Models.Builders
 
         public IChangePasswordInfoRequestBuilder SetNewPassword(string password)
         {
-            _newPassword = isBase64String(password) ? password : Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(password));
+            _newPassword = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(password));
             return this;
         } 
         
         public IChangePasswordInfoRequestBuilder SetCurrentPassword(string password)
         {
-            _currentPassword = isBase64String(password) ? password : Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(password));
+            _currentPassword = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(password));
             return this;
-        }
-
-        /// <summary>
-        /// Determines if the input string is convertable from a Base64 string.
-        /// </summary>
-        /// <param name="s">input string to determine</param>
-        /// <returns>True if the input string is a Base64 string.</returns>
-        private bool isBase64String(string s)
-        {
-            try
-            {
-                Convert.FromBase64String(s);
-                return true;
-            }
-            catch
-            {
-                return false;
-            }
         }
     }
 }
