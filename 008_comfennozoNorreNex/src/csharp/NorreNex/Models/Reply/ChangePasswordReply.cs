@@ -8,9 +8,11 @@ namespace com.fennozo.NorreNex.Models.Reply
     [XmlRoot(Constants.XMLROOT_ONLINEEDITION_REPLY, Namespace = Constants.NS_SERVICE, IsNullable = false)]
     public class ChangePasswordReply : OnlineEditionReply
     {
+        [DataMember]
         [XmlElement(ElementName = "Result")]
         public string Result { get; set; }
 
+        [DataMember]
         public PasswordInfo PasswordInfo { get; set; }
     }
 
