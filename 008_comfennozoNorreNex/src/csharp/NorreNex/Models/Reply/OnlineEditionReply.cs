@@ -2,6 +2,7 @@ using System.Xml.Serialization;
 
 namespace com.fennozo.NorreNex.Models.Reply
 {
+    [System.Runtime.Serialization.DataContract]
     public abstract class OnlineEditionReply
     {
         [System.Runtime.Serialization.DataMember(Name = "error", IsRequired = false)]
