@@ -9,6 +9,7 @@ namespace com.fennozo.NorreNex.Models.Reply
     [XmlRoot(Constants.XMLROOT_ONLINEEDITION_REPLY, Namespace = Constants.NS_SERVICE, IsNullable = false)]
     public class PasswordInfoReply : OnlineEditionReply
     {
+        [DataMember]
         public PasswordInfo PasswordInfo { get; set; }
     }
 
