@@ -17,7 +17,7 @@ namespace com.fennozo.ConfigBusinessEntities
                 {
                     _currentVersion = "0.0";
                 }
-                else if(value.Length == 1)
+                else if(!value.Contains("."))
                 {
                     _currentVersion = value + ".0";
                 }
