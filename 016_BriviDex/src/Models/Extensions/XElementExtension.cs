@@ -24,7 +24,7 @@ namespace com.fennozo.BriviDex.Models.Extensions
             if (xmlRoot != null)
             {
                 rootElementName = xmlRoot.ElementName;
-                ns = xmlRoot.Namespace;
+                ns = xmlRoot.Namespace ?? string.Empty;
             }
             else
             {
