@@ -70,7 +70,7 @@ namespace com.fennozo.BriviDex.Models.VRSReply
             }
         }
 
-        public ResultInfo AlterativeFuelTypeResultInfo => this.ResultInfoTable.FirstOrDefault(resultInfo => resultInfo.ResultInfoCode == 22.ToString());
+        public ResultInfo AlterativeFuelTypeResultInfo => this.ResultInfoTable?.FirstOrDefault(resultInfo => resultInfo.ResultInfoCode == 22.ToString());
 
         [DataMember(Name = "vehicle_properties")]
         [XmlElement(ElementName = "vehicle_properties")]
