@@ -9,7 +9,7 @@ namespace com.fennozo.CallaLin.Api
         public static string AddQueryParam(this StringBuilder original, string name, object value)
         {
             original.Append(original.ToString().Contains("?") ? "&" : "?");
-            original.Append($"{name}={value}");
+            original.Append($"{name}={Uri.EscapeDataString(value?.ToString() ?? string.Empty)}");
             return original.ToString();
         }
     }
