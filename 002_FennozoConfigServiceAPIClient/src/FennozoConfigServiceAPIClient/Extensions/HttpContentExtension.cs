@@ -16,6 +16,10 @@ namespace com.fennozo.CallaLin.Extensions
 
             string stringContent = await content.ReadAsStringAsync();
             DataApiResponse apiResponse = JsonConvert.DeserializeObject<DataApiResponse>(stringContent);
+            if (apiResponse?.Data == null)
+            {
+                return default(T);
+            }
             return JsonConvert.DeserializeObject<T>(apiResponse.Data.ToString());
         }
     }

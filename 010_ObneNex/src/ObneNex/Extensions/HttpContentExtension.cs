@@ -14,9 +14,12 @@ namespace com.fennozo.ObneNex.Extensions
             {
                 return default(T);
             }
-            return JsonConvert.DeserializeObject<T>(
-                JsonConvert.DeserializeObject<DataApiResponse>(
-                    await content.ReadAsStringAsync()).Data.ToString());
+            var dataApiResponse = JsonConvert.DeserializeObject<DataApiResponse>(await content.ReadAsStringAsync());
+            if (dataApiResponse?.Data == null)
+            {
+                return default(T);
+            }
+            return JsonConvert.DeserializeObject<T>(dataApiResponse.Data.ToString());
         }
     }
 }
