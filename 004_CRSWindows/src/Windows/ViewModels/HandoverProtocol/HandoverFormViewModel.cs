@@ -167,7 +167,7 @@ namespace com.fennozo.CRS.Windows.ViewModels.HandoverProtocol
                 }
                 _recentRecipients = recipientRecords;
             }
-            catch (JsonSerializationException)
+            catch (JsonException)
             {
                 //Delete corrupted file
                 _fileSystemService.DeleteFile(filePath);
