@@ -10,6 +10,7 @@ namespace com.fennozo.NorreNex.Models.Reply
     [XmlRoot(Constants.XMLROOT_ONLINEEDITION_REPLY, Namespace = Constants.NS_SERVICE, IsNullable = false)]
     public class AuthenticationReply : OnlineEditionReply
     {
+        [DataMember]
         [XmlElement("OnlineEditionAccountInfo")]
         public AccountInfo Account { get; set; }
     }
