@@ -46,6 +46,18 @@ public class HandoverProtocolTests : IDisposable
     }
 
     [Fact]
+    public void Forms_CachedFileCutShort_IsDroppedAtStart()
+    {
+        var cache = Path.Combine(_folder, "handoverdata");
+        File.WriteAllText(cache, "[{\"Id\":\"vehicle-hand");
+
+        using var setup = new HandoverSetup(_licenceCode, _folder);
+
+        Assert.Empty(setup.Get<IHandoverProtocolService>().Forms);
+        Assert.False(File.Exists(cache));
+    }
+
+    [Fact]
     public async Task Form_FilledThroughItsPagesAndSubmitted_IsListedAmongTheSubmittedForms()
     {
         using var setup = new HandoverSetup(_licenceCode, _folder);

@@ -4,6 +4,8 @@ using com.fennozo.CRS.Windows.Models.Preferences;
 using com.fennozo.CRS.Windows.Services;
 using com.fennozo.CRS.Windows.Services.Camera;
 using com.fennozo.CRS.Windows.Services.FileSystem;
+using com.fennozo.CRS.Windows.Services.SystemSettingsInfo.BusinessServices;
+using com.fennozo.CRS.Windows.Services.SystemSettingsInfo.Models;
 using com.fennozo.CRSAppConfiguration;
 using com.fennozo.CRSGlobals.Constants.Enums;
 using CRS.Tests.Support;
@@ -43,8 +45,23 @@ public class CRSPreferenceServiceTests : IDisposable
         Assert.Equal(preferences.ConfigServiceBaseAddress, AppConfiguration.Instance.ConfigServiceBaseAddress);
     }
 
+    [Theory]
+    [InlineData(39, CRSCountry.Germany, DBRegion.DB_REGION_EU)]
+    [InlineData(223, CRSCountry.USA, DBRegion.DB_REGION_USA)]
+    public void FirstStart_TakesCountryAndDatabaseRegionFromTheSystemRegion(int geoId, CRSCountry country, DBRegion region)
+    {
+        var system = new RegionalSystemSettings { RegionInfo = new SystemRegionInfo { Id = geoId }, LanguageInfo = new SystemLanguageInfo { TwoLetterISO = "en" } };
+        var culture = new CRSCulturePreferenceService(NullLogger<CRSCulturePreferenceService>.Instance,
+            Fake<ISystemSettingsInfoBusinessService>.Create((method, _) => method.Name == "Execute" ? system : null));
+
+        var preferences = NewService(culture).Load();
+
+        Assert.Equal(country, preferences.CRS_Country);
+        Assert.Equal(region, preferences.CRS_Region);
+    }
+
     // A fresh service, as the program builds it: the shipped appsettings.json with the preference file moved to a temp folder.
-    private CRSPreferenceService NewService()
+    private CRSPreferenceService NewService(ICRSCulturePreferenceService culture = null)
     {
         var configuration = new ConfigurationBuilder()
             .AddJsonFile(Path.Combine(AppContext.BaseDirectory, "appsettings.json"))
@@ -57,7 +74,7 @@ public class CRSPreferenceServiceTests : IDisposable
         return new CRSPreferenceService(NullLogger<CRSPreferenceService>.Instance, appSettings,
             new AzureConfigurationService(NullLogger<AzureConfigurationService>.Instance, configuration),
             new DeviceHelperFunctions(NullLogger<DeviceHelperFunctions>.Instance, appSettings, fileSystem),
-            new UnusedCulture(), fileSystem, new VideoService());
+            culture ?? new UnusedCulture(), fileSystem, new VideoService());
     }
 
     // Asked only when no preference file exists yet.

@@ -1,4 +1,7 @@
+using System.IO.Compression;
 using com.fennozo.CRSAppConfiguration;
+using com.fennozo.CRS.Windows.Services.Compression;
+using com.fennozo.CRS.Windows.Services.Compression.Models;
 using com.fennozo.CRS.Windows.Services.DataManagement.Contracts;
 using com.fennozo.CRS.Windows.Services.DataManagement.Online.Models;
 using com.fennozo.DrasaZo.Models;
@@ -45,6 +48,25 @@ public class DataUpdateTests
 
         result = await setup.UpdateDataAsync();
         Assert.False(result.FullReleaseUpdateAvailable || result.DatabaseUpdateAvailable);
+    }
+
+    [Fact]
+    public async Task DataArchive_WithFolders_IsExtractedIntoThoseFolders()
+    {
+        using var setup = new UpdateSetup();
+        string archive = Path.Combine(setup.Folder, "photos.zip");
+        using (var zip = ZipFile.Open(archive, ZipArchiveMode.Create))
+        {
+            zip.CreateEntry("photos/");
+            using var writer = new StreamWriter(zip.CreateEntry("photos/0001001/front.jpg").Open());
+            writer.Write("jpeg");
+        }
+        Directory.CreateDirectory(setup.DataFolder);
+
+        await setup.Services.GetRequiredService<IProcessCompressedDataBusinessService>().ExtractFileAsync(
+            new CompressedFileInfoModel { SourceArchiveFileName = archive, DestinationDirectoryName = setup.DataFolder });
+
+        Assert.Equal("jpeg", File.ReadAllText(Path.Combine(setup.DataFolder, "photos", "0001001", "front.jpg")));
     }
 
     [Fact]

@@ -25,4 +25,17 @@ public class RemoteConfigurationTests
         Assert.Equal("ABCD1234", (string)config["LicenceInfo"]["IDCode"]);
         Assert.Equal("2.0", (string)config["ConfigInfo"]["ConfigVersion"]);
     }
+
+    [Fact]
+    public async Task CheckConfiguration_WithTheConfigFileButNoStoredVersion_ChecksTheServiceAgain()
+    {
+        using var setup = new UpdateSetup();
+        setup.SubscriptionInfo.LicenseType = LicenseType.SITE;
+        AppConfiguration.Instance.ConfigServiceBaseAddress = StubServer.Url("config/");
+        var configuration = setup.Services.GetRequiredService<IConfigServiceHelperFunctions>();
+        await configuration.CheckConfigurationAsync(setup.Activation, false);
+        setup.Preferences.ConfigVersion = null;
+
+        Assert.True(await configuration.CheckConfigurationAsync(setup.Activation, false));
+    }
 }

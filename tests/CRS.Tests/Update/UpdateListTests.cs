@@ -79,6 +79,25 @@ public class UpdateListTests : IDisposable
         Assert.False(result.HasUpdates);
     }
 
+    [Fact]
+    public async Task DatabaseVersionsWithAnUpdateListAreOfferedNewestFirst()
+    {
+        using ServiceProvider services = await Build(CRSProduct.CRS_PRODUCTID_STD_FULL, writeList: true);
+        string dataFolder = Path.Combine(_folder, "Data");
+        using (var connection = new Microsoft.Data.Sqlite.SqliteConnection($"Data Source={Path.Combine(dataFolder, VehicleDatabase.FileName)};Pooling=False"))
+        {
+            connection.Open();
+            using var insert = connection.CreateCommand();
+            insert.CommandText = "INSERT INTO version_history (id, label) VALUES (2, '2026.12.2')";
+            insert.ExecuteNonQuery();
+        }
+        File.WriteAllText(Path.Combine(dataFolder, "update_list_2026.12.2.xml"), UpdateList.Replace(Version, "2026.12.2"));
+
+        IDatabaseVersionHistoryResult result = await services.GetRequiredService<IProcessDatabaseVersionHistoryListBusinessService>().ExecuteAsync();
+
+        Assert.Equal(["2026.12.2", Version], result.DatabaseVersions);
+    }
+
     private async Task<ServiceProvider> Build(CRSProduct product, bool writeList)
     {
         string dataFolder = Path.Combine(_folder, "Data");
@@ -115,6 +134,9 @@ public class UpdateListTests : IDisposable
         services.AddSingleton<IFilterSortUpdateListContentHandler, FilterSortUpdateListContentHandler>();
         services.AddSingleton<IDetailInfoUpdateListContentHandler, DetailInfoUpdateListContentHandler>();
         services.AddSingleton<IProcessVehicleUpdateListBusinessService, ProcessVehicleUpdateListBusinessService>();
+        services.AddSingleton<IGetDatabaseVersionHistoryHandler, GetDatabaseVersionHistoryHandler>();
+        services.AddSingleton<IGetDatabaseVersionHistoryUpdateListHandler, GetDatabaseVersionHistoryUpdateListHandler>();
+        services.AddSingleton<IProcessDatabaseVersionHistoryListBusinessService, ProcessDatabaseVersionHistoryListBusinessService>();
         ServiceProvider provider = services.BuildServiceProvider();
 
         // The data-access router initialises the local database service before update management reads from it.

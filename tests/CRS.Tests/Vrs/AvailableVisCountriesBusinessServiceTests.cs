@@ -1,6 +1,7 @@
 using System.IO;
 using com.fennozo.CRS.Windows.AppSettingsOptions;
 using com.fennozo.CRS.Windows.HelperFunctions;
+using com.fennozo.CRS.Windows.Models;
 using com.fennozo.CRS.Windows.Services.FileSystem;
 using com.fennozo.CRS.Windows.Services.VehicleRequestManagement.BusinessServices;
 using com.fennozo.CRSGlobals.Constants.Enums;
@@ -36,6 +37,24 @@ public class AvailableVisCountriesBusinessServiceTests
             Assert.Equal(fetched.Select(c => c.Country), (await cached.GetVinCountriesAsync(CRSLocale.LOCALE_ENU, "LICENCE-1")).Select(c => c.Country));
             Assert.Equal(3, cached.EagerLoadVinCountriesFromFileSystemOrDefault(CRSLocale.LOCALE_ENU, []).Count);
             Assert.Empty(await cached.GetVinCountriesAsync(CRSLocale.LOCALE_GER, "LICENCE-1"));
+        }
+        finally
+        {
+            Directory.Delete(rootPath, recursive: true);
+        }
+    }
+
+    [Fact]
+    public async Task EagerLoad_AfterAFetchThatFailed_OffersTheDefaultCountries()
+    {
+        string rootPath = Directory.CreateTempSubdirectory("crs-vis-").FullName;
+        try
+        {
+            var service = Service(rootPath, "http://127.0.0.1:9/vrs/");
+            Assert.Empty(await service.GetVinCountriesAsync(CRSLocale.LOCALE_ENU, "LICENCE-1"));
+
+            VinCountry germany = new(CRSCountry.Germany, "Germany");
+            Assert.Equal([germany], service.EagerLoadVinCountriesFromFileSystemOrDefault(CRSLocale.LOCALE_ENU, [germany]));
         }
         finally
         {
