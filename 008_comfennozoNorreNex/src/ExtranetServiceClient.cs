@@ -74,6 +74,7 @@ namespace com.fennozo.NorreNex
             }
             return new ExtranetServiceClient(new ExtranetServiceClientHttpBuilder()
                 .SetBaseServer(_extranetServer)
+                .SetBypassSystemProxy(_bypassSystemProxy)
                 .Build());
 
         }
