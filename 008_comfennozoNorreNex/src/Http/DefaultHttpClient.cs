@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Reflection;
@@ -115,7 +116,7 @@ namespace com.fennozo.NorreNex.Http
             HttpClient.BaseAddress = new Uri(baseAddress);
         }
 
-        internal DefaultHttpClient(string baseAddress, IUserAuthentication userAuthentication, bool bypassSystemProxy)
+        internal DefaultHttpClient(string baseAddress, IUserAuthentication userAuthentication, bool bypassSystemProxy, IRemoteServer proxyServer)
         {
             HttpClientHandler clientHandler = null;
             Uri baseUri = null;
@@ -144,6 +145,11 @@ namespace com.fennozo.NorreNex.Http
             else
             {
                 clientHandler.UseProxy = true;
+            }
+            if (proxyServer != null)
+            {
+                clientHandler.UseProxy = true;
+                clientHandler.Proxy = new WebProxy(proxyServer.Address) { Credentials = proxyServer.Authentication == null ? null : new NetworkCredential(proxyServer.Authentication.UserName, proxyServer.Authentication.Password) };
             }
             HttpClient = new HttpClient(clientHandler, true);
             HttpClient.BaseAddress = baseUri;

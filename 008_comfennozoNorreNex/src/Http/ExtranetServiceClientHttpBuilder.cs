@@ -17,7 +17,7 @@ namespace com.fennozo.NorreNex.Http
 
 		internal override DefaultHttpClient Build()
 		{
-			return new DefaultHttpClient(_baseServer.Address, _baseServer.Authentication, _bypassSystemProxy);
+			return new DefaultHttpClient(_baseServer.Address, _baseServer.Authentication, _bypassSystemProxy, _proxyServer);
 		}
 	}
 }
