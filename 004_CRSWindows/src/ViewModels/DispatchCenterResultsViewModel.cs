@@ -224,8 +224,8 @@ namespace com.fennozo.CRS.Windows.ViewModels
             }
 
             // _periodicCheck flag get updated right after successful manual refresh in the end
-            // start silent update if not manual refresh triggered silent update or page is reloaded
-            if (!_periodicCheck)
+            // start silent update if not manual refresh triggered silent update or page is reloaded, and not cancelled meanwhile
+            if (!_periodicCheck && _cts != null)
             {
                 await CheckForNewRegistrationsAsync();
             }
@@ -254,6 +254,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
             if (_cts != null)
             {
                 _logger.LogInformation("Canceling...");
+                _timer?.Stop();
                 _cts.Cancel();
                 _cts.Dispose();
                 _cts = null;
@@ -349,7 +350,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                 _mustResetCountDown = true;
             }
 
-            _cts ??= new CancellationTokenSource();
+            var token = (_cts ??= new CancellationTokenSource()).Token;
 
             if (!await _checkFennozoServiceReachabilityBusinessService.ExecuteAsync("VRS service"))
             {
@@ -374,7 +375,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
                         ObservableCollection<DCSelectionItem> items;
 
                         var dcResults = new DCResults(_preferenceService, _activationHelperFunctions, _httpClientFactory, _checkFennozoServiceReachabilityBusinessService, _deviceHelperFunctions, _dataAccessService);
-                        items = await dcResults.GetDcResults();
+                        items = await dcResults.GetDcResults().WaitAsync(token);
 
                         if (items.Any())
                         {
@@ -407,7 +408,7 @@ namespace com.fennozo.CRS.Windows.ViewModels
             }
 
             UpdateRefreshButtonState(false);
-            if (!_periodicCheck)
+            if (!_periodicCheck && !token.IsCancellationRequested)
             {
                 _cts = new CancellationTokenSource();
                 await CheckForNewRegistrationsAsync();
