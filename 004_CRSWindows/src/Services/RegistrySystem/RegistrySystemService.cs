@@ -307,8 +307,7 @@ public class RegistrySystemService : IRegistrySystemService
             // Validation
             if (registryKey == null)
             {
-                throw CRSException.Create((int)Errors.ISINLOCALMACHINEREGISTRY_REGISTRYKEY_NULL
-                    , new NullReferenceException(string.Format(ExceptionStrings.NULL_REFERENCE_DEFAULT, "RegistryKey")));
+                return foundInfo;
             }
 
             // Logic
@@ -360,8 +359,7 @@ public class RegistrySystemService : IRegistrySystemService
             // Validation
             if (registryKey == null)
             {
-                throw CRSException.Create((int)Errors.ISINCURRENTUSERREGISTRY_REGISTRYKEY_NULL
-                    , new NullReferenceException(string.Format(ExceptionStrings.NULL_REFERENCE_DEFAULT, "RegistryKey")));
+                return foundInfo;
             }
 
             // Logic
